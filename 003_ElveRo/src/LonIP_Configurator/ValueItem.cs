@@ -1,0 +1,17 @@
+namespace LonIP_Configurator
+{
+	/// <summary>
+	/// Holds a value and its ID; both are private and exposed by no member.
+	/// </summary>
+	public class ValueItem
+	{
+		private string sID;
+		private string sValue;
+
+		public ValueItem(string pValue, string pID)
+		{
+			this.sID = pID;
+			this.sValue = pValue;
+		}
+	}
+}
