@@ -245,7 +245,7 @@ namespace LonIP.Compiler
         #region LonIP_Compiler Constants and Variables
 
         const UInt32 WM_COPYDATA = 74;
-        const string sSPMWndClassName = "Saia52:SpmWClass";
+        const string sSPMWndClassName = ElveRo.PG5.CommunicationWithSPM.CW_Global.sSPMWINDOW;
 
 
 
@@ -3644,7 +3644,7 @@ namespace LonIP.Compiler
         {
             // Sasm52.dll must be present in the PG5 application folder before the symbol file can
             // be opened.
-            string applicationsPath = SaiaLib.GetSaiaPG5ApplicationDirectory();
+            string applicationsPath = LanverexLib.GetLanverexPG5ApplicationDirectory();
             string dllPath = Path.Combine(applicationsPath, "Sasm52.dll");
             if (!File.Exists(dllPath))
             {
@@ -3683,9 +3683,7 @@ namespace LonIP.Compiler
                         PG5_Print(PG5_MsgType.ERROR, "Sasm52.PcdDataListGet returns {0}.",retVal);
                         break;
                     }
-                    // Type is read into sbType. sbComment is never filled, so the INFO line prints
-                    // it empty.
-                    Sasm52.PcdSym2ToStr(list, ref data, sbType, sbValue, sbScope, sbType, sbFileName);
+                    Sasm52.PcdSym2ToStr(list, ref data, sbType, sbValue, sbScope, sbComment, sbFileName);
                     PG5_Print(PG5_MsgType.INFO, "Symbol[{0}]: {1} -- {2} -- {3} -- {4}", i, data.SymbolName, sbType.ToString(), sbValue.ToString(), sbComment.ToString());
 
                     string pp = sbValue.ToString();
