@@ -76,7 +76,7 @@ namespace ElveRo.PG5.SRIOBuilder
 			foreach (IOMapping ioMapping in _ioMappings)
 			{
 				// traitement discret
-				if (ioMapping.MediaType == SymbolType.Bit)
+				if (ioMapping.MediaType == SymbolType.Byte)
 				{
 					// nombre d'entrées binaire sur un multiple entier de 1-octet
 					iDataLength	= iDataLength + ioMapping.NumberOfMedia / 8;

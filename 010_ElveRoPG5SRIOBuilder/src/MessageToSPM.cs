@@ -18,7 +18,7 @@ namespace ElveRo.PG5.SRIOBuilder
 		}
 	
 		private const uint WM_COPYDATA = 0x4A;
-		private const string sSPMWndClassName = "Saia52:SpmWClass";
+		private const string sSPMWndClassName = ElveRo.PG5.CommunicationWithSPM.CW_Global.sSPMWINDOW;
 	
 		public enum MSG_COLOUR
 		{

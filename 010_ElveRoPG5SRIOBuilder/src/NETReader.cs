@@ -353,7 +353,7 @@ namespace ElveRo.PG5.SRIOBuilder {
             string sMasterPath = System.IO.Path.GetDirectoryName(netIni.GetPath());
             // The master directory is the NET file's own folder, so relative station paths are
             // taken from there.
-            string sFullPath = SaiaLib.GetFullPath(sMasterPath, sPath);
+            string sFullPath = LanverexLib.GetFullPath(sMasterPath, sPath);
             // Folder is the directory that holds the path read from the file, not that path
             // itself.
             rioCfg.Folder = System.IO.Path.GetDirectoryName(sFullPath);

@@ -86,7 +86,7 @@ namespace ElveRo.PG5.SRIOBuilder
 			sw5.Close();
 		    // Copy failures are only traced; the temp file is still deleted below, so a failed
 		    // copy leaves the old file in place.
-		    if ((bRebuildAll) || (!SaiaLib.FileCompare(sFilePath5, sTempFilePath5)))
+		    if ((bRebuildAll) || (!LanverexLib.FileCompare(sFilePath5, sTempFilePath5)))
 		    {
 		        try
 		        {

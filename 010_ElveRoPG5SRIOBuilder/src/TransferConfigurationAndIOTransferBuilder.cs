@@ -103,7 +103,7 @@ namespace ElveRo.PG5.SRIOBuilder
                 // symbol into the telegram, which swaps which side the offset sits on.
                 if (bTransferFromTelegramToMedia)
                 {
-                    if (ioMapping.MediaType == ElveRo.PG5.SymbolDefinitionBuilder.SymbolType.REGISTER)
+                    if (ioMapping.MediaType == ElveRo.PG5.SymbolDefinitionBuilder.SymbolType.Word)
                     {
                         dbBuilder.AddByte(143, string.Format("IO transfer function ({0})", sSymbolComment));
                         dbBuilder.AddByte((byte)ioMapping.NumberOfMedia, "Nb of elements");
@@ -144,7 +144,7 @@ namespace ElveRo.PG5.SRIOBuilder
                 }
                 else
                 {
-                    if (ioMapping.MediaType == ElveRo.PG5.SymbolDefinitionBuilder.SymbolType.REGISTER)
+                    if (ioMapping.MediaType == ElveRo.PG5.SymbolDefinitionBuilder.SymbolType.Word)
                     {
                         dbBuilder.AddByte(15, string.Format("IO transfer function ({0})", sSymbolComment));
                         dbBuilder.AddByte((byte)ioMapping.NumberOfMedia, "Nb of elements");
