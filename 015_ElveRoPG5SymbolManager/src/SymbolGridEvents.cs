@@ -329,32 +329,32 @@ namespace ElveRo.PG5.SymbolManager
                                 object data;
                                 if (sReader.GetNextItem(out type, out data))
                                 {
-                                    if (type == SymReader.ItemType.it_DEF || 
-                                        type == SymReader.ItemType.it_DIM || 
-                                        type == SymReader.ItemType.it_BAS)
+                                    if (type == SymReader.ItemType.EXT_BIT_SYMBOL_DEF || 
+                                        type == SymReader.ItemType.EXT_BYTE_SYMBOL_DEF || 
+                                        type == SymReader.ItemType.EXT_WORD_SYMBOL_DEF)
                                     {
                                         SymReader.SymDecl sym = (SymReader.SymDecl)data;
 
                                         flags = (int)Symbols.ScopeID.S_IMPORT;
-                                        if ((sym.Flags & SymReader.Attributes.attr_GLOBAL) != 0)
+                                        if ((sym.Flags & F_SYM.F_PUBLIC) != 0)
                                             flags = (int)Symbols.ScopeID.S_GLOBAL;
-                                        else if ((sym.Flags & SymReader.Attributes.attr_LOCAL) != 0)
+                                        else if ((sym.Flags & F_SYM.F_PRIVATE) != 0)
                                             flags = (int)Symbols.ScopeID.S_LOCAL;
 
                                         // Attribute flags refine the plain type name. For example,
                                         // DB with RAM becomes "DB RAM", and a declaration with the
                                         // CONST flag and no type becomes "CONST".
-                                        sType = (sym.Type == DataType.dt_NONE) ? "" : Utils.GetDataTypeString(sym.Type);
-                                        if ((sym.Flags & SymReader.Attributes.attr_RAM) != 0)
+                                        sType = (sym.Type == DataType.DEFINITION) ? "" : Utils.GetDataTypeString(sym.Type);
+                                        if ((sym.Flags & F_SYM.F_RAM) != 0)
                                         {
                                             if (sType == "DB") sType = "DB RAM";
                                             else if (sType == "TEXT") sType = "TEXT RAM";
                                         }
-                                        else if ((sym.Flags & SymReader.Attributes.attr_VOL) != 0 && sym.Type == DataType.dt_RBIT)
+                                        else if ((sym.Flags & F_SYM.F_VOLATILE) != 0 && sym.Type == DataType.BIT)
                                             sType = "F VOL";
-                                        else if ((sym.Flags & SymReader.Attributes.attr_CONST) != 0 && sym.Type == DataType.dt_NONE)
+                                        else if ((sym.Flags & F_SYM.F_USE_LOCAL_PRECISION) != 0 && sym.Type == DataType.DEFINITION)
                                             sType = "CONST";
-                                        else if ((sym.Flags & SymReader.Attributes.attr_FLOAT) != 0 && sym.Type == DataType.dt_REAL)
+                                        else if ((sym.Flags & F_SYM.F_REAL_AS_FLOAT) != 0 && sym.Type == DataType.REAL)
                                             sType = "R FLOAT";
 
                                         sComment = sym.sComment;

@@ -1,5 +1,5 @@
 using System;
-using ElveRo.PG5.Build.SymReader;
+using static ElveRo.PG5.Build.SymReader;
 
 namespace ElveRo.PG5.Importer
 {

@@ -601,7 +601,7 @@ namespace ElveRo.PG5.Importer
                                         if (!bLI)
                                             currentline.Append(o.sName);
                                         currentline.Append('\t');
-                                        currentline.Append(o.Type);
+                                        currentline.Append(Utils.GetDataTypeString(o.Type));
                                         currentline.Append('\t');
                                         if (bLI)
                                         {

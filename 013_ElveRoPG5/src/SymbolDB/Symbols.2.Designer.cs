@@ -342,25 +342,24 @@ namespace ElveRo.PG5.SymbolDB {
                         if ((lsr.OpenString(p_Row["Name"].ToString()) 
                                     && lsr.GetNextItem(out lItem, out lval))) {
                             switch (lItem) {
-                                case ElveRo.PG5.Build.SymReader.ItemType.ItemSymDeclEqu:
-                                case ElveRo.PG5.Build.SymReader.ItemType.ItemSymDeclExternal:
-                                case ElveRo.PG5.Build.SymReader.ItemType.ItemSymDeclPEqu:
+                                case ElveRo.PG5.Build.SymReader.ItemType.EXT_BIT_SYMBOL_DEF:
+                                case ElveRo.PG5.Build.SymReader.ItemType.EXT_WORD_SYMBOL_DEF:
                                     {
                                         ElveRo.PG5.Build.SymReader.SymDecl lsymdecl = ((ElveRo.PG5.Build.SymReader.SymDecl)(lval));
                                         ElveRo.PG5.SymbolDB.Symbols.Scopes lscope = ElveRo.PG5.SymbolDB.Symbols.Scopes.Module;
-                                        if (((lsymdecl.Flags & ElveRo.PG5.Build.SymReader.SymDeclFlags.External_f) 
-                                                    == ElveRo.PG5.Build.SymReader.SymDeclFlags.External_f)) {
+                                        if (((lsymdecl.Flags & ElveRo.PG5.Build.F_SYM.F_EXTERN) 
+                                                    == ElveRo.PG5.Build.F_SYM.F_EXTERN)) {
                                             lscope = ElveRo.PG5.SymbolDB.Symbols.Scopes.External;
                                         }
                                         else {
-                                            if (((lsymdecl.Flags & ElveRo.PG5.Build.SymReader.SymDeclFlags.Public_f) 
-                                                        == ElveRo.PG5.Build.SymReader.SymDeclFlags.Public_f)) {
+                                            if (((lsymdecl.Flags & ElveRo.PG5.Build.F_SYM.F_PUBLIC) 
+                                                        == ElveRo.PG5.Build.F_SYM.F_PUBLIC)) {
                                                 lscope = ElveRo.PG5.SymbolDB.Symbols.Scopes.Public;
                                             }
                                         }
-                                        string lsType = ((lsymdecl.Type == ElveRo.PG5.Build.DataType.Unknown_t) ? "" : ElveRo.PG5.Build.Utils.GetDataTypeString(lsymdecl.Type));
-                                        if (((lsymdecl.Flags & ElveRo.PG5.Build.SymReader.SymDeclFlags.Array_f) 
-                                                    == ElveRo.PG5.Build.SymReader.SymDeclFlags.Array_f)) {
+                                        string lsType = ((lsymdecl.Type == ElveRo.PG5.Build.DataType.DEFINITION) ? "" : ElveRo.PG5.Build.Utils.GetDataTypeString(lsymdecl.Type));
+                                        if (((lsymdecl.Flags & ElveRo.PG5.Build.F_SYM.F_RAM) 
+                                                    == ElveRo.PG5.Build.F_SYM.F_RAM)) {
                                             if ((lsType == "DB")) {
                                                 lsType = "DB RAM";
                                             }
@@ -371,21 +370,21 @@ namespace ElveRo.PG5.SymbolDB {
                                             }
                                         }
                                         else {
-                                            if ((((lsymdecl.Flags & ElveRo.PG5.Build.SymReader.SymDeclFlags.Value_volatile_f) 
-                                                        == ElveRo.PG5.Build.SymReader.SymDeclFlags.Value_volatile_f) 
-                                                        && (lsymdecl.Type == ElveRo.PG5.Build.DataType.Flag_t))) {
+                                            if ((((lsymdecl.Flags & ElveRo.PG5.Build.F_SYM.F_VOLATILE) 
+                                                        == ElveRo.PG5.Build.F_SYM.F_VOLATILE) 
+                                                        && (lsymdecl.Type == ElveRo.PG5.Build.DataType.BIT))) {
                                                 lsType = "F VOL";
                                             }
                                             else {
-                                                if ((((lsymdecl.Flags & ElveRo.PG5.Build.SymReader.SymDeclFlags.ValueNoAssign_f) 
-                                                            == ElveRo.PG5.Build.SymReader.SymDeclFlags.ValueNoAssign_f) 
-                                                            && (lsymdecl.Type == ElveRo.PG5.Build.DataType.Unknown_t))) {
+                                                if ((((lsymdecl.Flags & ElveRo.PG5.Build.F_SYM.F_USE_LOCAL_PRECISION) 
+                                                            == ElveRo.PG5.Build.F_SYM.F_USE_LOCAL_PRECISION) 
+                                                            && (lsymdecl.Type == ElveRo.PG5.Build.DataType.DEFINITION))) {
                                                     lsType = "CONST";
                                                 }
                                                 else {
-                                                    if ((((lsymdecl.Flags & ElveRo.PG5.Build.SymReader.SymDeclFlags.Const_real_f) 
-                                                                == ElveRo.PG5.Build.SymReader.SymDeclFlags.Const_real_f) 
-                                                                && (lsymdecl.Type == ElveRo.PG5.Build.DataType.Real_t))) {
+                                                    if ((((lsymdecl.Flags & ElveRo.PG5.Build.F_SYM.F_REAL_AS_FLOAT) 
+                                                                == ElveRo.PG5.Build.F_SYM.F_REAL_AS_FLOAT) 
+                                                                && (lsymdecl.Type == ElveRo.PG5.Build.DataType.REAL))) {
                                                         lsType = "R FLOAT";
                                                     }
                                                 }
@@ -393,7 +392,7 @@ namespace ElveRo.PG5.SymbolDB {
                                         }
                                         p_Row["ScopeID"] = ((int)(lscope));
                                         p_Row["Type"] = lsType;
-                                        p_Row["Comment"] = lsymdecl.sComment;
+                                        p_Row["Comment"] = lsymdecl.sComment == null ? "" : lsymdecl.sComment.Substring(1);
                                         p_Row["Expression"] = lsymdecl.sExpression;
                                         p_Row["Name"] = lsymdecl.sName;
                                     }

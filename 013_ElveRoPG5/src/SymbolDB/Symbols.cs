@@ -684,7 +684,7 @@ namespace ElveRo.PG5.SymbolDB  {
             ScannerToken cst;
             string sVal=null;
             bool bParen=false;
-            while ((cst=m_scanner.NextToken())!=ScannerToken.INVALID){
+            while ((cst=m_scanner.NextToken())!=ScannerToken.EOF){
                 m_scanner.GetTokenString(ref sVal);
                 if (cst==ScannerToken.L_PAREN){
                     bParen=true;
