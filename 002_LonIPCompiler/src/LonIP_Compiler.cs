@@ -527,7 +527,7 @@ namespace LonIP.Compiler
                     {
                         // Without -f, the file is expected in the .lip file's folder under this
                         // fixed name.
-                        sNetSettings = Path.GetDirectoryName(sLipFile) + "\\LonIP_NetSettings.txt";
+                        sNetSettings = Path.Combine(Path.GetDirectoryName(sLipFile), "LonIP_NetSettings.txt");
                         if (!File.Exists(sNetSettings))
                         {
                             PG5_Print(PG5_MsgType.ERROR, "Cannot find file {0}.", sNetSettings);
@@ -689,9 +689,8 @@ namespace LonIP.Compiler
 
             if (sXsdFile != "") 
             {
-                // The return values of validation, the version check and the symbol read are not
-                // checked. Compilation goes on and only the reported errors show the failure.
-                validate_xml_file(doc, sXsdFile);
+                if (validate_xml_file(doc, sXsdFile) < 0)
+                    return (1);
             } 
             else 
             {
@@ -699,8 +698,11 @@ namespace LonIP.Compiler
             };
 
 
-            check_xml_file(doc);
+            if (check_xml_file(doc) < 0)
+                return (1);
 
+            // The return value of the symbol read is not checked. Compilation goes on and only the
+            // reported errors show the failure.
             pg5_read_symbols(sPcdFile);
 
             // The symbols must be read before WriteBinary, because the mapping sections look up
@@ -711,7 +713,7 @@ namespace LonIP.Compiler
             outputSaiaBinaryFileStream.Close();
 
             // Reached even when errors were reported, so the exit code is 0 unless the output or
-            // the .lip file could not be opened.
+            // the .lip file could not be opened or the .lip file was refused.
             PG5_Print(PG5_MsgType.TEXT, "LonIP Compilation finished", "");
             PG5_Print(PG5_MsgType.RESULT);
 
