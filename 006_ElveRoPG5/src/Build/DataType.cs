@@ -2,7 +2,8 @@ namespace ElveRo.PG5.Build
 {
     /// <summary>
     /// The data type of a declared symbol, as the symbol reader gives it. The comment of each
-    /// member names its type keyword in a symbol file. The Dbf members are the kinds of address
+    /// member names its type keyword in a symbol file; CSUB, CSUBEND and FUNCTION are the
+    /// sequential blocks, which a library leaves out. The Dbf members are the kinds of address
     /// that a value of a type is checked against (Utils.CheckAddressValue).
     /// </summary>
     public enum DataType
@@ -18,17 +19,13 @@ namespace ElveRo.PG5.Build
         TEXTSTART,      // TEXT, X
         DBSTART,        // DB
         PCODE,          // COB
-        EXCEPTION,      // XOB
+        SUBEND,         // XOB
         SUBROUTINE,     // PB
-        FUNCTION,       // FB
-        SEQUENCE,       // SB
-        STEP,           // ST
-        TRANSITION,     // TR
+        FUNCEND,        // FB
+        CSUB,           // SB
+        CSUBEND,        // ST
+        FUNCTION,       // TR
         MACRO,          // MACRO
-        CSUB,           // C subroutine of a library, with its end CSUBEND
-        CSUBEND,
-        SUBEND,         // end of a subroutine
-        FUNCEND,        // end of a function
 
         DbfFlag,
         DbfRFloat,

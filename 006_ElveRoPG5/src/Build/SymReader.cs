@@ -99,9 +99,9 @@ namespace ElveRo.PG5.Build
             { "I", DataType.INPUT }, { "O", DataType.OUTPUT }, { "F", DataType.BIT }, { "R", DataType.REAL },
             { "T", DataType.TIMER }, { "C", DataType.COUNTER }, { "K", DataType.CONSTANT },
             { "TEXT", DataType.TEXTSTART }, { "X", DataType.TEXTSTART }, { "DB", DataType.DBSTART },
-            { "COB", DataType.PCODE }, { "XOB", DataType.EXCEPTION }, { "PB", DataType.SUBROUTINE },
-            { "FB", DataType.FUNCTION }, { "SB", DataType.SEQUENCE }, { "ST", DataType.STEP },
-            { "TR", DataType.TRANSITION }, { "MACRO", DataType.MACRO }
+            { "COB", DataType.PCODE }, { "XOB", DataType.SUBEND }, { "PB", DataType.SUBROUTINE },
+            { "FB", DataType.FUNCEND }, { "SB", DataType.CSUB }, { "ST", DataType.CSUBEND },
+            { "TR", DataType.FUNCTION }, { "MACRO", DataType.MACRO }
         };
         static readonly string[] Blocks = { "COB", "XOB", "PB", "FB", "SB", "ST", "TR" };
 
@@ -386,7 +386,7 @@ namespace ElveRo.PG5.Build
                     }
                 }
                 type = ItemType.UNKNOW_ITEM;
-                sErrorMessage = string.Format("Syntax error: {0}", s);
+                sErrorMessage = string.Format("Line {0}: syntax error: {1}", LineNumber, s);
                 ErrorLine = LineNumber;
                 ErrorCount++;
                 return false;
