@@ -1,10 +1,20 @@
 /* Stand-in for the Windows DLLs (user32, kernel32, shell32) and the platform's native DLLs
    under Mono. It answers as a desktop where no other program of the suite is running. */
 #include <stdint.h>
+#include <time.h>
 
 /* user32: no window of another program is found */
 intptr_t FindWindow(const void *cls, const void *title) { return 0; }
 intptr_t SendMessage(intptr_t hwnd, unsigned msg, intptr_t wParam, void *lParam) { return 0; }
+
+/* kernel32: the performance counter, in nanoseconds of the monotonic clock */
+int QueryPerformanceCounter(int64_t *count)
+{
+    struct timespec ts;
+    clock_gettime(CLOCK_MONOTONIC, &ts);
+    *count = (int64_t)ts.tv_sec * 1000000000 + ts.tv_nsec;
+    return 1;
+}
 
 /* Sasm52.dll, the assembler library: the symbol data of a compiled program (.pcd). The stand-in
    reads a .pcd written as text, one symbol a line: NAME TYPE VALUE [SCOPE [FILE]], where TYPE is

@@ -330,7 +330,7 @@ namespace ElveRo.PG5.SymbolDB {
         }
 
         private void DisplayUNDORow(DataRow dr, string UpdatedCol, int session) {
-            if (b != null) b(dr, UpdatedCol, session);
+            if (undoevent != null) undoevent(dr, UpdatedCol, session);
         }
 
         /// <summary>

@@ -49,7 +49,7 @@ namespace ElveRo.PG5.SymbolDB {
                             sErrString = strFieldValue;
                             if (bAddError)
                             {
-                                FillSymErrorTable((int)p_dr["ID"], "Name", sErrString, (int)ElveRo.PG5.SymbolManager.SymbolErrors.SymbolNameTooLong_6027, true);
+                                FillSymErrorTable((int)p_dr["ID"], "Name", sErrString, (int)ElveRo.PG5.SymbolManager.SymbolErrors.InvalidRange, true);
                             }
                             return false;
                         }
@@ -60,7 +60,7 @@ namespace ElveRo.PG5.SymbolDB {
                         sErrString = p_dr["FullName"].ToString();
                         if (bAddError)
                         {
-                            FillSymErrorTable((int)p_dr["ID"], "Name", sErrString, (int)ElveRo.PG5.SymbolManager.SymbolErrors.SymbolNameTooLong_6008, true); //symbol too long Large Error
+                            FillSymErrorTable((int)p_dr["ID"], "Name", sErrString, (int)ElveRo.PG5.SymbolManager.SymbolErrors.NameLong, true); //symbol too long Large Error
                         }
                         return false;
                     }
@@ -72,7 +72,7 @@ namespace ElveRo.PG5.SymbolDB {
                             sErrString = p_dr["FullName"].ToString();
                             if (bAddError)
                             {
-                                FillSymErrorTable((int)p_dr["ID"], "Name", sErrString, (int)ElveRo.PG5.SymbolManager.SymbolErrors.SymbolNameIllegal_1 + nType2 - 1, true);
+                                FillSymErrorTable((int)p_dr["ID"], "Name", sErrString, (int)ElveRo.PG5.SymbolManager.SymbolErrors.NameInvalidFirstChar + nType2 - 1, true);
                             }
                             return false;
                         }
@@ -84,7 +84,7 @@ namespace ElveRo.PG5.SymbolDB {
                             sErrString = p_dr["FullName"].ToString();
                             if (bAddError)
                             {
-                                FillSymErrorTable((int)p_dr["ID"], "Name", sErrString, (int)ElveRo.PG5.SymbolManager.SymbolErrors.OutOfScopeError_6503, true);
+                                FillSymErrorTable((int)p_dr["ID"], "Name", sErrString, (int)ElveRo.PG5.SymbolManager.SymbolWarning.InternalSymbol, true);
                             }
                         }
                     }
@@ -95,7 +95,7 @@ namespace ElveRo.PG5.SymbolDB {
                         bRet = true;
                         if (bAddError)
                         {
-                            FillSymErrorTable((int)p_dr["ID"], "Name", strFieldValue, (int)ElveRo.PG5.SymbolManager.SymbolErrors.OutOfScopeError_6507, true);
+                            FillSymErrorTable((int)p_dr["ID"], "Name", strFieldValue, (int)ElveRo.PG5.SymbolManager.SymbolWarning.ShortGroupName, true);
                         }
                     }
                     if (!m_bImportDB && !m_bTemplateDB)
@@ -118,7 +118,7 @@ namespace ElveRo.PG5.SymbolDB {
                             sErrString = string.Format("{0} {1}", p_dr["Type"].ToString(), p_dr["Expression"].ToString());
                             if (bAddError)
                             {
-                                FillSymErrorTable((int)p_dr["ID"], "Scope", sErrString, (int)ElveRo.PG5.SymbolManager.SymbolErrors.PrefixError_6019, true);
+                                FillSymErrorTable((int)p_dr["ID"], "Scope", sErrString, (int)ElveRo.PG5.SymbolManager.SymbolErrors.InvalidScope, true);
                             }
                         }
                     }
@@ -134,7 +134,7 @@ namespace ElveRo.PG5.SymbolDB {
                             sErrString = strFieldValue;
                             if (bAddError)
                             {
-                                FillSymErrorTable((int)p_dr["ID"], "Name", sErrString, (int)ElveRo.PG5.SymbolManager.SymbolErrors.SymbolOwnerError_6001, true);
+                                FillSymErrorTable((int)p_dr["ID"], "Name", sErrString, (int)ElveRo.PG5.SymbolManager.SymbolErrors.MissingName, true);
                             }
                             return false;
                         }
@@ -153,7 +153,7 @@ namespace ElveRo.PG5.SymbolDB {
                             sErrString = "";
                             if (bAddError)
                             {
-                                FillSymErrorTable((int)p_dr["ID"], "Name", sErrString, (int)ElveRo.PG5.SymbolManager.SymbolErrors.SymbolNameMissing_1_6028, true);
+                                FillSymErrorTable((int)p_dr["ID"], "Name", sErrString, (int)ElveRo.PG5.SymbolManager.SymbolErrors.MissingNameOrExpression, true);
                             }
                             return false;
                         }
@@ -164,7 +164,7 @@ namespace ElveRo.PG5.SymbolDB {
                                 sErrString = string.Format("{0} {1}", p_dr["Type"].ToString(), p_dr["Expression"].ToString());
                                 if (bAddError)
                                 {
-                                    FillSymErrorTable((int)p_dr["ID"], "Name", sErrString, (int)ElveRo.PG5.SymbolManager.SymbolErrors.VolatileLocalSymbolError_6026, true);
+                                    FillSymErrorTable((int)p_dr["ID"], "Name", sErrString, (int)ElveRo.PG5.SymbolManager.SymbolErrors.InvalidNameScope, true);
                                 }
                                 return false;
                             }
@@ -175,7 +175,7 @@ namespace ElveRo.PG5.SymbolDB {
                             sErrString = string.Format("{0}", p_dr["Expression"].ToString());
                             if (bAddError)
                             {
-                                FillSymErrorTable((int)p_dr["ID"], "Name", sErrString, (int)ElveRo.PG5.SymbolManager.SymbolErrors.TypeError_6029, true);
+                                FillSymErrorTable((int)p_dr["ID"], "Name", sErrString, (int)ElveRo.PG5.SymbolManager.SymbolErrors.MissingType, true);
                             }
                             return false;
                         }
@@ -193,7 +193,7 @@ namespace ElveRo.PG5.SymbolDB {
                                 sErrString = p_dr["FullName"].ToString();
                                 if (bAddError)
                                 {
-                                    FillSymErrorTable((int)p_dr["ID"], "Name", sErrString, (int)ElveRo.PG5.SymbolManager.SymbolErrors.SymbolNameExists_1_6002, true);
+                                    FillSymErrorTable((int)p_dr["ID"], "Name", sErrString, (int)ElveRo.PG5.SymbolManager.SymbolErrors.NameExists, true);
                                 }
                                 return false;
                             }
@@ -214,7 +214,7 @@ namespace ElveRo.PG5.SymbolDB {
                                     sErrString = p_dr["FullName"].ToString();
                                     if (bAddError)
                                     {
-                                        FillSymErrorTable((int)dr["ID"], "Name", sErrString, (int)ElveRo.PG5.SymbolManager.SymbolErrors.SymbolNameExists_1_6002, true);
+                                        FillSymErrorTable((int)dr["ID"], "Name", sErrString, (int)ElveRo.PG5.SymbolManager.SymbolErrors.NameExists, true);
                                     }
                                 }
                                 return false;
@@ -341,7 +341,7 @@ namespace ElveRo.PG5.SymbolDB {
                 {
                     if (!CheckTypeValue(type, strValue, out sErrString))
                     {
-                        FillSymErrorTable((int)p_dr["ID"], "Expression", sErrString, (int)ElveRo.PG5.SymbolManager.SymbolErrors.OutOfTypeRange_6017, true);
+                        FillSymErrorTable((int)p_dr["ID"], "Expression", sErrString, (int)ElveRo.PG5.SymbolManager.SymbolErrors.ExpressionCheck, true);
                         return false;
                     }
 
@@ -351,7 +351,7 @@ namespace ElveRo.PG5.SymbolDB {
 
                     if ((bIsAddress && CheckSymbolAddressIsOutOfRange(Addr, sSize, type, out sErrString)))
                     {
-                        FillSymErrorTable((int)p_dr["ID"], "Expression", sErrString, (int)ElveRo.PG5.SymbolManager.SymbolErrors.OutOfRange_6011, true);
+                        FillSymErrorTable((int)p_dr["ID"], "Expression", sErrString, (int)ElveRo.PG5.SymbolManager.SymbolErrors.ValueOutOfRange, true);
                         return false;
                     }
 
@@ -371,7 +371,7 @@ namespace ElveRo.PG5.SymbolDB {
 
                                     if (bOverIsAddress && iTempAdr == Addr)
                                     {
-                                        FillSymErrorTable((int)p_dr["ID"], "Expression", string.Format("{0} {1}", type, Addr.ToString()), (int)ElveRo.PG5.SymbolManager.SymbolErrors.DoubleAddress_6018, true);
+                                        FillSymErrorTable((int)p_dr["ID"], "Expression", string.Format("{0} {1}", type, Addr.ToString()), (int)ElveRo.PG5.SymbolManager.SymbolErrors.AddressUsed, true);
                                         return false;
                                     }
                                 }
@@ -380,7 +380,7 @@ namespace ElveRo.PG5.SymbolDB {
                                     //Overlapping
                                     if ((int)dr["Address"] == Addr)
                                     {
-                                        FillSymErrorTable((int)p_dr["ID"], "Expression", string.Format("{0} {1}", type, Addr.ToString()), (int)ElveRo.PG5.SymbolManager.SymbolErrors.DoubleAddress_6018, true);
+                                        FillSymErrorTable((int)p_dr["ID"], "Expression", string.Format("{0} {1}", type, Addr.ToString()), (int)ElveRo.PG5.SymbolManager.SymbolErrors.AddressUsed, true);
                                         return false;
                                     }
                                 }
@@ -435,7 +435,7 @@ namespace ElveRo.PG5.SymbolDB {
                     {
                         if (!CheckTagName(entry.Trim()))
                         {
-                            FillSymErrorTable((int)p_dr["ID"], "Tags", entry, (int)ElveRo.PG5.SymbolManager.SymbolErrors.InvalidTag_6016, true);
+                            FillSymErrorTable((int)p_dr["ID"], "Tags", entry, (int)ElveRo.PG5.SymbolManager.SymbolErrors.TagNameError, true);
                             return false;
                         }
                     }

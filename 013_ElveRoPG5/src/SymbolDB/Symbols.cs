@@ -1,5 +1,5 @@
 using System;
-using LanverexLib2;
+using ElveRo.PG5;
 using System.Xml;
 using System.Data;
 using System.Text;
