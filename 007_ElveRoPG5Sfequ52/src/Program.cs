@@ -151,8 +151,8 @@ namespace ElveRo.PG5.Sfequ52
 
 					// NoInclude is set only when asked for, while Group is on unless "/ng" turns
 					// it off.
-					exporter.OptionFlag= (noinclude ? (int)SymbolFileOptions.NoInclude : 0)
-														| (nogroup ? 0 : (int)SymbolFileOptions.Group);
+					exporter.OptionFlag= (noinclude ? (int)eOptionFlag.NoIfInc : 0)
+														| (nogroup ? 0 : (int)eOptionFlag.UseGroups);
 
 					exporter.SaveFile(fn2, symbassembly,filterexpression);
 

@@ -74,7 +74,7 @@ namespace ElveRo.PG5.Importer
         {
             StErrorMessage stError = new StErrorMessage();
             stError.ErrorID = (int)eType;
-            stError.type = eMsgType.emtError;
+            stError.type = eMsgType.Error;
             stError.Description = sDesc;
             stError.Module = module;
             // The line number is kept as text; 0 means the error concerns the whole file.
@@ -106,7 +106,7 @@ namespace ElveRo.PG5.Importer
                 }
                 catch (Exception e)
                 {
-                    AddError(eErrorType.necCanNotOpenFile, e.Message, sFile, 0);
+                    AddError(eErrorType.FileError, e.Message, sFile, 0);
                     // A read failure discards lines already read so that a partly read file
                     // inserts nothing.
                     aLines.Clear();
@@ -143,7 +143,7 @@ namespace ElveRo.PG5.Importer
                             // symbol.
                             if (sToks.Length > 4)
                             {
-                                AddError(eErrorType.neeWrongParams,
+                                AddError(eErrorType.FormatError,
                                     "Too many part of symbol definition", sFile, nLine);
                             }
                             StringBuilder sb = new StringBuilder();
@@ -164,7 +164,7 @@ namespace ElveRo.PG5.Importer
                             // comes from the database, and import continues with the next line.
                             if (nRes < 0)
                             {
-                                AddError(eErrorType.neeBadParam,
+                                AddError(eErrorType.DataBaseError,
                                     db.GetErrorDesc(nRes), sFile, nLine);
                             }
                         }
@@ -180,7 +180,7 @@ namespace ElveRo.PG5.Importer
             }
             else
             {
-                AddError(eErrorType.necCanNotOpenFile, "File does not exist", sFile, 0);
+                AddError(eErrorType.FileError, "File does not exist", sFile, 0);
                 bRet = false;
             }
             return bRet;
@@ -221,7 +221,7 @@ namespace ElveRo.PG5.Importer
                 {
                     // A read-only target stops the save before any content is built; nothing is
                     // written.
-                    AddError(eErrorType.necCanNotOpenFile, "File is read-only", sFile, 0);
+                    AddError(eErrorType.FileError, "File is read-only", sFile, 0);
                     bRet = false;
                 }
             }
@@ -229,7 +229,7 @@ namespace ElveRo.PG5.Importer
             {
                 // This warning is stored as an error entry on every save that is not blocked by a
                 // read-only file, so GetErrorCount is at least one after such a save.
-                AddError(eErrorType.neeWrongParams,
+                AddError(eErrorType.FormatError,
                     "This format saves only Symbol Name, Type, Expression and Comment, all other values are lost",
                     sFile, 0);
                 StringBuilder content = new StringBuilder();
@@ -259,7 +259,7 @@ namespace ElveRo.PG5.Importer
                 }
                 catch (Exception e)
                 {
-                    AddError(eErrorType.necCanNotOpenFile, e.Message, sFile, 0);
+                    AddError(eErrorType.FileError, e.Message, sFile, 0);
                     bRet = false;
                 }
 
@@ -275,13 +275,13 @@ namespace ElveRo.PG5.Importer
                 FileAttributes att = File.GetAttributes(sFile);
                 if ((att & FileAttributes.ReadOnly) == FileAttributes.ReadOnly)
                 {
-                    AddError(eErrorType.necCanNotOpenFile, "File is read-only", sFile, 0);
+                    AddError(eErrorType.FileError, "File is read-only", sFile, 0);
                     bRet = false;
                 }
             }
             if (bRet)
             {
-                AddError(eErrorType.neeWrongParams,
+                AddError(eErrorType.FormatError,
                     "This format saves only Symbol Name, Type, Expression and Comment, all other values are lost",
                     sFile, 0);
                 StringBuilder content = new StringBuilder();
@@ -306,7 +306,7 @@ namespace ElveRo.PG5.Importer
                 }
                 catch (Exception e)
                 {
-                    AddError(eErrorType.necCanNotOpenFile, e.Message, sFile, 0);
+                    AddError(eErrorType.FileError, e.Message, sFile, 0);
                     bRet = false;
                 }
 
