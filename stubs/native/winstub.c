@@ -6,6 +6,103 @@
 /* user32: no window of another program is found */
 intptr_t FindWindow(const void *cls, const void *title) { return 0; }
 intptr_t SendMessage(intptr_t hwnd, unsigned msg, intptr_t wParam, void *lParam) { return 0; }
+intptr_t PostMessage(intptr_t hwnd, unsigned msg, intptr_t wParam, intptr_t lParam) { return 0; }
+int EnumWindows(void *callback, intptr_t lParam) { return 1; }
+int GetWindowText(intptr_t hwnd, char *text, int max) { if (max > 0) text[0] = 0; return 0; }
+int EnableWindow(intptr_t hwnd, int enable) { return 0; }
+int IsWindowEnabled(intptr_t hwnd) { return 1; }
+
+/* Names kept in the process: registered window messages (distinct ids from 0xC000, the same id for
+   the same name), global atoms and the platform's molecules (long atoms, spglib52) */
+#include <stdlib.h>
+#include <string.h>
+#include <strings.h>
+#define NAMES 512
+static char *names[NAMES];
+static int refs[NAMES];
+
+static unsigned name_add(const char *name, int counted)
+{
+    int i, free_slot = -1;
+    for (i = 0; i < NAMES; i++) {
+        if (names[i] && !strcasecmp(names[i], name)) { refs[i] += counted; return 0xC000 + i; }
+        if (!names[i] && free_slot < 0) free_slot = i;
+    }
+    if (free_slot < 0) return 0;
+    names[free_slot] = strdup(name);
+    refs[free_slot] = 1;
+    return 0xC000 + free_slot;
+}
+
+static int name_get(unsigned id, char *buffer, int size)
+{
+    const char *name = id >= 0xC000 && id < 0xC000 + NAMES ? names[id - 0xC000] : 0;
+    if (!name || size <= 0) return 0;
+    strncpy(buffer, name, size - 1);
+    buffer[size - 1] = 0;
+    return (int)strlen(buffer);
+}
+
+static void name_delete(unsigned id)
+{
+    int i = (int)id - 0xC000;
+    if (i < 0 || i >= NAMES || !names[i] || --refs[i] > 0) return;
+    free(names[i]);
+    names[i] = 0;
+}
+
+unsigned RegisterWindowMessage(const char *name) { return name_add(name, 0); }
+unsigned short GlobalAddAtom(const char *name) { return (unsigned short)name_add(name, 1); }
+unsigned GlobalGetAtomName(unsigned short atom, char *buffer, int size) { return name_get(atom, buffer, size); }
+unsigned short GlobalDeleteAtom(unsigned short atom) { name_delete(atom); return 0; }
+unsigned short GlobalAddMolecule(const char *name) { return (unsigned short)name_add(name, 1); }
+int GlobalGetMoleculeName(unsigned short molecule, char *buffer, int size) { return name_get(molecule, buffer, size); }
+void GlobalDeleteMolecule(unsigned short molecule) { name_delete(molecule); }
+/* spglib52: no project manager runs to be told of a saved file */
+unsigned short SPGNotifyFileSaved(const char *cpu, const char *files) { return 0; }
+
+/* The system menu of a window: its items kept by position (id, flags, text) */
+typedef struct { intptr_t hwnd; int count; struct { int id, flags; char text[64]; } item[32]; } MENU;
+static MENU menus[16];
+
+intptr_t GetSystemMenu(intptr_t hwnd, int revert)
+{
+    int i;
+    for (i = 0; i < 16; i++)
+        if (menus[i].hwnd == hwnd || !menus[i].hwnd) break;
+    if (i == 16) return 0;
+    menus[i].hwnd = hwnd;
+    if (revert) menus[i].count = 0;
+    return (intptr_t)&menus[i];
+}
+
+int InsertMenu(MENU *menu, int position, int flags, int id, const char *text)
+{
+    if (!menu || menu->count == 32) return 0;
+    if (position < 0 || position > menu->count) position = menu->count;
+    memmove(&menu->item[position + 1], &menu->item[position], (menu->count - position) * sizeof menu->item[0]);
+    menu->item[position].id = id;
+    menu->item[position].flags = flags;
+    strncpy(menu->item[position].text, text ? text : "", 63);
+    menu->item[position].text[63] = 0;
+    menu->count++;
+    return 1;
+}
+
+int EnableMenuItem(MENU *menu, int id, int enable) { return menu ? 0 : -1; }
+
+typedef struct { unsigned cbSize, fMask, fType, fState, wID; void *hSubMenu, *hbmpChecked, *hbmpUnchecked, *dwItemData; char *dwTypeData; unsigned cch; void *hbmpItem; } MENUITEMINFO;
+
+int SetMenuItemInfo(MENU *menu, unsigned position, int byPosition, MENUITEMINFO *info)
+{
+    if (!menu || !byPosition || position >= (unsigned)menu->count) return 0;
+    if (info->fMask & 0x2) menu->item[position].id = (int)info->wID;
+    if ((info->fMask & 0x10) && info->dwTypeData) {
+        strncpy(menu->item[position].text, info->dwTypeData, 63);
+        menu->item[position].text[63] = 0;
+    }
+    return 1;
+}
 
 /* kernel32: the performance counter, in nanoseconds of the monotonic clock */
 int QueryPerformanceCounter(int64_t *count)
@@ -113,4 +210,26 @@ void PcdDataListClose(PCDLIST *list)
     free(list->all);
     free(list->sel);
     free(list);
+}
+
+/* Sasm52.dll: the check of a symbol name. 0 valid, 1 first character not a letter or '_', 2 other
+   characters than letters, digits and '_' (and '.' between group names when groups is set), 3 a
+   reserved word, 4 longer than 40 characters, 5 shorter than 2 */
+static const char *reserved[] = { "ACC", "COB", "ECOB", "PB", "EPB", "FB", "EFB", "SB", "ESB", "XOB", "EXOB",
+    "IST", "ST", "TR", "EQU", "DEF", "EXTN", "PUBL", "LOCAL", "PUBLIC", "EXTERN", "MACRO", "ENDM", "END", 0 };
+
+int PcdIsSymbolValid(const char *name, int groups)
+{
+    int i, n = (int)strlen(name);
+    if (n < 2) return 5;
+    if (n > 40) return 4;
+    if (!(name[0] == '_' || (name[0] >= 'A' && name[0] <= 'Z') || (name[0] >= 'a' && name[0] <= 'z'))) return 1;
+    for (i = 1; i < n; i++) {
+        char c = name[i];
+        if (!(c == '_' || (c >= 'A' && c <= 'Z') || (c >= 'a' && c <= 'z') || (c >= '0' && c <= '9') || (groups && c == '.')))
+            return 2;
+    }
+    for (i = 0; reserved[i]; i++)
+        if (!strcasecmp(name, reserved[i])) return 3;
+    return 0;
 }

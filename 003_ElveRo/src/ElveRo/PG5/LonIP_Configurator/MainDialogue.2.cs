@@ -7,8 +7,6 @@ using System. Reflection;
 using System.Xml.XPath;
 
 // Application specific
-using SbLanguageResource;
-using LonIPConfigurator;
 using ElveRo.PG5.LanguageManagement;
 
 

@@ -83,7 +83,7 @@ namespace ElveRo.PG5.LonIP_Configurator
                         if (treeViewWork.Nodes.Count > 0) this.ShowProperties(treeViewWork.Nodes[0], treeViewWork, false);
                         return false;
                     }
-                    else if (profErr == pfDefForm.ProfileErrors.None) return true;
+                    else if (profErr == pfDefForm.ProfileErrors.Accepted) return true;
                 }
             }
             else

@@ -6,19 +6,20 @@ using System.IO;
 using System.Media;
 using System.Windows.Forms;
 using LonIP_Configurator;
-using Lanverex.SPA;
 
 
 namespace ElveRo.PG5.LonIP_Configurator
 {
 	public partial class MainDialogue : System.Windows.Forms.Form
 	{
+#if false // repeat of geTreeType_t of Properties/Class1.cs
         public enum geTreeType_t
         {
             TreeIsFPT,
             eTreeIsNVT,
             eTreeIsCPT
         }
+#endif
 
 		#region Mini Tool and Menu
 

@@ -10,7 +10,6 @@ using System.Runtime.InteropServices;
 using System.Reflection;
 using ElveRo.PG5;
 using ElveRo.PG5.CommunicationWithSPM;
-using ElveRo.PG5.RegistryHandling;
 using ElveRo.PG5.AddOnTool;
 using System.Xml.Serialization;
 using LonIP_Configurator;
@@ -358,7 +357,7 @@ namespace ElveRo.PG5.LonIP_Configurator
 				// The last chosen project folder is kept as the first line of this file in the
 				// user's local app-data directory. It is rewritten only when the user picks an
 				// existing directory.
-				string sLastProjName = Path.Combine(SaiaLib.GetUserLocalAppDataDir(), "LONIP.lastprj");
+				string sLastProjName = Path.Combine(LanverexLib.GetUserLocalAppDataDir(), "LONIP.lastprj");
 				wdDefForm wFrm = new wdDefForm();
 				if (PG5Version >= 20000)
 				{
@@ -373,7 +372,7 @@ namespace ElveRo.PG5.LonIP_Configurator
 						wFrm.InitDir = sLastProj;
 					else
 					{
-						wFrm.InitDir = SaiaLib.GetSaiaPG5ProjectsDirectory();
+						wFrm.InitDir = LanverexLib.GetLanverexPG5ProjectsDirectory();
 					}
 				}
 				else
@@ -391,7 +390,7 @@ namespace ElveRo.PG5.LonIP_Configurator
 					// that fallback is not remembered as the last project.
 					if (String.IsNullOrEmpty(gPG5ProjFilepath) || !Directory.Exists(gPG5ProjFilepath))
 					{
-						gPG5ProjFilepath = SaiaLib.GetSaiaPG5ProjectsDirectory();
+						gPG5ProjFilepath = LanverexLib.GetLanverexPG5ProjectsDirectory();
 					}
 					else
 					{
@@ -424,7 +423,7 @@ namespace ElveRo.PG5.LonIP_Configurator
 					string sFileName;
 					if (PG5Version >= 20000)
 					{
-						sDir = SaiaLib.GetSaiaPG5ApplicationDirectory();
+						sDir = LanverexLib.GetLanverexPG5ApplicationDirectory();
 						sFileName = sDir + @"\LON Project Template";
 					}
 					else
@@ -510,7 +509,7 @@ namespace ElveRo.PG5.LonIP_Configurator
 			// The shutdown message ID is shared across processes by name. The handler added to c
 			// afterwards means a shutdown broadcast ends up in CloseRequestEventHandler through
 			// WndProc.
-			uiShutDownMessage = Win32Class.RegisterWindowMessage("Saia52.Shutdown");
+			uiShutDownMessage = Win32Class.RegisterWindowMessage("Lanverex52.Shutdown");
 			c += new OnMessageFromSPM(CloseRequestEventHandler);
 			GetLastNode();
 
@@ -583,7 +582,7 @@ namespace ElveRo.PG5.LonIP_Configurator
 				Close();
 				return;
 			}
-			SaiaLib.RestoreWindowPlacement(this, Assembly.GetExecutingAssembly().GetName().ToString(), "MainForm", true);
+			LanverexLib.RestoreWindowPlacement(this, Assembly.GetExecutingAssembly().GetName().ToString(), "MainForm", true);
 		}
 
 		private int SaveFiles()
@@ -651,7 +650,7 @@ namespace ElveRo.PG5.LonIP_Configurator
 			// way a hidden-panel layout is never restored at next start, when both flags begin
 			// false.
 			this.Width = 800;
-			SaiaLib.SaveWindowPlacement(this, Assembly.GetExecutingAssembly().GetName().ToString(), "MainForm");
+			LanverexLib.SaveWindowPlacement(this, Assembly.GetExecutingAssembly().GetName().ToString(), "MainForm");
 		}
 
 		public void SetLanguage()

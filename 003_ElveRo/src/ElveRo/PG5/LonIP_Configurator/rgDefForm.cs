@@ -50,7 +50,7 @@ namespace ElveRo.PG5.LonIP_Configurator
 			InitializeComponent();
 			SetLanguage();
 			// position the form
-			SaiaLib.RestoreWindowPlacement(this, System.Reflection.Assembly.GetExecutingAssembly().GetName().ToString(), sWindowName, true);
+			LanverexLib.RestoreWindowPlacement(this, System.Reflection.Assembly.GetExecutingAssembly().GetName().ToString(), sWindowName, true);
 			// A restored placement with a different width falls back to the default size. The
 			// restored position is kept.
 			if  (this.Width != 224)
@@ -88,7 +88,7 @@ namespace ElveRo.PG5.LonIP_Configurator
 		/// <param name="e"></param>
 		private void OnFormClosing(object sender, System.Windows.Forms.FormClosingEventArgs e)
 		{
-			SaiaLib.SaveWindowPlacement(this, System.Reflection.Assembly.GetExecutingAssembly().GetName().ToString(), sWindowName);
+			LanverexLib.SaveWindowPlacement(this, System.Reflection.Assembly.GetExecutingAssembly().GetName().ToString(), sWindowName);
 		}
 
 		private void OkButton_Click(object sender, EventArgs e)

@@ -162,6 +162,7 @@ namespace ElveRo.PG5.LonIP_Configurator
 	#endregion
 }
 
+#if false // repeats of CW_Global, Win32Class and MessageFromSPMEventArg of 011 CommunicationWithSPM, built in ElveRoPG5
 namespace ElveRo.PG5.AddOnTool
 {
 	#region **** CommunicationWithSPM - Cw_Global ***/
@@ -341,6 +342,7 @@ namespace ElveRo.PG5.CommunicationWithSPM
 
 #endregion
 }
+#endif
 
 
 namespace LonIP_Configurator
