@@ -23,7 +23,7 @@ namespace ElveRo.PG5.About
 
 		private void AboutForm_Load(object sender, EventArgs e)
 		{
-			AssemblyName name = Assembly.GetEntryAssembly().GetName();
+			AssemblyName name = Assembly.GetExecutingAssembly().GetName();
 			lblProduct.Text = string.Format("{0}  {1}", name.Name, name.Version);
 			linkHome.Text = LinkSaia;
 			linkSupport.Text = LinkSBCSupport;
