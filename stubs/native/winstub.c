@@ -211,25 +211,3 @@ void PcdDataListClose(PCDLIST *list)
     free(list->sel);
     free(list);
 }
-
-/* Sasm52.dll: the check of a symbol name. 0 valid, 1 first character not a letter or '_', 2 other
-   characters than letters, digits and '_' (and '.' between group names when groups is set), 3 a
-   reserved word, 4 longer than 40 characters, 5 shorter than 2 */
-static const char *reserved[] = { "ACC", "COB", "ECOB", "PB", "EPB", "FB", "EFB", "SB", "ESB", "XOB", "EXOB",
-    "IST", "ST", "TR", "EQU", "DEF", "EXTN", "PUBL", "LOCAL", "PUBLIC", "EXTERN", "MACRO", "ENDM", "END", 0 };
-
-int PcdIsSymbolValid(const char *name, int groups)
-{
-    int i, n = (int)strlen(name);
-    if (n < 2) return 5;
-    if (n > 40) return 4;
-    if (!(name[0] == '_' || (name[0] >= 'A' && name[0] <= 'Z') || (name[0] >= 'a' && name[0] <= 'z'))) return 1;
-    for (i = 1; i < n; i++) {
-        char c = name[i];
-        if (!(c == '_' || (c >= 'A' && c <= 'Z') || (c >= 'a' && c <= 'z') || (c >= '0' && c <= '9') || (groups && c == '.')))
-            return 2;
-    }
-    for (i = 0; reserved[i]; i++)
-        if (!strcasecmp(name, reserved[i])) return 3;
-    return 0;
-}

@@ -111,13 +111,13 @@ namespace ElveRo.PG5.LonIP_Configurator
 			// is checked as "FAN".
 			switch ((Sasm52.SYMVALID) Sasm52.PcdIsSymbolValid(sName.Remove(0,4), false)) {
 				
-				case Sasm52.SYMVALID.SYMBOL_TOO_SHORT:
+				case Sasm52.SYMVALID.ERR_SMALL_LEN:
 					return ProfileErrors.ShortName;
-				case Sasm52.SYMVALID.RESERVED_WORD:
+				case Sasm52.SYMVALID.ERR_RESERVED:
 					return ProfileErrors.InvalidName;
-				case Sasm52.SYMVALID.FIRST_CHAR_INVALID:
+				case Sasm52.SYMVALID.ERR_FIRST_CHAR:
 					return ProfileErrors.InvalidFirstChar;
-				case Sasm52.SYMVALID.INVALID_CHARACTERS:
+				case Sasm52.SYMVALID.ERR_INVALID_CHAR:
 					return ProfileErrors.InvalidChar;
 				default:
 					int i;

@@ -438,7 +438,7 @@ namespace ElveRo.PG5.LonIP_Configurator.nsLIPGen
                                     // Slsplit[1] is the resource part after the colon, for example
                                     // "R[4]; double". A label without a colon throws, and the
                                     // outer catch then aborts the whole file.
-                                    if (Utils.GetResourceType(Slsplit[1]) == ResourceType.Register)
+                                    if (global::LonIP_Configurator.Utils.GetResourceType(Slsplit[1]) == ResourceType.Register)
                                     {
                                         // The register or flag is written as a type only. gR_addr
                                         // and gF_addr merely track how much space has been
