@@ -13,7 +13,7 @@ namespace ElveRo.PG5.SymbolDB
     /// importers insert symbols ("{FullName}\t{Type}\n" formats naming the columns), and the
     /// text selects and updates that the helpers and the symbol editor use.
     /// </summary>
-    public class SymbolDataBase
+    public partial class SymbolDataBase
     {
         Symbols m_ds;
         /// <summary>Column names and the separator that follows each, of the parser and of the output format.</summary>

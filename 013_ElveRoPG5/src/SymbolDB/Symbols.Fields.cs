@@ -33,8 +33,10 @@ namespace ElveRo.PG5.SymbolDB {
         /// <summary>Groups share the error table with symbols, their IDs moved up by this offset.</summary>
         public const int GROUP_OFFSET = 1000000;
 
-        /// <summary>The file that the symbols were read from.</summary>
+        /// <summary>The file that the symbols were read from, its project and device.</summary>
         public string FOwner = "";
+        public string m_sProject = "";
+        public string m_sDevice = "";
         public bool FUserSymbol = true;
         public bool FLocal = false;
         /// <summary>Media type names (upper case) to type names; block type names to type IDs.</summary>
@@ -60,6 +62,22 @@ namespace ElveRo.PG5.SymbolDB {
         string m_sOldValue;
         string m_sOldName;
         string m_sColumn;
+
+        /// <summary>
+        /// True when the symbol's column has an undo step (as IsGroupChanged for groups).
+        /// </summary>
+        public bool IsSymbolChanged(int p_ID, string p_sColumn, bool p_bParentGroup) {
+            DataRow dr = SymbolTable.FindByID(p_ID);
+            if (UndoSymTable.Select(string.Format("SourceTable = 'SymbolTable' AND ClientID = {0} AND ColName = '{1}'", p_ID, p_sColumn)).Length > 0)
+                return true;
+            return p_bParentGroup && dr != null && (int)dr["GroupID"] != -1 && p_sColumn == "FullName" && IsGroupChanged((int)dr["GroupID"], p_sColumn, p_bParentGroup);
+        }
+
+        /// <summary>The column of the symbol's last undo (or redo) step, null when it has none.</summary>
+        public string GetSymbolChangeColumn(int p_ID, bool p_bUndo) {
+            DataRow[] rows = (p_bUndo ? (DataTable)UndoSymTable : RedoSymTable).Select(string.Format("SourceTable = 'SymbolTable' AND ClientID = {0}", p_ID), "timestamp DESC");
+            return rows.Length > 0 ? rows[0]["ColName"].ToString() : null;
+        }
 
         /// <summary>
         /// The sort index that follows the last symbol of the group; -2 takes all symbols.
