@@ -235,8 +235,11 @@ namespace ElveRo.PG5.SymbolDB
             try
             {
                 DataRow[] rows = m_ds.SymbolTable.Select(sFilter);
-                for (int i = 0; i < rows.Length; i++)
-                    m_ds.SetRowField(m_ds.SymbolTable, ref rows[i], sValue, sColumn);
+                foreach (DataRow row in rows)
+                {
+                    DataRow dr = row;
+                    m_ds.SetRowField(m_ds.SymbolTable, ref dr, sValue, sColumn);
+                }
                 return rows.Length;
             }
             catch (Exception e)
