@@ -20,7 +20,7 @@ namespace Suite.Tests.SymbolDB
         [Fact]
         public void GroupsTagsAndTagFilter()
         {
-            SymbolDataBase db = Load("Plant.Pump.Speed\tR\t10\tio,motor\tspeed\nPlant.Valve\tO\t32\tio\t\nLimit\tK\t5\t\t\n");
+            SymbolDataBase db = Load("Plant.Pump.Speed\tR\t10\tio,motor\tspeed\nPlant.Valve\tO\t32\tio\t\nLimit\tK\t5\t\tlimit\t1\n");
             Symbols ds = db.GetDataSet();
             Assert.Equal(2, ds.GroupTable.Rows.Count);
             Assert.Single(ds.GroupTable.Select("FullName = 'Plant.Pump'"));
@@ -30,6 +30,7 @@ namespace Suite.Tests.SymbolDB
             Assert.Equal("Plant.Pump.Speed;Plant.Valve;", db.Select(sh.ResolveFilter("Tag=io"), "ID"));
             Assert.Equal("Plant.Pump.Speed;", db.Select(sh.ResolveFilter("Tag=motor"), ""));
             Assert.Equal("", db.Select(sh.ResolveFilter("Tag=none"), ""));
+            Assert.Equal("limit", ds.SymbolTable.Select("FullName = 'Limit'")[0]["Comment"]);
             Assert.Equal(1, db.Update("FullName = 'Limit'", "Comment = upper limit"));
             Assert.Equal("upper limit", ds.SymbolTable.Select("FullName = 'Limit'")[0]["Comment"]);
         }

@@ -137,6 +137,9 @@ namespace ElveRo.PG5.SymbolDB
                     iEnd = sLine.Length;
                 }
                 string sValue = sLine.Substring(iPos, iEnd - iPos).TrimEnd('\r');
+                // fields past the last one of the format are left out
+                if (i == m_ParserFields.Count - 1 && i > 0 && m_ParserSeparators[0].Length > 0 && sValue.Contains(m_ParserSeparators[0]))
+                    sValue = sValue.Remove(sValue.IndexOf(m_ParserSeparators[0]));
                 values[m_ParserFields[i]] = sValue.Length > 0 ? sValue : m_sDefaultValue;
                 iPos = Math.Min(sLine.Length, iEnd + sSep.Length);
             }
