@@ -61,6 +61,13 @@ namespace ElveRo.PG5.Sfequ52
                 if (!importer.OpenFile(fn1, symbassembly))
                 {
                     Console.WriteLine(string.Format("Can't open file: {0}", fn1));
+                    // The importer's errors tell why, with the line where the reader stopped.
+                    StErrorMessage st = new StErrorMessage();
+                    for (int i = 0; i < importer.GetErrorCount(); i++)
+                    {
+                        importer.GetErrorMessage(i, ref st);
+                        Console.WriteLine(string.Format("{0}: {1} : {2}", st.type.ToString(), st.Module, st.Description));
+                    }
                     return 2;
                 }
 

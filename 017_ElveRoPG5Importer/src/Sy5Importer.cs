@@ -97,7 +97,7 @@ namespace ElveRo.PG5.Importer
         {
             StErrorMessage st = new StErrorMessage();
             st.ErrorID = (int)eType;
-            st.type = SymbolDB.eMsgType.MT_ERROR;
+            st.type = SymbolDB.eMsgType.Error;
             st.Description = sDesc;
             st.Module = Path.GetFileName(module);
             st.Source = pos.ToString();
@@ -216,7 +216,7 @@ namespace ElveRo.PG5.Importer
             }
             catch (Exception e)
             {
-                AddError(eErrorType.E_SY5_ERROR_OPEN_FILE, e.Message, m_FileName, 0);
+                AddError(eErrorType.FileError, e.Message, m_FileName, 0);
                 bRet = false;
             }
             finally
@@ -252,7 +252,7 @@ namespace ElveRo.PG5.Importer
                     }
                     catch (Exception e)
                     {
-                        AddError(eErrorType.E_SY5_ERROR_OPEN_FILE, e.Message, m_FileName, 0);
+                        AddError(eErrorType.FileError, e.Message, m_FileName, 0);
                         bRet = false;
                     }
                     if (rd.ErrorCount > 0)
@@ -262,21 +262,21 @@ namespace ElveRo.PG5.Importer
                 }
                 else
                 {
-                    AddError(eErrorType.E_SY5_ERROR_OPEN_FILE, rd.sErrorMessage, m_FileName, 0);
+                    AddError(eErrorType.FileError, rd.sErrorMessage, m_FileName, 0);
                 }
                 db.SetModified(false);
                 db.DisableModifyEvent = false;
             }
             else
             {
-                AddError(eErrorType.E_SY5_ERROR_OPEN_FILE, "File does not exist", sFile, 0);
+                AddError(eErrorType.FileError, "File does not exist", sFile, 0);
                 bRet = false;
             }
             return bRet;
         }
 
         /// <summary>
-        /// Adds one declared symbol and returns its ID. The result is 0 when Y5_CHECK_EXIST finds
+        /// Adds one declared symbol and returns its ID. The result is 0 when CheckExistSymbols finds
         /// it already there. gid is set to the new row's group, and start and block symbols are
         /// registered by name so later content and blocks can find them.
         /// </summary>
@@ -346,7 +346,7 @@ namespace ElveRo.PG5.Importer
             if (sCmt != null && sCmt.Length > 80)
             {
                 sCmt = sCmt.Remove(80);
-                AddError(eErrorType.E_SY5_GENERIC_ERROR, string.Format("Symbol comment is limited to 80 chars: {0}", sym.sName), m_FileName, iLineNum);
+                AddError(eErrorType.FormatError, string.Format("Symbol comment is limited to 80 chars: {0}", sym.sName), m_FileName, iLineNum);
             }
             if (sCmt != null)
             {
@@ -356,7 +356,7 @@ namespace ElveRo.PG5.Importer
                 currentline.Append(sCmt);
             }
 
-            if (IsSet(eOptionFlag.Y5_CHECK_EXIST) == true)
+            if (IsSet(eOptionFlag.CheckExistSymbols) == true)
             {
                 if (sym.sName != null && sym.sName.Length > 0)
                 {
@@ -380,7 +380,7 @@ namespace ElveRo.PG5.Importer
             // A pending ID from "$ATTR ID=" is used only once. The symbol goes in through the text
             // parser with that ID, then nextSymbolID is set to -1 so the following symbols get new
             // IDs.
-            if (IsSet(eOptionFlag.Y5_RESET_ID) == true && nextSymbolID > 0)
+            if (IsSet(eOptionFlag.UseSymbolID) == true && nextSymbolID > 0)
             {
                 db.SetSymbolParser("{FullName}\t{Type}\t{Expression}\t{Comment}\t{ScopeID}\t{ID}\r\n");
                 db.Insert(string.Format("{0}\t{1}\t{2}\t{3}\t{4}\t{5}\r\n", 
@@ -450,7 +450,7 @@ namespace ElveRo.PG5.Importer
                 }
                 if (htblock.ContainsKey(name))
                 {
-                    AddError(eErrorType.E_SY5_BLOCK_ALREADY_DEFINED, string.Format("Block already defined : {0}", name), sModule, iLineNum);
+                    AddError(eErrorType.FormatError, string.Format("Block already defined : {0}", name), sModule, iLineNum);
                 }
                 else
                     htblock.Add(name, id);
@@ -470,9 +470,9 @@ namespace ElveRo.PG5.Importer
             db.EnableUpdate(false);
 
             Symbols pDataSet = db.GetDataSet() as Symbols;
-            // Without Y5_KEEP_ALL, the database and extra lines are cleared first and the default
+            // Without Append, the database and extra lines are cleared first and the default
             // tags added again, so the file replaces the old content.
-            if (IsSet(eOptionFlag.Y5_KEEP_ALL) == false)
+            if (IsSet(eOptionFlag.Append) == false)
             {
                 db.Clear();
                 db.ExtraLines.Clear();
@@ -481,8 +481,8 @@ namespace ElveRo.PG5.Importer
             db.SetDefaultValue("");
             // Library and external-only imports add to a database that another file owns, so they
             // do not take over its owner.
-            if (IsSet(eOptionFlag.Y5_LIBRARY_BUILD) == false &&
-                IsSet(eOptionFlag.Y5_EXTERNAL_ONLY) == false)
+            if (IsSet(eOptionFlag.SkipSBSTTRs) == false &&
+                IsSet(eOptionFlag.OnlySBSTTRs) == false)
             {
                 db.SetOwner(m_FileName,false);
             }
@@ -560,16 +560,16 @@ namespace ElveRo.PG5.Importer
                             case ItemType.UNKNOW_ITEM:
                                 {
                                     if (obj != null)
-                                        AddError(eErrorType.E_SY5_ERROR_OPEN_FILE, obj.ToString(), m_FileName, rd.LineNumber);
+                                        AddError(eErrorType.FileError, obj.ToString(), m_FileName, rd.LineNumber);
                                     bRet = false;
                                 }
                                 break;
 
                             case ItemType.RM_BLOCK:
-                                // The test IsSet(Y5_SKIP_BLOCK) == hideSection means items are
-                                // loaded when Y5_SKIP_BLOCK is set and inside $HIDE, or when it is
+                                // The test IsSet(HideSection) == hideSection means items are
+                                // loaded when HideSection is set and inside $HIDE, or when it is
                                 // not set and outside $HIDE. This matches what SaveSymbols writes.
-                                if (IsSet(eOptionFlag.Y5_SKIP_BLOCK) == hideSection)
+                                if (IsSet(eOptionFlag.HideSection) == hideSection)
                                 {
                                     BlockDef o = (BlockDef)obj;
                                     bool bLI = false;
@@ -625,7 +625,7 @@ namespace ElveRo.PG5.Importer
                                 }
                                 break;
                             case ItemType.RM_ENDBLOCK:
-                                if (IsSet(eOptionFlag.Y5_SKIP_BLOCK) == hideSection)
+                                if (IsSet(eOptionFlag.HideSection) == hideSection)
                                 {
                                     iblock = -1;
                                 }
@@ -637,7 +637,7 @@ namespace ElveRo.PG5.Importer
                             // only when greater than 0.
                             case ItemType.EOF_SYMBOL:
                                 {
-                                    if (obj != null && IsSet(eOptionFlag.Y5_SKIP_BLOCK) == hideSection)
+                                    if (obj != null && IsSet(eOptionFlag.HideSection) == hideSection)
                                     {
                                         string str = obj.ToString();
                                         if (string.Compare(str, 0, "$ATTR ID=", 0, 9, StringComparison.OrdinalIgnoreCase) == 0)
@@ -647,7 +647,7 @@ namespace ElveRo.PG5.Importer
                                         }
                                         else
                                         {
-                                            AddError(eErrorType.E_SY5_ERROR_OPEN_FILE, obj.ToString(), m_FileName, rd.LineNumber);
+                                            AddError(eErrorType.FileError, obj.ToString(), m_FileName, rd.LineNumber);
                                         }
                                     }
                                     bRet = false;
@@ -655,11 +655,11 @@ namespace ElveRo.PG5.Importer
                                 break;
                             case ItemType.COMMENT:
                                 {
-                                    if (IsSet(eOptionFlag.Y5_SKIP_BLOCK) != hideSection)
+                                    if (IsSet(eOptionFlag.HideSection) != hideSection)
                                     {
                                         continue;
                                     }
-                                    if (IsSet(eOptionFlag.Y5_EXTERNAL_ONLY))
+                                    if (IsSet(eOptionFlag.OnlySBSTTRs))
                                     {
                                         continue;
                                     }
@@ -733,7 +733,7 @@ namespace ElveRo.PG5.Importer
                                         }
                                         else
                                         {
-                                            AddError(eErrorType.E_SY5_ERROR_OPEN_FILE, obj.ToString(), m_FileName, rd.LineNumber);
+                                            AddError(eErrorType.FileError, obj.ToString(), m_FileName, rd.LineNumber);
                                         }
                                     }
                                     else if (hideSection)
@@ -746,9 +746,9 @@ namespace ElveRo.PG5.Importer
                                 {
                                     // Group markers are ignored for external-only and library
                                     // imports, so those symbols are not put in groups.
-                                    if (IsSet(eOptionFlag.Y5_SKIP_BLOCK) != hideSection ||
-                                        IsSet(eOptionFlag.Y5_EXTERNAL_ONLY) == true ||
-                                        IsSet(eOptionFlag.Y5_LIBRARY_BUILD) == true)
+                                    if (IsSet(eOptionFlag.HideSection) != hideSection ||
+                                        IsSet(eOptionFlag.OnlySBSTTRs) == true ||
+                                        IsSet(eOptionFlag.SkipSBSTTRs) == true)
                                     {
                                         continue;
                                     }
@@ -778,7 +778,7 @@ namespace ElveRo.PG5.Importer
                             case ItemType.EXT_BYTE_SYMBOL_DEF:
                             case ItemType.EXT_WORD_SYMBOL_DEF:
                                 {
-                                    if (IsSet(eOptionFlag.Y5_SKIP_BLOCK) != hideSection)
+                                    if (IsSet(eOptionFlag.HideSection) != hideSection)
                                     {
                                         continue;
                                     }
@@ -818,16 +818,16 @@ namespace ElveRo.PG5.Importer
                                     }
                                     else if (itemtype == ItemType.EXT_WORD_SYMBOL_DEF && definedSymbolL.Contains(sym.sName))
                                         continue;
-                                    if (IsSet(eOptionFlag.Y5_LIBRARY_BUILD))
+                                    if (IsSet(eOptionFlag.SkipSBSTTRs))
                                     {
-                                        // Library builds leave out C subroutines and functions;
-                                        // external-only imports load only those.
+                                        // Library builds leave out the sequential blocks (SB, ST,
+                                        // TR); external-only imports load only those.
                                         if (sym.Type == DataType.CSUBEND ||
                                             sym.Type == DataType.CSUB ||
                                             sym.Type == DataType.FUNCTION)
                                             continue;
                                     }
-                                    if (IsSet(eOptionFlag.Y5_EXTERNAL_ONLY))
+                                    if (IsSet(eOptionFlag.OnlySBSTTRs))
                                     {
                                         if (sym.Type != DataType.CSUBEND &&
                                            sym.Type != DataType.CSUB &&
@@ -858,7 +858,7 @@ namespace ElveRo.PG5.Importer
                                 break;
 
                             case ItemType.RM_TEXT:
-                                if (IsSet(eOptionFlag.Y5_SKIP_BLOCK) != hideSection)
+                                if (IsSet(eOptionFlag.HideSection) != hideSection)
                                     continue;
 
                                 TextDef text = (TextDef)obj;
@@ -880,7 +880,7 @@ namespace ElveRo.PG5.Importer
                                 break;
 
                             case ItemType.RM_DB:
-                                if (IsSet(eOptionFlag.Y5_SKIP_BLOCK) != hideSection)
+                                if (IsSet(eOptionFlag.HideSection) != hideSection)
                                     continue;
 
                                 DBDef db_def = (DBDef)obj;
@@ -933,7 +933,7 @@ namespace ElveRo.PG5.Importer
                                         // Directives that are not recognised are kept in
                                         // ExtraLines so they can be written back. For
                                         // external-only imports, they are kept only inside $HIDE.
-                                        if (IsSet(eOptionFlag.Y5_EXTERNAL_ONLY) && hideSection == false)
+                                        if (IsSet(eOptionFlag.OnlySBSTTRs) && hideSection == false)
                                             continue;
                                         db.ExtraLines.Add(rd.sLine.Trim());
                                         break;
@@ -949,7 +949,7 @@ namespace ElveRo.PG5.Importer
                     }
                     else
                     {
-                        AddError(eErrorType.E_SY5_ERROR_OPEN_FILE, string.Format("File Error : {0}", rd.sErrorMessage), m_FileName, rd.ErrorLine);
+                        AddError(eErrorType.FileError, string.Format("File Error : {0}", rd.sErrorMessage), m_FileName, rd.ErrorLine);
                         bRet = false;
                         // When reading fails at the end of the file, the loop stops; other read
                         // errors are logged and reading goes on with the next item.
@@ -963,7 +963,7 @@ namespace ElveRo.PG5.Importer
                 }
                 catch (Exception e)
                 {
-                    AddError(eErrorType.E_SY5_ERROR_OPEN_FILE, string.Format("Internal Error : {0}", e.Message), m_FileName, rd.LineNumber);
+                    AddError(eErrorType.FileError, string.Format("Internal Error : {0}", e.Message), m_FileName, rd.LineNumber);
                 }
             }
             db.EnableUpdate(true);
@@ -972,7 +972,7 @@ namespace ElveRo.PG5.Importer
             {
                 foreach (string key in localSymbolH.Keys)
                 {
-                    AddError(eErrorType.E_SY5_GENERIC_ERROR, string.Format("Missing external definition for symbol '{0}'", key), m_FileName,0);
+                    AddError(eErrorType.FormatError, string.Format("Missing external definition for symbol '{0}'", key), m_FileName,0);
                 }
             }
             return bRet;
@@ -991,7 +991,7 @@ namespace ElveRo.PG5.Importer
             m_su = new SymbolHelpers(db);
             List<int> savedGroupList = new List<int>();
             bool bRet = true;
-            // A read-only target stops the save before anything is written. Without Y5_KEEP_ALL,
+            // A read-only target stops the save before anything is written. Without Append,
             // the old file is deleted so the new content replaces it instead of being appended.
             if (string.IsNullOrEmpty(sFile) == false)
             {
@@ -999,11 +999,11 @@ namespace ElveRo.PG5.Importer
                 {
                     if ((System.IO.File.GetAttributes(sFile) & System.IO.FileAttributes.ReadOnly) == FileAttributes.ReadOnly)
                     {
-                        AddError(eErrorType.E_SY5_ERROR_OPEN_FILE, "File is read-only", sFile, 0);
+                        AddError(eErrorType.FileError, "File is read-only", sFile, 0);
                         bRet = false;
                     }
                     else
-                        if (IsSet(eOptionFlag.Y5_KEEP_ALL) == false)
+                        if (IsSet(eOptionFlag.Append) == false)
                     {
                         try
                         {
@@ -1011,7 +1011,7 @@ namespace ElveRo.PG5.Importer
                         }
                         catch (Exception e)
                         {
-                            AddError(eErrorType.E_SY5_ERROR_OPEN_FILE, e.Message, sFile, 0);
+                            AddError(eErrorType.FileError, e.Message, sFile, 0);
                             bRet = false;
                         }
                     }
@@ -1024,9 +1024,9 @@ namespace ElveRo.PG5.Importer
                     TextWriter wr = null;
                     if (string.IsNullOrEmpty(sFile))
                     {
-                        // With Y5_KEEP_ALL, the existing memory stream is kept and written on, so
+                        // With Append, the existing memory stream is kept and written on, so
                         // several saves build up one text.
-                        if (m_Stream == null || IsSet(eOptionFlag.Y5_KEEP_ALL) == false)
+                        if (m_Stream == null || IsSet(eOptionFlag.Append) == false)
                             m_Stream = new System.IO.MemoryStream();
                         wr = new StreamWriter(m_Stream, Encoding.Default);
                         // Memory output uses "\n" line ends. The data block lines still hold
@@ -1035,7 +1035,7 @@ namespace ElveRo.PG5.Importer
                     }
                     else
                     {
-                        if (IsSet(eOptionFlag.Y5_KEEP_ALL) == true)
+                        if (IsSet(eOptionFlag.Append) == true)
                         {
                             wr = new StreamWriter(sFile, true, Encoding.Default);
                         }
@@ -1046,11 +1046,11 @@ namespace ElveRo.PG5.Importer
                     }
                     // Layout: an $IFINC section with the external declarations, then an $IFNINC
                     // section with the full definitions, closed by the $ENDIF written at the end.
-                    // Without Y5_SKIP_INCLUDE, these directives must stay in pairs.
+                    // Without NoIfInc, these directives must stay in pairs.
                     try
                     {
                         //Write external defintion
-                        if (IsSet(eOptionFlag.Y5_SKIP_INCLUDE) == false)
+                        if (IsSet(eOptionFlag.NoIfInc) == false)
                         {
                             wr.WriteLine("$IFINC ;if $included");                         
                             foreach (DataRow dr in p_dr)
@@ -1072,14 +1072,14 @@ namespace ElveRo.PG5.Importer
                             wr.WriteLine("$IFNINC ;if assembled and linked");
                         }
 
-                        // With Y5_SKIP_BLOCK, the definitions are wrapped in $HIDE/$ENDHIDE. This
+                        // With HideSection, the definitions are wrapped in $HIDE/$ENDHIDE. This
                         // matches the hideSection test on load.
-                        if (IsSet(eOptionFlag.Y5_SKIP_BLOCK) == true)
+                        if (IsSet(eOptionFlag.HideSection) == true)
                         {
                             wr.WriteLine("$HIDE");
                         }
 
-                        if (db.ExtraLines.Count != 0 && IsSet(eOptionFlag.Y5_SKIP_DIRECTIVE))
+                        if (db.ExtraLines.Count != 0 && IsSet(eOptionFlag.SaveExtraLines))
                         {
                             foreach (string s in db.ExtraLines)
                             {
@@ -1087,7 +1087,7 @@ namespace ElveRo.PG5.Importer
                             }
                         }
 
-                        if (IsSet(eOptionFlag.Y5_HIDE_BLOCK) == false)
+                        if (IsSet(eOptionFlag.SaveOnlyExtraLines) == false)
                         {
                             // nowGroup starts at -2, so the first symbol always counts as a group
                             // change, even when its group is -1 (no group).
@@ -1107,12 +1107,12 @@ namespace ElveRo.PG5.Importer
                                 // Groups that receive at least one symbol are recorded here. Empty
                                 // groups are written after the loop, so they are not lost.
                                 savedGroupList.Add(theGroup);
-                                if (IsSet(eOptionFlag.Y5_KEEP_GROUP))
+                                if (IsSet(eOptionFlag.UseGroups))
                                 {
                                     // Externals written as EQU are placed outside any group. An
                                     // open group is closed first, and nowGroup becomes -1 so the
                                     // next grouped symbol opens its group again.
-                                    if (IsSet(eOptionFlag.Y5_EXTERN_AS_EQU) && (int)dr["ScopeID"] == (int)Symbols.Scopes.External)
+                                    if (IsSet(eOptionFlag.UnGroupedExtn) && (int)dr["ScopeID"] == (int)Symbols.Scopes.External)
                                     {
                                         if (nowGroup > -1)
                                         {
@@ -1165,7 +1165,7 @@ namespace ElveRo.PG5.Importer
                                 }
 
                                 //Write the definition
-                                if (IsSet(eOptionFlag.Y5_EXTERN_AS_EQU) && (int)dr["ScopeID"] == (int)Symbols.Scopes.External)
+                                if (IsSet(eOptionFlag.UnGroupedExtn) && (int)dr["ScopeID"] == (int)Symbols.Scopes.External)
                                 {
                                     WriteEQULine(dr, wr, db, false, true, false);
                                 }
@@ -1177,12 +1177,12 @@ namespace ElveRo.PG5.Importer
                                     // inside the include section, so they are not written again
                                     // here.
                                     if (bUseLocalDecl == false)
-                                        WriteEQULine(dr, wr, db, IsSet(eOptionFlag.Y5_KEEP_GROUP), true, true);
+                                        WriteEQULine(dr, wr, db, IsSet(eOptionFlag.UseGroups), true, true);
                                 }
                             }
                             // The last open group is closed here, because the loop only closes a
                             // group when the next one starts.
-                            if (IsSet(eOptionFlag.Y5_KEEP_GROUP) && nowGroup > -1)
+                            if (IsSet(eOptionFlag.UseGroups) && nowGroup > -1)
                             {
                                 wr.WriteLine("$ENDGROUP");
                                 if (err)
@@ -1191,7 +1191,7 @@ namespace ElveRo.PG5.Importer
                                     err = false;
                                 }
                             }
-                            if (IsSet(eOptionFlag.Y5_KEEP_GROUP))
+                            if (IsSet(eOptionFlag.UseGroups))
                             {
                                 // Every group that is not deleted and has not been written gets an
                                 // empty $GROUP/$ENDGROUP pair, so empty groups survive a save and
@@ -1217,12 +1217,12 @@ namespace ElveRo.PG5.Importer
                             }
                         }
 
-                        if (IsSet(eOptionFlag.Y5_SKIP_BLOCK) == true)
+                        if (IsSet(eOptionFlag.HideSection) == true)
                         {
                             wr.WriteLine("$ENDHIDE");
                         }
 
-                        if (IsSet(eOptionFlag.Y5_SKIP_INCLUDE) == false)
+                        if (IsSet(eOptionFlag.NoIfInc) == false)
                         {
                             wr.WriteLine("$ENDIF");
                         }
@@ -1241,7 +1241,7 @@ namespace ElveRo.PG5.Importer
                 }
                 catch (Exception e)
                 {
-                    AddError(eErrorType.E_SY5_ERROR_OPEN_FILE, e.Message, sFile, 0);
+                    AddError(eErrorType.FileError, e.Message, sFile, 0);
                     bRet = false;
                 }
             }
@@ -1265,7 +1265,7 @@ namespace ElveRo.PG5.Importer
                     ((string)dr["Expression"]).Length == 0)
                 {
                     if (bReportError)
-                        AddError(eErrorType.E_SY5_GENERIC_ERROR, "This format cannot save symbols without name and without type or expression", "", 0);
+                        AddError(eErrorType.FormatError, "This format cannot save symbols without name and without type or expression", "", 0);
                     return false;
                 }
             }
@@ -1274,7 +1274,7 @@ namespace ElveRo.PG5.Importer
 
         /// <summary>
         /// With no filter, every non-deleted symbol is saved. Rows are sorted by group, so each
-        /// group opens once when Y5_KEEP_GROUP is set.
+        /// group opens once when UseGroups is set.
         /// </summary>
         public bool SaveFile(string sFile, SymbolDataBase db, string filter)
         {
@@ -1469,9 +1469,9 @@ namespace ElveRo.PG5.Importer
                     sLine = string.Format("{0}\t{1}\t{2}\t{3}{4}", sName, sCommand, sType, sExpression, sCmt);
 
                 bool bCharSet = false;
-                // With Y5_RESET_ID, each symbol's ID is written first. On load, the "$ATTR ID="
+                // With UseSymbolID, each symbol's ID is written first. On load, the "$ATTR ID="
                 // line sets symbolID, and that ID is given to the next symbol.
-                if (IsSet(eOptionFlag.Y5_RESET_ID))
+                if (IsSet(eOptionFlag.UseSymbolID))
                 {
                     wr.WriteLine(string.Format("$ATTR ID={0}", dr["ID"].ToString()));
                 }
@@ -1495,7 +1495,7 @@ namespace ElveRo.PG5.Importer
 
                 // The character set directive has to come before the definition line, so it is
                 // decided here, before the line is written.
-                if (bSaveTextDB == true && IsSet(eOptionFlag.Y5_SKIP_DATA) == false &&
+                if (bSaveTextDB == true && IsSet(eOptionFlag.IgnoreTextDBData) == false &&
                     (sType.CompareTo("TEXT") == 0 || sType.CompareTo("TEXT RAM") == 0))
                 {
                     string sSize = m_su.GetArraySize(symID);
@@ -1522,7 +1522,7 @@ namespace ElveRo.PG5.Importer
                     wr.WriteLine(sLine);
                 }
 
-                if (bSaveTextDB == true && IsSet(eOptionFlag.Y5_SKIP_DATA) == false)
+                if (bSaveTextDB == true && IsSet(eOptionFlag.IgnoreTextDBData) == false)
                 {
                     string t = dr["Type"].ToString();
 
@@ -1675,7 +1675,7 @@ namespace ElveRo.PG5.Importer
                                     }
                                     else
                                     {
-                                        AddError(eErrorType.E_SY5_BLOCK_ALREADY_DEFINED, "Invalid index", m_FileName, 0);
+                                        AddError(eErrorType.FormatError, "Invalid index", m_FileName, 0);
                                     }
                                 }
                             }
@@ -1740,7 +1740,7 @@ namespace ElveRo.PG5.Importer
             }
             catch (Exception e)
             {
-                AddError(eErrorType.E_SY5_BIG_LINES, e.Message, m_FileName, 0);
+                AddError(eErrorType.FormatError, e.Message, m_FileName, 0);
                 return false;
             }
         }
@@ -1783,12 +1783,14 @@ namespace ElveRo.PG5.Importer
 
         public bool AddSymbolsFromString(string sLines, SymbolDataBase db)
         {
-            return false;
+            return OpenString(sLines, db);
         }
 
         public bool SaveToString(ref string sLines, SymbolDataBase db, string sFilter)
         {
-            return false;
+            bool bRet = SaveFile(null, db, sFilter);
+            sLines = GetSavedSymbol();
+            return bRet;
         }
 
         public bool FilterSymbols(string sTags, SymbolDataBase db)
@@ -1804,7 +1806,7 @@ namespace ElveRo.PG5.Importer
             }
             catch (Exception e)
             {
-                AddError(eErrorType.E_SY5_ERROR_OPEN_FILE, e.Message, "filtering", 0);
+                AddError(eErrorType.FileError, e.Message, "filtering", 0);
                 bRet = false;
             }
             return bRet;

@@ -94,15 +94,6 @@ namespace ElveRo.PG5.Build
             public string sParams;
         }
 
-        static readonly Dictionary<string, DataType> Types = new Dictionary<string, DataType>
-        {
-            { "I", DataType.INPUT }, { "O", DataType.OUTPUT }, { "F", DataType.BIT }, { "R", DataType.REAL },
-            { "T", DataType.TIMER }, { "C", DataType.COUNTER }, { "K", DataType.CONSTANT },
-            { "TEXT", DataType.TEXTSTART }, { "X", DataType.TEXTSTART }, { "DB", DataType.DBSTART },
-            { "COB", DataType.PCODE }, { "XOB", DataType.SUBEND }, { "PB", DataType.SUBROUTINE },
-            { "FB", DataType.FUNCEND }, { "SB", DataType.CSUB }, { "ST", DataType.CSUBEND },
-            { "TR", DataType.FUNCTION }, { "MACRO", DataType.MACRO }
-        };
         static readonly string[] Blocks = { "COB", "XOB", "PB", "FB", "SB", "ST", "TR" };
 
         TextReader m_Reader;
@@ -311,7 +302,7 @@ namespace ElveRo.PG5.Build
                     {
                         BlockDef b = new BlockDef();
                         b.sName = name;
-                        b.Type = Types[key];
+                        GetType(key, out b.Type);
                         b.sComment = sComment;
                         type = ItemType.RM_BLOCK;
                         obj = b;
@@ -357,7 +348,7 @@ namespace ElveRo.PG5.Build
                         // A type keyword may follow, with RAM after DB or TEXT and VOL after F.
                         int after = pos;
                         DataType dt;
-                        if (Types.TryGetValue(NextWord(code, ref after).ToUpperInvariant(), out dt))
+                        if (GetType(NextWord(code, ref after).ToUpperInvariant(), out dt))
                         {
                             pos = after;
                             string mod = NextWord(code, ref after).ToUpperInvariant();
@@ -369,8 +360,6 @@ namespace ElveRo.PG5.Build
                                 after = pos;
                             pos = after;
                         }
-                        else
-                            dt = DataType.DEFINITION;
                         sym.Type = dt;
                         sym.sExpression = code.Substring(pos).Trim();
                         sym.sComment = sComment;
@@ -401,6 +390,16 @@ namespace ElveRo.PG5.Build
                 m_Attributes.Clear();
             }
             return true;
+        }
+
+        /// <summary>The data type of a type keyword; DEFINITION and false for none.</summary>
+        static bool GetType(string key, out DataType dt)
+        {
+            for (dt = DataType.INPUT; dt <= DataType.MACRO; dt++)
+                if (Utils.GetDataTypeString(dt) == key)
+                    return true;
+            dt = key == "X" ? DataType.TEXTSTART : DataType.DEFINITION;
+            return key == "X";
         }
 
         /// <summary>The name inside the open groups.</summary>
