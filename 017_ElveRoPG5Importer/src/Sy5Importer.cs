@@ -435,7 +435,7 @@ namespace ElveRo.PG5.Importer
                 {
                     // Unnamed start symbols are keyed "__abs__<type>_<expression>". This is the
                     // key the RM_TEXT and RM_DB cases build from a numeric name.
-                    string s = string.Format("__abs__{0}_{1}", sym.Type.ToString(), sym.sExpression);
+                    string s = string.Format("__abs__{0}_{1}", Utils.GetDataTypeString(sym.Type), sym.sExpression);
                     if (!htSym.ContainsKey(s))
                         htSym.Add(s, id);
                 }

@@ -40,7 +40,7 @@ namespace Suite.Tests.Sy5
             Convert(sDir, "a.txt", "b.sy5");
             Convert(sDir, "b.sy5", "c.txt");
             string[] first = SortedLines(Path.Combine(sDir, "a.txt"));
-            Assert.Equal(12, first.Length);
+            Assert.Equal(14, first.Length);
             Assert.Contains("Motor.Speed\tR\t2010\tspeed", first);
             Assert.Contains("Hold\tF VOL\t110\t", first);
             Assert.Equal(first, SortedLines(Path.Combine(sDir, "c.txt")));
@@ -56,7 +56,8 @@ namespace Suite.Tests.Sy5
             Assert.Equal(sA, File.ReadAllText(Path.Combine(sDir, "b.sy5")));
             foreach (string s in new[] { "$ATTR TAGS=alarm,motor\nStart\tPEQU\tF\t100\t;start button", "EXTN\tValve\tO\t;valve",
                 "Hold\tTEQU\tF VOL\t110", "DB\tTable\t[4]\t1,2,;first two\n3,4\n;ENDDB", "TEXT\tMessage\t[]\t\"\",\n\"Hello\"\n;ENDTEXT",
-                "$GROUP Motor\nSpeed\tEQU\tR\t2010\t;speed" })
+                "$GROUP Motor\nSpeed\tEQU\tR\t2010\t;speed", "EXTN Start\tF\nStep\tEQU\tR\t2001\n$ENDIF",
+                "DOC\tDB\t5\t;recipe\nDB\t5\t[3]\t7,8,9\n;ENDDB" })
                 Assert.Contains(s, sA.Replace("\r", ""));
         }
 
