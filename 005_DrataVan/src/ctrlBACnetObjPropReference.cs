@@ -14,7 +14,6 @@ namespace DrataVan
 
         #endregion
         #region public members
-        public delegate void PropertyEvent(ObjectsProperty op);
         public event PropertyEvent PropertyChanged;
         #endregion
         #region form events

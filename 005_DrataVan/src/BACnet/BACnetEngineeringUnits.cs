@@ -1,0 +1,9 @@
+namespace DrataVan
+{
+    /// <summary>The values of BACnetEngineeringUnits (the first ones of the standard).</summary>
+    public class BACnetEngineeringUnits
+    {
+        public static ObjectPropertyType[] Units = ObjectPropertyType.List(
+            "square-meters,square-feet,milliamperes,amperes,ohms,volts,kilovolts,megavolts,volt-amperes,kilovolt-amperes,megavolt-amperes,volt-amperes-reactive,kilovolt-amperes-reactive,megavolt-amperes-reactive,degrees-phase,power-factor,joules,kilojoules,watt-hours,kilowatt-hours,btus,therms,ton-hours,joules-per-kilogram-dry-air,btus-per-pound-dry-air,cycles-per-hour,cycles-per-minute,hertz,grams-of-water-per-kilogram-dry-air,percent-relative-humidity,millimeters,meters,inches,feet,watts-per-square-foot,watts-per-square-meter,lumens,luxes,foot-candles,kilograms,pounds-mass,tons,kilograms-per-second,kilograms-per-minute,kilograms-per-hour,pounds-mass-per-minute,pounds-mass-per-hour,watts,kilowatts,megawatts,btus-per-hour,horsepower,tons-refrigeration,pascals,kilopascals,bars,pounds-force-per-square-inch,centimeters-of-water,inches-of-water,millimeters-of-mercury,centimeters-of-mercury,inches-of-mercury,degrees-celsius,degrees-kelvin,degrees-fahrenheit,degree-days-celsius,degree-days-fahrenheit,years,months,weeks,days,hours,minutes,seconds,meters-per-second,kilometers-per-hour,feet-per-second,feet-per-minute,miles-per-hour,cubic-feet,cubic-meters,imperial-gallons,liters,us-gallons,cubic-feet-per-minute,cubic-meters-per-second,imperial-gallons-per-minute,liters-per-second,liters-per-minute,us-gallons-per-minute,degrees-angular,degrees-celsius-per-hour,degrees-celsius-per-minute,degrees-fahrenheit-per-hour,degrees-fahrenheit-per-minute,no-units,parts-per-million,parts-per-billion,percent,percent-per-second,per-minute,per-second,psi-per-degree-fahrenheit,radians,revolutions-per-minute");
+    }
+}
