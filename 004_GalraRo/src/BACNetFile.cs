@@ -437,7 +437,7 @@ namespace GalraRo
                                         }
                                         else if (sName == "device")
                                         {
-                                            this.pcd3Config.pcd3Datalink.ptp.port.nSaiaPort = Convert.ToInt32(sValue);
+                                            this.pcd3Config.pcd3Datalink.ptp.port.nLanverexPort = Convert.ToInt32(sValue);
                                         }
                                         else if (sName == "auto_connect")
                                         {
@@ -1467,7 +1467,7 @@ namespace GalraRo
                 sw.WriteLine("port_id = {0}", iIndex);
                 sw.WriteLine("type = ptp");
                 sw.WriteLine("net_number = {0}", pcd3Config.pcd3Datalink.ptp.nNetworkNo);
-                sw.WriteLine("device = {0}", pcd3Config.pcd3Datalink.ptp.port.nSaiaPort);
+                sw.WriteLine("device = {0}", pcd3Config.pcd3Datalink.ptp.port.nLanverexPort);
                 sw.WriteLine("baudrate = {0}", pcd3Config.pcd3Datalink.ptp.port.nBaudRate);
                 sw.WriteLine("databits = {0}", pcd3Config.pcd3Datalink.ptp.port.nDataBits);
                 sw.WriteLine("stopbits = {0}", pcd3Config.pcd3Datalink.ptp.port.nStopBits);

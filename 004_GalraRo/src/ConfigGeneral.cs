@@ -13,7 +13,7 @@ namespace GalraRo
 		/// </summary>
 		internal ConfigGeneral(PCD3Config conf)
 		{			
-			_path = Path.Combine(ElveRo.PG5.SaiaLib.GetSaiaPG5LocalDirectory(), "GalraRo.ini");
+			_path = Path.Combine(ElveRo.PG5.LanverexLib.GetLanverexPG5LocalDirectory(), "GalraRo.ini");
 			_ini = IniFile.Read(_path);
 		}
 		

@@ -1,5 +1,4 @@
 using System.Windows.Forms;
-using LANVEREX.Helper;
 using GalraRo.Strings;
 
 namespace GalraRo

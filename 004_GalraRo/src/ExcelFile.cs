@@ -5,10 +5,6 @@ using System.Data.Odbc;
 using System.IO.Ports;
 using System.Windows.Forms;
 using System.Text;
-using Saia.PCD.Common.Tools;
-using SbaCnet;
-using Saia.LogicProg.FBoxImage;
-using Stg.Common;
 
 namespace GalraRo {
     class ExcelFile {

@@ -9,7 +9,6 @@ using System.Reflection;
 using System.Text.RegularExpressions;
 using ElveRo.PG5;
 using GalraRo.Strings;
-using GalraRo.Properties;
 using System.Xml.Serialization;
 
 namespace GalraRo
@@ -57,22 +56,22 @@ namespace GalraRo
         /// <summary>
         /// Last path segment: "C:\P\Prj\dev.bnc" gives "dev.bnc".
         /// </summary>
-        internal string FileName { get { string[] sTempArray = sPrjFile.Split('\\'); if (sTempArray.GetLength(0) == 0) return ""; else return sTempArray[sTempArray.GetLength(0) - 1]; } }
+        internal string FileName { get { string[] sTempArray = sPrjFile.Split('\\', '/'); if (sTempArray.GetLength(0) == 0) return ""; else return sTempArray[sTempArray.GetLength(0) - 1]; } }
         /// <summary>
         /// Second-to-last segment: for the path above this gives "Prj".
         /// </summary>
-        internal string PrjName { get { string[] sTempArray = sPrjFile.Split('\\'); if (sTempArray.GetLength(0) < 2) return ""; else return sTempArray[sTempArray.Length - 2]; } }
+        internal string PrjName { get { string[] sTempArray = sPrjFile.Split('\\', '/'); if (sTempArray.GetLength(0) < 2) return ""; else return sTempArray[sTempArray.Length - 2]; } }
         internal string PrjPath
         {
             get
             {
                 string s = sPrjFile;
                 if (s == "") return "";
-                string[] arr = s.Split('\\');
+                string[] arr = s.Split('\\', '/');
                 if (arr.Length == 0 || arr.Length == 1) return "";
                 // Drops the last two segments: "C:\P\Prj\dev.bnc" gives "C:\P\", the folder that
                 // contains the project folder.
-                return String.Join("\\", arr, 0, arr.Length - 2) + "\\";
+                return String.Join(Path.DirectorySeparatorChar.ToString(), arr, 0, arr.Length - 2) + Path.DirectorySeparatorChar;
             }
         }
 
@@ -95,9 +94,9 @@ namespace GalraRo
             string sTempPath = "";
             if ((str != null) && (str != String.Empty))
             {
-                String[] sTempArray = str.Split('\\');
+                String[] sTempArray = str.Split('\\', '/');
                 if (sTempArray.GetLength(0) == 0) return "";
-                sTempPath = String.Join("\\", sTempArray, 0, sTempArray.Length - 1) + "\\";
+                sTempPath = String.Join(Path.DirectorySeparatorChar.ToString(), sTempArray, 0, sTempArray.Length - 1) + Path.DirectorySeparatorChar;
             }
             return sTempPath;
         }

@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using System.Drawing;
 using System.Globalization;
 using System.Runtime.InteropServices;
-using Saia.PCD.Common.Tools;
 using System.ComponentModel;
 
 namespace GalraRo {

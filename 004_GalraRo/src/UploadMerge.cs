@@ -340,7 +340,7 @@ namespace GalraRo
 				{
 					obj.sType = "Schedule Binary";
 					obj.sShortcut="SC-B";
-					prop.DialogType = DrataVan.DataType.DOUBLE_REFERENCE;
+					prop.DialogType = DrataVan.DataType.BACnetDeviceObjectPropRefListBinary;
 					if (propPresentValue != null) 
 					{
 						propPresentValue.sFormat= EnumFormat.CHOICE_XML.ToString();
@@ -354,18 +354,18 @@ namespace GalraRo
 					}
 					if (propWeeklySchedule != null) 
 					{
-						propWeeklySchedule.DialogType = DrataVan.DataType.WEEKLY_SCHEDULE_BOOLEAN;
+						propWeeklySchedule.DialogType = DrataVan.DataType.BACnetWeeklyScheduleBinary;
 					}
 					if (propExceptionSchedule != null) 
 					{
-						propExceptionSchedule.DialogType = DrataVan.DataType.EXCEPTION_SCHEDULE_BOOLEAN;
+						propExceptionSchedule.DialogType = DrataVan.DataType.BACnetExceptionScheduleBinary;
 					}
 				} 
 				else if (sPropRef.Contains("analog")) 
 				{
 					obj.sType = "Schedule Analog";
 					obj.sShortcut="SC-A";
-					prop.DialogType = DrataVan.DataType.SINGLE_REFERENCE;
+					prop.DialogType = DrataVan.DataType.BACnetDeviceObjectPropRefListAnalog;
 					if (propPresentValue != null) 
 					{
 						propPresentValue.sFormat= EnumFormat.REAL.ToString();
@@ -376,18 +376,18 @@ namespace GalraRo
 					}
 					if (propWeeklySchedule != null) 
 					{
-						propWeeklySchedule.DialogType = DrataVan.DataType.WEEKLY_SCHEDULE_REAL;
+						propWeeklySchedule.DialogType = DrataVan.DataType.BACnetWeeklyScheduleAnalog;
 					}
 					if (propExceptionSchedule != null) 
 					{
-						propExceptionSchedule.DialogType = DrataVan.DataType.EXCEPTION_SCHEDULE_REAL;
+						propExceptionSchedule.DialogType = DrataVan.DataType.BACnetExceptionScheduleAnalog;
 					}
 				} 
 				else if (sPropRef.Contains("multistate")) 
 				{
 					obj.sType = "Schedule Multistate";
 					obj.sShortcut="SC-M";
-					prop.DialogType = DrataVan.DataType.UINT_REFERENCE;
+					prop.DialogType = DrataVan.DataType.BACnetDeviceObjectPropRefListUnsigned;
 					if (propPresentValue != null) 
 					{
 						propPresentValue.sFormat= EnumFormat.UINTNN.ToString();
@@ -398,11 +398,11 @@ namespace GalraRo
 					}
 					if (propWeeklySchedule != null) 
 					{
-						propWeeklySchedule.DialogType = DrataVan.DataType.WEEKLY_SCHEDULE_UNSIGNED;
+						propWeeklySchedule.DialogType = DrataVan.DataType.BACnetWeeklyScheduleUnsigned;
 					}
 					if (propExceptionSchedule != null) 
 					{
-						propExceptionSchedule.DialogType = DrataVan.DataType.EXCEPTION_SCHEDULE_UNSIGNED;
+						propExceptionSchedule.DialogType = DrataVan.DataType.BACnetExceptionScheduleUnsigned;
 					}
 				} 
 				else 

@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using System.IO;
 using GalraRo.Components;
 using GalraRo.Strings;
-using LANVEREX.Helper;
 
 namespace GalraRo
 {
@@ -22,7 +21,7 @@ namespace GalraRo
 		private PCD3Device pcdDev;
 		public TextBox tb_ObjName;
 		private Label label1;
-		public GalraRo.Components.ExtNumericUpDown ud_ObjID;
+		public ExtendedComponents.ExtNumericUpDown ud_ObjID;
 		private CheckBox cbDefault;
 		public ArrayList groupBoxes = new ArrayList();
 	    private PCD3Object pcd3Obj;
@@ -69,7 +68,7 @@ namespace GalraRo
 			this.la_Static_001 = new System.Windows.Forms.Label();
 			this.cb_ObjType = new System.Windows.Forms.ComboBox();
 			this.label1 = new System.Windows.Forms.Label();
-			this.ud_ObjID = new GalraRo.Components.ExtNumericUpDown();
+			this.ud_ObjID = new ExtendedComponents.ExtNumericUpDown();
 			this.cbDefault = new System.Windows.Forms.CheckBox();
 			this.la_Static_004 = new System.Windows.Forms.Label();
 			this.cb_Mask = new System.Windows.Forms.ComboBox();

@@ -19,7 +19,7 @@ namespace GalraRo
         private Label la_Static_003;
         public ComboBox cb_Mask;
         private PCD3Device _devSelf;
-        public ExtNumericUpDown ud_ID;
+        public ExtendedComponents.ExtNumericUpDown ud_ID;
         public GroupBox gb_CSMode;
         public RadioButton rb_Client;
         public RadioButton rb_Server;
@@ -98,7 +98,7 @@ namespace GalraRo
             this.pa_Seperator_001 = new System.Windows.Forms.Panel();
             this.cb_Mask = new System.Windows.Forms.ComboBox();
             this.la_Static_003 = new System.Windows.Forms.Label();
-            this.ud_ID = new GalraRo.Components.ExtNumericUpDown();
+            this.ud_ID = new ExtendedComponents.ExtNumericUpDown();
             this.gb_CSMode = new System.Windows.Forms.GroupBox();
             this.rb_Server = new System.Windows.Forms.RadioButton();
             this.rb_Client = new System.Windows.Forms.RadioButton();

@@ -21,9 +21,9 @@ namespace GalraRo
     private System.Windows.Forms.Label la_Static_005;
     public System.Windows.Forms.TextBox tb_Name;
     private System.Windows.Forms.Label la_Static_006;
-    public GalraRo.Components.ExtNumericUpDown ud_ObjCount;
-    public GalraRo.Components.ExtNumericUpDown ud_StartInstanz;
-    public GalraRo.Components.ExtNumericUpDown ud_Increment;
+    public ExtendedComponents.ExtNumericUpDown ud_ObjCount;
+    public ExtendedComponents.ExtNumericUpDown ud_StartInstanz;
+    public ExtendedComponents.ExtNumericUpDown ud_Increment;
     /// <summary>
     /// Hidden and disabled. It only serves as the template for the position, size and tab order of
     /// the group checkboxes.
@@ -84,9 +84,9 @@ namespace GalraRo
       this.la_Static_005 = new System.Windows.Forms.Label();
       this.tb_Name = new System.Windows.Forms.TextBox();
       this.la_Static_006 = new System.Windows.Forms.Label();
-      this.ud_ObjCount = new GalraRo.Components.ExtNumericUpDown();
-      this.ud_StartInstanz = new GalraRo.Components.ExtNumericUpDown();
-      this.ud_Increment = new GalraRo.Components.ExtNumericUpDown();
+      this.ud_ObjCount = new ExtendedComponents.ExtNumericUpDown();
+      this.ud_StartInstanz = new ExtendedComponents.ExtNumericUpDown();
+      this.ud_Increment = new ExtendedComponents.ExtNumericUpDown();
       this.cbDefault = new System.Windows.Forms.CheckBox();
       ((System.ComponentModel.ISupportInitialize)(this.ud_ObjCount)).BeginInit();
       ((System.ComponentModel.ISupportInitialize)(this.ud_StartInstanz)).BeginInit();

@@ -8,11 +8,9 @@ using LanverexDockingClient;
 using ElveRo.PG5;
 using Microsoft.Win32;
 using System.Runtime.InteropServices;
-using GalraRo.Templates;
 using System.ComponentModel;
 using System.Threading;
 using Lanverex_LtqSpmLib;
-using BasicCommand_CSharp;
 using DrataVan;
 
 
@@ -1547,7 +1545,7 @@ namespace GalraRo
                         itm.Text = prop.sName;
                         // A property with a dialog type and a parameter is combined with another
                         // property. The partner's name is shown in brackets.
-                        if (prop.DialogType != DataType.Unknown && prop.sDialogParam != "")
+                        if (prop.DialogType != DataType.none && prop.sDialogParam != "")
                         {
                             PCD3Property combobase = dev.GetProperty(prop.sDialogParam);
                             if (combobase != null) itm.Text = itm.Text + " (" + combobase.sName + ")";
@@ -1617,7 +1615,7 @@ namespace GalraRo
                         {
                             ListViewItem itm = new ListViewItem();
                             itm.Text = prop.sName;
-                            if (prop.DialogType != DataType.Unknown && prop.sDialogParam != "")
+                            if (prop.DialogType != DataType.none && prop.sDialogParam != "")
                             {
                                 PCD3Property combobase = obj.GetProperty(prop.sDialogParam);
                                 if (combobase != null) itm.Text = itm.Text + " (" + combobase.sName + ")";
@@ -1659,7 +1657,7 @@ namespace GalraRo
                         {
                             ListViewItem itm = new ListViewItem();
                             itm.Text = prop.sName;
-                            if (prop.DialogType != DataType.Unknown && prop.sDialogParam != "")
+                            if (prop.DialogType != DataType.none && prop.sDialogParam != "")
                             {
                                 PCD3Property combobase = obj.GetProperty(prop.sDialogParam);
                                 if (combobase != null) itm.Text = itm.Text + " (" + combobase.sName + ")";
@@ -1769,7 +1767,7 @@ namespace GalraRo
                 if (!bClient)
                 {
                     // Selected Object/Device ?
-                    if (prop.DialogType != DataType.Unknown && prop.sDialogParam != "")
+                    if (prop.DialogType != DataType.none && prop.sDialogParam != "")
                     {
                         PCD3Property propcombobase = null;
                         if (tag is PCD3Device)

@@ -211,3 +211,46 @@ void PcdDataListClose(PCDLIST *list)
     free(list->sel);
     free(list);
 }
+
+/* shell32: splits a command line (UTF-16) into arguments by the Windows rules (quotes group,
+   2n backslashes before a quote give n and a quote opens or closes, 2n+1 give n and a quote);
+   one block that kernel32's LocalFree frees. */
+void *CommandLineToArgvW(const uint16_t *line, int *count)
+{
+    size_t len = 0, n = 0, size;
+    const uint16_t *p;
+    uint16_t **argv, *out;
+    int quoted = 0, inarg = 0;
+    while (line[len]) len++;
+    size = (len + 1) * sizeof(void *) + (len * 2 + 2) * sizeof(uint16_t);
+    argv = malloc(size);
+    out = (uint16_t *)(argv + len + 1);
+    for (p = line; ; p++) {
+        if (!*p || (!quoted && (*p == ' ' || *p == '\t'))) {
+            if (inarg) { *out++ = 0; inarg = 0; }
+            if (!*p) break;
+            continue;
+        }
+        if (!inarg) { argv[n++] = out; inarg = 1; }
+        if (*p == '\\') {
+            size_t b = 0;
+            while (p[b] == '\\') b++;
+            if (p[b] == '"') {
+                size_t i;
+                for (i = 0; i < b / 2; i++) *out++ = '\\';
+                p += b;
+                if (b % 2) *out++ = '"'; else quoted = !quoted;
+            } else {
+                size_t i;
+                for (i = 0; i < b; i++) *out++ = '\\';
+                p += b - 1;
+            }
+        } else if (*p == '"') quoted = !quoted;
+        else *out++ = *p;
+    }
+    *count = (int)n;
+    return argv;
+}
+
+/* kernel32 */
+void *LocalFree(void *mem) { free(mem); return 0; }

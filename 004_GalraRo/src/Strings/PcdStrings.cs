@@ -34,9 +34,12 @@ namespace GalraRo.Strings
         internal static string EDE_ERR_COLUMN_INCONSIST { get { return Get("EDE_ERR_COLUMN_INCONSIST"); } }
         internal static string EDE_ERR_EDE_UNKNOWN_FORMAT { get { return Get("EDE_ERR_EDE_UNKNOWN_FORMAT"); } }
         internal static string EDE_ERR_INVAL_DEVID_OBJ { get { return Get("EDE_ERR_INVAL_DEVID_OBJ"); } }
+        internal static string EDE_ERR_INVAL_ID_CLIENT_DEV { get { return Get("EDE_ERR_INVAL_ID_CLIENT_DEV"); } }
         internal static string EDE_ERR_INVAL_ID_OBJ { get { return Get("EDE_ERR_INVAL_ID_OBJ"); } }
         internal static string EDE_ERR_MANDATORY_INCONSIST { get { return Get("EDE_ERR_MANDATORY_INCONSIST"); } }
+        internal static string EDE_ERR_MAND_MISS_CLIENT_DEV { get { return Get("EDE_ERR_MAND_MISS_CLIENT_DEV"); } }
         internal static string EDE_ERR_MAND_MISS_OBJ { get { return Get("EDE_ERR_MAND_MISS_OBJ"); } }
+        internal static string EDE_ERR_NO_DEFAULT_OBJ { get { return Get("EDE_ERR_NO_DEFAULT_OBJ"); } }
         internal static string EDE_ERR_OBJCET_INCONSIST { get { return Get("EDE_ERR_OBJCET_INCONSIST"); } }
         internal static string EDE_ERR_REPORT { get { return Get("EDE_ERR_REPORT"); } }
         internal static string EDE_ERR_UNKNOWN_TYPE { get { return Get("EDE_ERR_UNKNOWN_TYPE"); } }
@@ -50,6 +53,7 @@ namespace GalraRo.Strings
         internal static string ERR_BNT_FILE_FORMAT { get { return Get("ERR_BNT_FILE_FORMAT"); } }
         internal static string ERR_COMBINED_PROPMISS { get { return Get("ERR_COMBINED_PROPMISS"); } }
         internal static string ERR_DEV_ID_EXIST { get { return Get("ERR_DEV_ID_EXIST"); } }
+        internal static string ERR_DUPLICATE_NAME { get { return Get("ERR_DUPLICATE_NAME"); } }
         internal static string ERR_EDE_IMPORT_EDE { get { return Get("ERR_EDE_IMPORT_EDE"); } }
         internal static string ERR_ENTER_DEV_NAME { get { return Get("ERR_ENTER_DEV_NAME"); } }
         internal static string ERR_FILE_IN_USE { get { return Get("ERR_FILE_IN_USE"); } }
@@ -67,6 +71,8 @@ namespace GalraRo.Strings
         internal static string ERR_NO_DEV_SELECTED { get { return Get("ERR_NO_DEV_SELECTED"); } }
         internal static string ERR_NO_OBJ_TYPE_FOUND { get { return Get("ERR_NO_OBJ_TYPE_FOUND"); } }
         internal static string ERR_TEMPLATE_SAVE { get { return Get("ERR_TEMPLATE_SAVE"); } }
+        internal static string ERR_VALUE_FORMAT { get { return Get("ERR_VALUE_FORMAT"); } }
+        internal static string ERR_VALUE_RANGE { get { return Get("ERR_VALUE_RANGE"); } }
         internal static string ERR_WRONG_CONFIG_VERSION { get { return Get("ERR_WRONG_CONFIG_VERSION"); } }
         internal static string EXC_PARSEOFFSET { get { return Get("EXC_PARSEOFFSET"); } }
         internal static string HELPKEY_NEW_DEVICE { get { return Get("HELPKEY_NEW_DEVICE"); } }
