@@ -1227,13 +1227,15 @@ namespace GalraRo
                 // PCD3 Config not found
                 MessageBox.Show(this, String.Format(Strings.PcdStrings.NO_CONFIG_READ, CONFIGFILE));
 
-                Close();
+                // Closed once Load has returned: under Mono a form with a menu cannot close inside Load.
+                BeginInvoke(new MethodInvoker(Close));
                 return;
             }
 
             if (!CheckUserKey())
             {
-                Close();
+                // Closed once Load has returned: under Mono a form with a menu cannot close inside Load.
+                BeginInvoke(new MethodInvoker(Close));
                 return;
             }
 
@@ -1260,7 +1262,7 @@ namespace GalraRo
                     MessageBox.Show(new WindowWrapper(hwnd), String.Format("File not found:\n{0}", temp), "GalraRo_PG5_2_0 Error",
                     MessageBoxButtons.OK, MessageBoxIcon.Error);
 
-                    Close();
+                    BeginInvoke(new MethodInvoker(Close));
                     return;
                 }
 
@@ -3055,7 +3057,7 @@ namespace GalraRo
                 // comparison
                 int i = SetMessage_GetIdx(sSplit, byErrMess);
 
-                if (sSplit != null && sSplit.Length > i)
+                if (sSplit != null && i >= 0 && sSplit.Length > i)
                 {
                     string messAdd = sSplit[0] + ": ";
                     string[] sppath = BACNetFile.ParseHeader(sSplit[i].Trim());
