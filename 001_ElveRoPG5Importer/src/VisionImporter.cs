@@ -90,14 +90,14 @@ namespace ElveRo.PG5.Importer
         }
 
         /// <summary>
-        /// Every entry is stored with type MSGTP_ERROR, including warnings, and eType is kept only
+        /// Every entry is stored with type Error, including warnings, and eType is kept only
         /// as ErrorID. Source holds the line position as text, where 0 means the whole file.
         /// </summary>
         private void AddError(eErrorType eType, string sDesc, string module, int pos)
         {
             StErrorMessage st = new StErrorMessage();
             st.ErrorID = (int)eType;
-            st.type = eMsgType.MSGTP_ERROR;
+            st.type = eMsgType.Error;
             st.Description = sDesc;
             st.Module = module;
             st.Source = pos.ToString();
@@ -136,7 +136,7 @@ namespace ElveRo.PG5.Importer
                 }
                 catch (Exception excp)
                 {
-                    AddError(eErrorType.NODE_IMPORT_ERROR, excp.Message, sFile, 0);
+                    AddError(eErrorType.FileError, excp.Message, sFile, 0);
                     // After a read failure nothing is inserted, even if some lines were read
                     // before the exception.
                     a.Clear();
@@ -167,7 +167,7 @@ namespace ElveRo.PG5.Importer
                             int r = db.Insert(string.Format("{0}\t1\n", sym));
                             if (r < 0)
                             {
-                                AddError(eErrorType.NODE_IMPORT_WARNING, db.GetErrorDesc(r), sFile, pos);
+                                AddError(eErrorType.DataBaseError, db.GetErrorDesc(r), sFile, pos);
                             }
                         }
                     }
@@ -182,7 +182,7 @@ namespace ElveRo.PG5.Importer
             }
             else
             {
-                AddError(eErrorType.NODE_IMPORT_ERROR, "File does not exist", sFile, 0);
+                AddError(eErrorType.FileError, "File does not exist", sFile, 0);
                 bResult = false;
             }
             return bResult;
@@ -214,7 +214,7 @@ namespace ElveRo.PG5.Importer
             // A read-only file is rejected before anything is built, so it is left unchanged.
             if (File.Exists(sFile) && ((File.GetAttributes(sFile) & FileAttributes.ReadOnly) == FileAttributes.ReadOnly))
             {
-                AddError(eErrorType.NODE_IMPORT_ERROR, "File is read-only", sFile, 0);
+                AddError(eErrorType.FileError, "File is read-only", sFile, 0);
                 bResult = false;
             }
             if (bResult == true)
@@ -253,7 +253,7 @@ namespace ElveRo.PG5.Importer
                 }
                 catch (Exception excp)
                 {
-                    AddError(eErrorType.NODE_IMPORT_ERROR, excp.Message, sFile, 0);
+                    AddError(eErrorType.FileError, excp.Message, sFile, 0);
                     bResult = false;
                 }
             }
@@ -273,14 +273,14 @@ namespace ElveRo.PG5.Importer
             bool bResult = true;
             if (File.Exists(sFile) && ((File.GetAttributes(sFile) & FileAttributes.ReadOnly) == FileAttributes.ReadOnly))
             {
-                AddError(eErrorType.NODE_IMPORT_ERROR, "File is read-only", sFile, 0);
+                AddError(eErrorType.FileError, "File is read-only", sFile, 0);
                 bResult = false;
             }
             if (bResult == true)
             {
                 // The warning is added before writing, so it is reported even when the write fails
                 // afterwards.
-                AddError(eErrorType.NODE_EXPORT_WARNING, "This format saves only Symbol Name, Type, Address, Tags and Comment, all other values are lost", sFile, 0);
+                AddError(eErrorType.FormatError, "This format saves only Symbol Name, Type, Address, Tags and Comment, all other values are lost", sFile, 0);
                 System.Text.StringBuilder sb = new System.Text.StringBuilder();
                 sb.Append(sHeader);
                 sb.Append("\r\n");
@@ -305,7 +305,7 @@ namespace ElveRo.PG5.Importer
                 }
                 catch (Exception excp)
                 {
-                    AddError(eErrorType.NODE_IMPORT_ERROR, excp.Message, sFile, 0);
+                    AddError(eErrorType.FileError, excp.Message, sFile, 0);
                     bResult = false;
                 }
             }

@@ -100,7 +100,7 @@ namespace ElveRo.PG5.Importer
 			StErrorMessage st = new StErrorMessage();
 			st.ErrorID = (int)eType;
 			// Every entry is recorded as info, whatever eType is. eType survives only as ErrorID.
-			st.type = eMsgType.MsgTypeInfo;
+			st.type = eMsgType.Message;
 			st.Description = sDesc;
 			st.Module = module;
 			st.Source = pos.ToString();
@@ -138,7 +138,7 @@ namespace ElveRo.PG5.Importer
 				}
 				catch(System.Exception e)
 				{
-					AddError(eErrorType.FileOpenError, e.Message, sFile, 0);
+					AddError(eErrorType.FileError, e.Message, sFile, 0);
 					// After a read failure the list is emptied, so no partial file content reaches
 					// the database.
 					list.Clear();
@@ -214,7 +214,7 @@ namespace ElveRo.PG5.Importer
 												}
 												else
 												{
-													AddError(eErrorType.ExportDataError, "Invalid scope value", Path.GetFileName(sFile), nSymbolLine);
+													AddError(eErrorType.FormatError, "Invalid scope value", Path.GetFileName(sFile), nSymbolLine);
 													break;
 												}
 											}
@@ -248,19 +248,19 @@ namespace ElveRo.PG5.Importer
 									int tmp = db.Insert(sLine.ToString());
 									if (tmp < 0)
 									{
-										AddError(eErrorType.ImportDataError, db.GetErrorDesc(tmp), Path.GetFileName(sFile), nSymbolLine);
+										AddError(eErrorType.DataBaseError, db.GetErrorDesc(tmp), Path.GetFileName(sFile), nSymbolLine);
 									}
 								}
 								else if (!line.StartsWith(";"))
 								{
-									AddError(eErrorType.ExportDataError, "Invalid number of columns", Path.GetFileName(sFile), nSymbolLine);
+									AddError(eErrorType.FormatError, "Invalid number of columns", Path.GetFileName(sFile), nSymbolLine);
 								}
 							}
 						}
 					}
 					else
 					{
-						AddError(eErrorType.ExportDataError, "Invalid header", sFile, 0);
+						AddError(eErrorType.FormatError, "Invalid header", sFile, 0);
 					}
 				}
 
@@ -274,7 +274,7 @@ namespace ElveRo.PG5.Importer
 				db.DisableModifyEvent = false;
 			}
 			else
-				AddError(eErrorType.FileOpenError, "File does not exist", Path.GetFileName(sFile), 0);
+				AddError(eErrorType.FileError, "File does not exist", Path.GetFileName(sFile), 0);
 
 			return _ret;
 		}
@@ -293,7 +293,7 @@ namespace ElveRo.PG5.Importer
 			// check if header and data has same amount of columns
 			if (header.Length != line.Length)
 			{
-				AddError(eErrorType.FileOpenError, "Invalid file header", Path.GetFileName(sFile), 0);
+				AddError(eErrorType.FileError, "Invalid file header", Path.GetFileName(sFile), 0);
 				return false;
 			}
 
@@ -321,7 +321,7 @@ namespace ElveRo.PG5.Importer
 			// Trial parse of the sample row only. The row is inserted later by the main loop.
 			if (db.ParseSymbol((Symbols)db.GetDataSet(), sLine + "\n", false, false) == null)
 			{
-				AddError(eErrorType.FileOpenError, "Symbol definition error", Path.GetFileName(sFile), 0);
+				AddError(eErrorType.FileError, "Symbol definition error", Path.GetFileName(sFile), 0);
 				return false;
 			}
 
@@ -348,7 +348,7 @@ namespace ElveRo.PG5.Importer
 					GetScopeID((int)dr["ScopeID"]),
 					dr["Tags"].ToString()));
 			else
-				AddError(eErrorType.ExportDataError, string.Format("Separator used in the comment field of symbol '{0}'", sName), Path.GetFileName(sFile), 0);
+				AddError(eErrorType.FormatError, string.Format("Separator used in the comment field of symbol '{0}'", sName), Path.GetFileName(sFile), 0);
 		}
 
 		private int GetScope(int p_iScope)
@@ -391,7 +391,7 @@ namespace ElveRo.PG5.Importer
 			// file might not have been saved, so there's no attributes ro to check
 			if (File.Exists(sFile) && ((File.GetAttributes(sFile) & FileAttributes.ReadOnly) == FileAttributes.ReadOnly))
 			{
-				AddError(eErrorType.FileOpenError, "File is read-only", sFile, 0);
+				AddError(eErrorType.FileError, "File is read-only", sFile, 0);
 				_ret = false;
 			}
 
@@ -399,7 +399,7 @@ namespace ElveRo.PG5.Importer
 			{
 				// This notice is queued on every save that gets past the read-only check, so the
 				// error list is non-empty even when the save succeeds.
-				AddError(eErrorType.ExportDataError, "This format saves only Symbol Name, Type, Expression, Comment, Scope and Tags, all other values are lost", Path.GetFileName(sFile), 0);
+				AddError(eErrorType.FormatError, "This format saves only Symbol Name, Type, Expression, Comment, Scope and Tags, all other values are lost", Path.GetFileName(sFile), 0);
 				StringBuilder sb = new StringBuilder();
 				sb.Append(sHeader);
 				sb.Append("\r\n");
@@ -427,7 +427,7 @@ namespace ElveRo.PG5.Importer
 				}
 				catch (System.Exception e)
 				{
-					AddError(eErrorType.FileOpenError, e.Message, sFile, 0);
+					AddError(eErrorType.FileError, e.Message, sFile, 0);
 					_ret = false;
 				} 
 			}
@@ -450,13 +450,13 @@ namespace ElveRo.PG5.Importer
 			// file might not have been saved, so there's no attributes ro to check
 			if (File.Exists(sFile) && ((File.GetAttributes(sFile) & FileAttributes.ReadOnly) == FileAttributes.ReadOnly))
 			{
-				AddError(eErrorType.FileOpenError, "File is read-only", sFile, 0);
+				AddError(eErrorType.FileError, "File is read-only", sFile, 0);
 				_ret = false;
 			}
 
 			if (_ret)
 			{
-				AddError(eErrorType.ExportDataError, "This format saves only Symbol Name, Type, Expression and Comment, all other values are lost", Path.GetFileName(sFile), 0);
+				AddError(eErrorType.FormatError, "This format saves only Symbol Name, Type, Expression and Comment, all other values are lost", Path.GetFileName(sFile), 0);
 				StringBuilder sb = new StringBuilder();
 				sb.Append(sHeader);
 				sb.Append("\r\n");
@@ -479,7 +479,7 @@ namespace ElveRo.PG5.Importer
 				}
 				catch (System.Exception e)
 				{
-					AddError(eErrorType.FileOpenError, e.Message, sFile, 0);
+					AddError(eErrorType.FileError, e.Message, sFile, 0);
 					_ret = false;
 				} 
 			}

@@ -127,7 +127,7 @@ namespace ElveRo.PG5.Importer
             StErrorMessage stError = new StErrorMessage();
 
             stError.ErrorID = (int)eType;
-            stError.type = eMsgType.errORerr;
+            stError.type = eMsgType.Error;
             stError.Description = sDesc;
             stError.Module = module;
             stError.Source = pos.ToString();
@@ -237,7 +237,7 @@ namespace ElveRo.PG5.Importer
                                 else
                                 {
                                     //probably should not happen.
-                                    AddError(eErrorType.Error_InvalidIndex, String.Format("Invalid index : {0}",symname), m_FileName, m_LineNumber);
+                                    AddError(eErrorType.FormatError, String.Format("Invalid index : {0}",symname), m_FileName, m_LineNumber);
                                 }
                             }
                             else //store as init value
@@ -322,7 +322,7 @@ namespace ElveRo.PG5.Importer
                 }
                 catch (Exception e)
                 {
-                    AddError(eErrorType.Error_FileError, e.Message, sFile, 0);
+                    AddError(eErrorType.FileError, e.Message, sFile, 0);
                 }
             }
 
@@ -333,7 +333,7 @@ namespace ElveRo.PG5.Importer
             }
             catch (Exception e)
             {
-                AddError(eErrorType.Error_FileError, e.Message, sFile, 0);
+                AddError(eErrorType.FileError, e.Message, sFile, 0);
             }
 
             return bRet;
@@ -460,7 +460,7 @@ namespace ElveRo.PG5.Importer
                 }
                 catch (Exception e)
                 {
-                    AddError(eErrorType.Error_FileError, e.Message, sFile, 0);
+                    AddError(eErrorType.FileError, e.Message, sFile, 0);
                     lines.Clear();
                     conn.Close();
                     bRet = false;
@@ -481,7 +481,7 @@ namespace ElveRo.PG5.Importer
                             int ret = db.Insert(string.Format("{0}\n", (string)line));
                             if (ret < 0)
                             {
-                                AddError(eErrorType.Error_MemParse, db.GetErrorDesc(ret), sFile, iRow);
+                                AddError(eErrorType.DataBaseError, db.GetErrorDesc(ret), sFile, iRow);
                             }
                         }
                     }
@@ -497,7 +497,7 @@ namespace ElveRo.PG5.Importer
             }
             else
             {
-                AddError(eErrorType.Error_FileError, "File does not exist", sFile, 0);
+                AddError(eErrorType.FileError, "File does not exist", sFile, 0);
                 bRet = false;
             }
 
@@ -529,7 +529,7 @@ namespace ElveRo.PG5.Importer
             //report any errors (read only) check separately since excel will carry on even if read-only
             if ((File.Exists(p_sFile)) && (File.GetAttributes(p_sFile) & FileAttributes.ReadOnly) == FileAttributes.ReadOnly)
             {
-                AddError(eErrorType.Error_FileError, "File is read-only", p_sFile, 0);
+                AddError(eErrorType.FileError, "File is read-only", p_sFile, 0);
                 bRet = false;
             }
 
@@ -598,7 +598,7 @@ namespace ElveRo.PG5.Importer
             }
             catch (Exception e)
             {
-                AddError(eErrorType.Error_FileAccess, e.Message, m_FileName, 0);
+                AddError(eErrorType.FileError, e.Message, m_FileName, 0);
             }
             sb.Length = 0;
 
@@ -803,7 +803,7 @@ namespace ElveRo.PG5.Importer
                     }
                     catch (Exception e)
                     {
-                        AddError(eErrorType.Error_FileAccess, e.Message, m_FileName, 0);
+                        AddError(eErrorType.FileError, e.Message, m_FileName, 0);
                     }
                 }
 
@@ -822,7 +822,7 @@ namespace ElveRo.PG5.Importer
                     }
                     catch (Exception e)
                     {
-                        AddError(eErrorType.Error_FileAccess, e.Message, m_FileName, 0);
+                        AddError(eErrorType.FileError, e.Message, m_FileName, 0);
                     }
                 }
             }
@@ -859,7 +859,7 @@ namespace ElveRo.PG5.Importer
                     }
                     catch (Exception e)
                     {
-                        AddError(eErrorType.Error_FileError, e.Message, p_sFile, 0);
+                        AddError(eErrorType.FileError, e.Message, p_sFile, 0);
                     }
                 }
 
@@ -928,14 +928,14 @@ namespace ElveRo.PG5.Importer
                     }
                     catch(Exception e)
                     {
-                        AddError(eErrorType.Error_FileError, e.Message, p_sFile, 0);
+                        AddError(eErrorType.FileError, e.Message, p_sFile, 0);
                         conn.Close();
                         bRet = false;
                     }
                 }
                 catch (Exception e)
                 {
-                    AddError(eErrorType.Error_FileError, e.Message, p_sFile, 0);
+                    AddError(eErrorType.FileError, e.Message, p_sFile, 0);
                     bRet = false;
                 }
             }
@@ -997,14 +997,14 @@ namespace ElveRo.PG5.Importer
                     }
                     catch(Exception e)
                     {
-                        AddError(eErrorType.Error_FileError, e.Message, p_sFile, 0);
+                        AddError(eErrorType.FileError, e.Message, p_sFile, 0);
                         conn.Close();
                         bRet = false;
                     }
                 }
                 catch (Exception e)
                 {
-                    AddError(eErrorType.Error_FileError, e.Message, p_sFile, 0);
+                    AddError(eErrorType.FileError, e.Message, p_sFile, 0);
                     bRet = false;
                 }
             }
