@@ -196,7 +196,7 @@ namespace ElveRo.PG5.Importer
             sb.Append(string.Format("{0}\t{1}\t{2}\t{3}\t{4}\r\n",
                        dr["FullName"].ToString(),
                        dr["Type"].ToString(),
-                       dr["Address"].ToString(),
+                       dr["Expression"].ToString(),
                        dr["Tags"].ToString(),
                        dr["Comment"].ToString()))
               ;

@@ -211,6 +211,7 @@ namespace ElveRo.PG5.Importer
 												if (int.TryParse(col[i].Trim(), out nScope))
 												{
 													sLine.Append(GetScopeID(nScope).ToString());
+													sLine.Append(";");
 												}
 												else
 												{

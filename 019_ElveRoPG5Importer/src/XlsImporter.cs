@@ -1019,11 +1019,11 @@ namespace ElveRo.PG5.Importer
         /// <returns>String description of the ScopeID</returns>
         private string GetScopeString(int p)
         {
-            if(p == (int)SymbolTable.eScope.PUBLIC)
+            if(p == (int)Symbols.Scopes.Public)
                 return "Public";
-            else if(p == (int)SymbolTable.eScope.LOCAL)
+            else if(p == (int)Symbols.Scopes.Local)
                 return "Local";
-            else if(p == (int)SymbolTable.eScope.PUBLIC)
+            else if(p == (int)Symbols.Scopes.External)
                 return "External";
 
             // Any unrecognised scope ID is written as Public.
