@@ -195,7 +195,8 @@ namespace ElveRo.PG5.Sfequ52
 							Console.WriteLine(txt);
 					}
 
-					for (int i=0;i<exporter.GetErrorCount();i++)
+					// The same plug-in reads and writes one format: its list, printed above, holds both.
+					for (int i=0;exporter!=importer && i<exporter.GetErrorCount();i++)
 					{
 						exporter.GetErrorMessage(i, ref em);
 						string txt=string.Format("{0}: {1} : {2}", em.type.ToString(),em.Module,em.Description);

@@ -11,7 +11,7 @@ namespace Suite.Tests.Sfequ52
         static string SampleFolder()
         {
             string sDir = Programs.NewFolder();
-            foreach (string sFile in new[] { "symbols.txt", "badname.txt" })
+            foreach (string sFile in new[] { "symbols.txt", "badname.txt", "tags.sy5" })
                 File.Copy(Path.Combine(Programs.Bin, "data", "Sfequ52", sFile), Path.Combine(sDir, sFile));
             return sDir;
         }
@@ -61,13 +61,39 @@ namespace Suite.Tests.Sfequ52
         }
 
         [Fact]
+        public void TagFilterAndTagList()
+        {
+            string sDir = SampleFolder(), sOut;
+            Run(sDir, out sOut, "tags.sy5", "t.txt", "/f=Tag=motor OR Type = 'R'", "/l=tags.lst");
+            Assert.Equal(new[] { "SYMBOLNAME\tTYPE\tADDRESS\tCOMMENT", "Pump\tO\t10\tpump", "Speed\tR\t100\t" },
+                Lines(Path.Combine(sDir, "t.txt")));
+            Assert.Equal(new[] { "io", "motor" }, Lines(Path.Combine(sDir, "tags.lst")));
+        }
+
+        [Fact]
+        public void NoIncludeAndNoGroupOptions()
+        {
+            string sDir = SampleFolder(), sOut;
+            Assert.Equal(0, Run(sDir, out sOut, "symbols.txt", ".sy5"));
+            string sAll = File.ReadAllText(Path.Combine(sDir, "symbols.sy5"));
+            Assert.Contains("$IFINC", sAll);
+            Assert.Contains("$GROUP Plant", sAll);
+            Assert.Equal(0, Run(sDir, out sOut, "symbols.txt", "plain.sy5", "/ni", "/ng"));
+            string sPlain = File.ReadAllText(Path.Combine(sDir, "plain.sy5"));
+            Assert.DoesNotContain("$IFINC", sPlain);
+            Assert.DoesNotContain("$GROUP", sPlain);
+            Assert.Contains("Plant.Valve\tPEQU\tO\t32", sPlain);
+        }
+
+        [Fact]
         public void BadNameIsReportedInTheErrorFile()
         {
             string sDir = SampleFolder(), sOut;
             Assert.Equal(1, Run(sDir, out sOut, "badname.txt", "b.txt", "/errf=def"));
             Assert.DoesNotContain("Error", sOut);
             string sErrors = File.ReadAllText(Path.Combine(sDir, "badname.ier"));
-            Assert.Contains("NameInvalidFirstChar (6005): 1Bad", sErrors);
+            // reported once: the text plug-in both reads and writes, and its errors count in the exit code
+            Assert.Single(Lines(Path.Combine(sDir, "badname.ier")), l => l.Contains("NameInvalidFirstChar (6005): 1Bad"));
             Assert.DoesNotContain("Good_One", sErrors);
         }
     }
