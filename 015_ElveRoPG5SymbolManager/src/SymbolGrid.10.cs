@@ -7,10 +7,7 @@ using System.IO;
 
 using ElveRo.PG5.SymbolDB;
 
-using Syncfusion.Drawing;
 using Syncfusion.Windows.Forms.Grid;
-using Syncfusion.Windows.Forms.Grid.Grouping;
-using Syncfusion.Grouping;
 
 namespace ElveRo.PG5.SymbolManager
 {    

@@ -1,19 +1,12 @@
 using ElveRo.PG5.Build;
-using ElveRo.PG5.SDBIf;
 using ElveRo.PG5.SymbolDB;
-using Syncfusion.Grid;
-using Syncfusion.Grid.Grouping;
 using Syncfusion.Windows.Forms.Grid;
-using Syncfusion.Windows.Forms.Grid.Grouping;
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Data;
 using System.Drawing;
 using System.Windows.Forms;
-using Syncfusion.Drawing;
-using ElveRo.PG5.Controls;
-using Syncfusion.Edit;
 
 namespace ElveRo.PG5.SymbolManager
 {

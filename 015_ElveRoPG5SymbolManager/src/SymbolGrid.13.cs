@@ -10,60 +10,18 @@ using System.Collections.Generic;
 
 using System.Reflection;
 
-using Syncfusion.Windows.Forms.Grid.Grouping;
 using Syncfusion.Windows.Forms.Grid;
 using Syncfusion.Windows.Forms;
-using Syncfusion.Styles;
-using Syncfusion.GridHelperClasses;
-using Syncfusion.Grouping;
 using Syncfusion.Windows.Forms.Tools;
-using Syncfusion.Diagnostics;
-using Syncfusion.Runtime;
-using Syncfusion.Data;
-using Syncfusion.Splitup;
 
-using Syncfusion.Windows.Forms.Grid.Grouping.Contexts;
-using Lanverex.Primitives;
 using ElveRo.PG5.SymbolDB;
 
 namespace ElveRo.PG5.SymbolManager
 {
     public partial class SymbolGrid : UserControl
     {
-        #region public properties
-        public ViewFilter Filter { get; set; }
-        public bool ReadOnly { get; set; }
-        public int BlockID { get; set; }
-        public bool ListMode { get; set; }
-        #endregion
 
         #region private field variables
-        private const int InternalFields = 12;  //internal fields
-
-        private ElveRo.PG5.SymbolDB.SymbolDataBase m_DB;       // 030308
-        private ElveRo.PG5.SymbolDB.Symbols        m_Symbols;  // 030309
-
-        private ShowFindResultsDelegate ad;
-        private ShowErrorMsgDelegate ag;
-
-        private DataBoundSortGrid gdbSyms;
-
-        public  bool m_bSelectRows;
-        public  bool m_bEnableFind;
-        private bool m_bDisableToChangeCell;
-        private bool m_bRestart;
-
-        private ToolStripButton tbSymbolView;
-        private ToolStripComboBox tsFind;
-        private ToolStripButton tsFindNext;
-        private ToolStripButton tsFindPrev;
-        private ToolStripButton tsExpand;
-
-        public  List<string> m_FindInColumn;
-
-        private bool m_bUserCollapse;
-        List<int> m_lSelectSymbols;
-        List<Rectangle> m_lSelection;
         public static string FindTextString;
         #endregion
 
@@ -102,28 +60,28 @@ namespace ElveRo.PG5.SymbolManager
                     MessageBox.Show(xx.Message);
                 }
 
-                // Results go to ad only if at least one row matched; otherwise ag is called with
+                // Results go to m_ShowFindResultsHandler only if at least one row matched; otherwise m_ShowErrorMsgHandler is called with
                 // empty strings.
                 if (sId.Length > 0)
                 {
-                    if (ad != null)
+                    if (m_ShowFindResultsHandler != null)
                     {
-                        ad(sId, sTxt);
+                        m_ShowFindResultsHandler(sId, sTxt);
                     }
                 }
                 else
                 {
-                    if (ag != null)
+                    if (m_ShowErrorMsgHandler != null)
                     {
-                        ag(sId, sTxt);
+                        m_ShowErrorMsgHandler(sId, sTxt);
                     }
                 }
             }
             else
             {
-                if (ag != null)
+                if (m_ShowErrorMsgHandler != null)
                 {
-                    ag(sId, sTxt);
+                    m_ShowErrorMsgHandler(sId, sTxt);
                 }
             }
         }

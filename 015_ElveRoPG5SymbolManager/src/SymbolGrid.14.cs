@@ -9,7 +9,6 @@ using System.Media;
 using System.Windows.Forms;
 using ElveRo.PG5.Build;
 using ElveRo.PG5.SymbolDB;
-using Syncfusion.Grid.Grouping;
 using Syncfusion.Windows.Forms.Grid;
 namespace ElveRo.PG5.SymbolManager
 {

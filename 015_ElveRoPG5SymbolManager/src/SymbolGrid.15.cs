@@ -15,8 +15,6 @@ namespace ElveRo.PG5.SymbolManager {
     using Syncfusion.Windows.Forms;
     using Syncfusion.Windows.Forms.Grid;
     using Syncfusion.Windows.Forms.Tools;
-    using Syncfusion.Windows.Forms.Grid.Grouping;
-	using Syncfusion.Grouping;
     using ElveRo.PG5.SymbolDB;
     using ElveRo.PG5.Build;
     using ElveRo.PG5.DBInterface;

@@ -11,21 +11,14 @@ using System.Media;
 using System.Reflection;
 using System.Windows.Forms;
 using Syncfusion.Windows.Forms.Grid;
-using Syncfusion.Windows.Forms.Grid.Grouping;
 using Syncfusion.Windows.Forms;
 using Syncfusion.Windows.Forms.Tools;
-using Syncfusion.Windows.Forms.Edit;
 using ElveRo.PG5.SymbolDB;
 using ElveRo.PG5.LanguageManagement;
 using ElveRo.PG5.HelpManagement;
 using ElveRo.PG5.DBInterface;
 using ElveRo.PG5.SymUtils;
 using ElveRo.PG5.SymbolManager.Properties;
-using ElveRo.PG5.Sbuild;
-using ElveRo.PG5.SPCDImp;
-using ElveRo.PG5.Saialib;
-using ElveRo.PG5.SPCDCommon;
-using ElveRo.PG5.Generic;
 
 namespace ElveRo.PG5.SymbolManager
 {
@@ -35,10 +28,10 @@ namespace ElveRo.PG5.SymbolManager
 		{
 			// Editing is closed before the handler runs. The handler receives true when the tree
 			// button is unchecked.
-			if (ah != null)
+			if (m_ShowTreeHandler != null)
 			{
 				CloseEditing();
-				ah(tbTree.CheckState == CheckState.Unchecked);
+				m_ShowTreeHandler(tbTree.CheckState == CheckState.Unchecked);
 			}
 		}
 

@@ -10,12 +10,8 @@ using System.Runtime.InteropServices;
 using System.Diagnostics;
 
 using Syncfusion.Windows.Forms.Grid;
-using Syncfusion.Grid;
-using Syncfusion.Grouping;
 
-using ElveRo.PG5.ProjectManager;
 using ElveRo.PG5.SymbolDB;
-using ElveRo.PG5.GlobalSymbols;
 
 namespace ElveRo.PG5.SymbolManager
 {

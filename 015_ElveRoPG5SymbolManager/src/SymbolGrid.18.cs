@@ -9,14 +9,10 @@ using System.Diagnostics;
 using System.IO;
 using System.Windows.Forms;
 
-using ElveRo;
 using ElveRo.PG5;
-using ElveRo.Lanverex.PG5.SIODrv;
-using ElveRo.PG5.AddressRange;
 using ElveRo.PG5.SymbolDB;
 using Syncfusion.Windows.Forms;
 using Syncfusion.Windows.Forms.Grid;
-using Syncfusion.Windows.Forms.Grid.Grouping;
 
 
 #endregion

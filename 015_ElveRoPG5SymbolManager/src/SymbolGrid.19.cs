@@ -5,16 +5,9 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using ElveRo.PG5;
 using Syncfusion.Windows.Forms.Grid;
-using Syncfusion.Windows.Forms.Grid.Grouping;
-using Syncfusion.Windows.Forms.Edit;
 using ElveRo.PG5.DBInterface;
-using ElveRo.PG5.GlobalSettings;
-using ElveRo.PG5.Shared;
-using ElveRo.PG5.SBuild;
-using ElveRo.PG5.Saialib;
 using System.Threading;
 using Syncfusion.Windows.Forms.Tools;
-using ElveRo.PG5.SymbolMsg;
 #endregion
 
 

@@ -2,9 +2,6 @@ namespace ElveRo.PG5.SymbolManager
 {
     using ExcelLikeUI;
     using ElveRo.PG5;
-    using ElveRo.PG5.Interface;
-    using ElveRo.PG5.Grid;
-    using ElveRo.PG5.Diagnostics;
     using ElveRo.PG5.HelpManagement;
     using System;
     using System.Collections;
@@ -18,7 +15,6 @@ namespace ElveRo.PG5.SymbolManager
     using System.Windows.Forms;
     using Syncfusion.Windows.Forms;
     using Syncfusion.Windows.Forms.Grid;
-    using Syncfusion.Windows.Forms.Grid.Grouping;
     using Syncfusion.Windows.Forms.Tools;
 
     public partial class SymbolGrid : UserControl

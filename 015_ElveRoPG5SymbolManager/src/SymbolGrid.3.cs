@@ -5,23 +5,13 @@ using System.Drawing;
 using System.Text;
 using System.Windows.Forms;
 
-using Syncfusion.Drawing;
-using Syncfusion.Grid;
-using Syncfusion.Grid.Grouping;
 using Syncfusion.Windows.Forms;
 using Syncfusion.Windows.Forms.Grid;
-using Syncfusion.Windows.Forms.Grid.Grouping;
 using Syncfusion.Windows.Forms.Tools;
-using Syncfusion.ComponentModel;
 
-using ElveRo.PG5.SymbolLib;
 using ElveRo.PG5.SymbolDB;
-using ElveRo.PG5.SPCD;
-using ElveRo.PG5.WinFormUtilities;
 
-using ElveRo.PG5.SGSF;
 
-using Saiab.General;
 
 namespace ElveRo.PG5.SymbolManager {
 	/// <summary>

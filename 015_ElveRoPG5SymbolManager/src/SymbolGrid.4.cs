@@ -11,8 +11,6 @@ using Syncfusion.Windows.Forms.Tools;
 
 using ElveRo.PG5.Build;
 using ElveRo.PG5.SymbolDB;
-using Suite52SDBInterface;
-using Suite52SDBInterface.SUITE;
 
 namespace ElveRo.PG5.SymbolManager
 {

@@ -6,9 +6,6 @@ using System.Text;
 using System.Windows.Forms;
 using System.Data;
 using Syncfusion.Windows.Forms.Grid;
-using SgmP.LANVEREX;
-using Sgsf;
-using Syncfusion.Editors;
 using ElveRo.PG5.SymbolDB;
 using Syncfusion.Windows.Forms;
 

@@ -7,7 +7,6 @@ using Syncfusion.Windows.Forms.Grid;
 using System.Diagnostics.CodeAnalysis;
 using System.Runtime.InteropServices;
 using System.Data;
-using Syncfusion;
 using System.IO;
 using System.Linq;
 using System.Collections;

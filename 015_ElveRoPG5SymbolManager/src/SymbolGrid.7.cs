@@ -10,7 +10,6 @@ using System.Reflection;
 
 using Syncfusion.Windows.Forms;
 using Syncfusion.Windows.Forms.Grid;
-using Syncfusion.Windows.Forms.Grid.Grouping;
 
 using ElveRo.PG5.SymbolDB;
 

@@ -7,12 +7,8 @@ using System.Windows.Forms;
 using System.Drawing;
 using System.Text;
 
-using SGSF;
-using Sbuild;
-using ElveRo.PG5.SPCDImp;
 using ElveRo.PG5.SymbolDB;
 using Syncfusion.Windows.Forms.Grid;
-using Syncfusion.ComponentModel;
 using Syncfusion.Windows.Forms.Tools;
 
 namespace ElveRo.PG5.SymbolManager

@@ -8,16 +8,11 @@ using System.Collections.Generic;
 using System.Text;
 using System.Windows.Forms;
 
-using Syncfusion.Grid;
-using Syncfusion.Grid.Base;
-using Syncfusion.GridHelperClasses;
 using Syncfusion.Windows.Forms;
 using Syncfusion.Windows.Forms.Grid;
 using Syncfusion.Windows.Forms.Tools;
-using Syncfusion.Windows.Forms.Edit;
 
 using ElveRo.PG5.SymbolDB;
-using ElveRo.PG5.GUIBase;
 using ElveRo.PG5.Build;
 
 #endregion

@@ -1,0 +1,5 @@
+// Stand-in for the Syncfusion Windows Forms controls (not served: paid licence), over plain Windows Forms.
+namespace Syncfusion.Windows.Forms
+{
+    public delegate void PopupClosedEventHandler(object sender, PopupClosedEventArgs e);
+}

@@ -1,0 +1,8 @@
+// Stand-in for the Syncfusion Windows Forms grid (not served: paid licence), over plain Windows Forms.
+namespace Syncfusion.Windows.Forms.Grid
+{
+    public class GridBaseStyle
+    {
+        public GridStyleInfo StyleInfo = new GridStyleInfo();
+    }
+}

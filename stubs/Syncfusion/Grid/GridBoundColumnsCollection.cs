@@ -1,0 +1,11 @@
+// Stand-in for the Syncfusion Windows Forms grid (not served: paid licence), over plain Windows Forms.
+using System.Collections.Generic;
+
+namespace Syncfusion.Windows.Forms.Grid
+{
+    public class GridBoundColumnsCollection : List<GridBoundColumn>
+    {
+        public GridBoundColumn this[string mappingName] { get { return Find(c => c.MappingName == mappingName); } }
+        public int IndexOf(string mappingName) { return FindIndex(c => c.MappingName == mappingName); }
+    }
+}

@@ -1,0 +1,16 @@
+// Stand-in for the Syncfusion Windows Forms grid (not served: paid licence), over plain Windows Forms.
+using System;
+using System.Drawing;
+using System.Windows.Forms;
+
+namespace Syncfusion.Windows.Forms.Grid
+{
+    public class GridCurrentCellMovedEventArgs : EventArgs
+    {
+        public GridSetCurrentCellOptions Options;
+        public GridCurrentCellMovedEventArgs(GridSetCurrentCellOptions options)
+        {
+            Options = options;
+        }
+    }
+}

@@ -1,0 +1,22 @@
+// Stand-in for the Syncfusion Windows Forms grid (not served: paid licence), over plain Windows Forms.
+namespace Syncfusion.Windows.Forms.Grid
+{
+    /// <summary>One level of a hierarchical data source: the root table or the child rows of a relation.</summary>
+    public class GridHierarchyLevel
+    {
+        public string RelationName;
+        public bool ShowHeaders = true;
+        public GridBoundColumnsCollection GridBoundColumns = new GridBoundColumnsCollection();
+        public GridHierarchyLevel(string relationName) { RelationName = relationName; }
+
+        /// <summary>Puts the bound columns in the order of the names given.</summary>
+        public void LayoutColumns(string[] names)
+        {
+            GridBoundColumnsCollection list = new GridBoundColumnsCollection();
+            foreach (string n in names) { GridBoundColumn c = GridBoundColumns[n]; if (c != null) list.Add(c); }
+            foreach (GridBoundColumn c in GridBoundColumns) if (!list.Contains(c)) list.Add(c);
+            GridBoundColumns.Clear();
+            GridBoundColumns.AddRange(list);
+        }
+    }
+}

@@ -1,0 +1,12 @@
+// Stand-in for the Syncfusion Windows Forms grid (not served: paid licence), over plain Windows Forms.
+namespace Syncfusion.Windows.Forms.Grid
+{
+    public enum GridRangeInfoType
+    {
+        Empty,
+        Cells,
+        Rows,
+        Cols,
+        Table
+    }
+}
