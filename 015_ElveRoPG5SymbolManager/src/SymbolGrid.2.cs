@@ -2,6 +2,7 @@ namespace ElveRo.PG5.SymbolManager
 {
     using ExcelLikeUI;
     using ElveRo.PG5;
+    using ElveRo.PG5.Diagnostics;
     using ElveRo.PG5.HelpManagement;
     using System;
     using System.Collections;
