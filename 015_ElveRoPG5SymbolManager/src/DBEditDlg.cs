@@ -560,7 +560,7 @@ namespace ElveRo.PG5.SymbolManager
         }
         private void DBEditDlg_Load(object sender, EventArgs e)
         {
-            SaiaLib.RestoreWindowPlacement(this, "SymbolEditor", "DBEdit", true);
+            LanverexLib.RestoreWindowPlacement(this, "SymbolEditor", "DBEdit", true);
             SetSize();
         }
         public void Init(Symbols p_ds, int p_id, bool p_bReadOnly)
@@ -610,7 +610,7 @@ namespace ElveRo.PG5.SymbolManager
                 btCreate.Enabled = false;
             }
             // Set the language
-            LanguageManager.Language = SaiaLib.GetAppLanguage();
+            LanguageManager.Language = LanverexLib.GetAppLanguage();
             // languageManager is created in SetLanguage, and every later GetMessage call depends
             // on Init having run.
             SetLanguage();
@@ -823,7 +823,7 @@ namespace ElveRo.PG5.SymbolManager
         }
         private void Cancel()
         {
-            SaiaLib.SaveWindowPlacement(this, "SymbolEditor", "DBEdit");
+            LanverexLib.SaveWindowPlacement(this, "SymbolEditor", "DBEdit");
             m_bClose = true;
             if (ar != null)
             {
@@ -841,7 +841,7 @@ namespace ElveRo.PG5.SymbolManager
                 Cancel();
                 return;
             }
-            SaiaLib.SaveWindowPlacement(this, "SymbolEditor", "DBEdit");
+            LanverexLib.SaveWindowPlacement(this, "SymbolEditor", "DBEdit");
             // Clear the hash table
             ClearErrors();
             m_ep.Clear();

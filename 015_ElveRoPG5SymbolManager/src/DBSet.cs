@@ -13,7 +13,7 @@ namespace ElveRo.PG5.SymbolManager
 		{
 			DBTable = Tables.Add("DBTable");
 			DBTable.Columns.Add("ID", typeof(int));
-			DBTable.Columns.Add("Index", typeof(int));
+			DBTable.Columns.Add("Index", typeof(string));
 			DBTable.Columns.Add("Name", typeof(string));
 			DBTable.Columns.Add("Value", typeof(string));
 			DBTable.Columns.Add("Size", typeof(string));

@@ -78,6 +78,14 @@ namespace ElveRo.PG5.SymbolManager
 		}
 
 		/// <summary>
+		/// Whether the row of the view shows its child rows.
+		/// </summary>
+		public bool IsRowExpanded(DataRow p_dr)
+		{
+			return Binder.IsExpanded(p_dr);
+		}
+
+		/// <summary>
 		/// The grid row that shows a group (by its GrID) or a symbol (by its ID), or -1.
 		/// </summary>
 		public int GetRowIndex(bool p_bGroup, int p_ID)

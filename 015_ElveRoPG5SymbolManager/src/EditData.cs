@@ -9,9 +9,9 @@ namespace ElveRo.PG5.SymbolManager
 	/// </summary>
 	public class EditData : Form
 	{
-		public void ShowEditData(string p_sProject, string p_sType, int p_iAddress, string p_sConnection)
+		public void ShowEditData(string p_sProject, string p_sType, int p_iAddress, object p_Connection)
 		{
-			MessageBox.Show(string.Format("{0} {1}: no device connected ({2}).", p_sType, p_iAddress, p_sConnection), "Edit data");
+			MessageBox.Show(string.Format("{0} {1}: no device connected ({2}).", p_sType, p_iAddress, p_Connection), "Edit data");
 		}
 	}
 }

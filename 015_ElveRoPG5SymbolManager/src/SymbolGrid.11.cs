@@ -298,7 +298,7 @@ namespace ElveRo.PG5.SymbolManager
 			if (string.Compare(sEQU, "equ", StringComparison.OrdinalIgnoreCase) == 0)
 			{
 				bRetVal = true;
-				p_iScope = SymbolSrvRT.Local;
+				p_iScope = (int)Symbols.Scopes.Local;
 			}
 			else if (string.Compare(sEQU, "lequ", StringComparison.OrdinalIgnoreCase) == 0)
 			{
@@ -313,17 +313,17 @@ namespace ElveRo.PG5.SymbolManager
 			else if (string.Compare(sEQU, "pequ", StringComparison.OrdinalIgnoreCase) == 0)
 			{
 				bRetVal = true;
-				p_iScope = SymbolSrvRT.Public;
+				p_iScope = (int)Symbols.Scopes.Public;
 			}
 			else if (string.Compare(sEQU, "publ", StringComparison.OrdinalIgnoreCase) == 0)
 			{
 				bRetVal = true;
-				p_iScope = SymbolSrvRT.Public;
+				p_iScope = (int)Symbols.Scopes.Public;
 			}
 			else if (string.Compare(sEQU, "extn", StringComparison.OrdinalIgnoreCase) == 0)
 			{
 				bRetVal = true;
-				p_iScope = SymbolSrvRT.External;
+				p_iScope = (int)Symbols.Scopes.External;
 			}
 			return bRetVal;
 		}
@@ -376,13 +376,13 @@ namespace ElveRo.PG5.SymbolManager
 						p_sType = sParts[1];
 						p_sExpr = sParts[2];
 						p_sComment = sParts[3];
-						p_iScope = SymbolSrvRT.Local;
+						p_iScope = (int)Symbols.Scopes.Local;
 						if (string.Compare(sParts[4], "Public", StringComparison.OrdinalIgnoreCase) == 0)
-                            p_iScope = SymbolSrvRT.Public;
+                            p_iScope = (int)Symbols.Scopes.Public;
 						else if (string.Compare(sParts[4], "External", StringComparison.OrdinalIgnoreCase) == 0)
-							p_iScope = SymbolSrvRT.External;
+							p_iScope = (int)Symbols.Scopes.External;
 						else if (string.Compare(sParts[4], "Local", StringComparison.OrdinalIgnoreCase) == 0)
-							p_iScope = SymbolSrvRT.Local;
+							p_iScope = (int)Symbols.Scopes.Local;
 						retValue = true;
 						bQ = true;
 					}
@@ -676,7 +676,7 @@ namespace ElveRo.PG5.SymbolManager
 				string sComment = "";
 				string sGroup = "";
 				string sInit = "";
-				int iScope = SymbolSrvRT.Local;
+				int iScope = (int)Symbols.Scopes.Local;
 				int iNum = 0;
 				int iDigit = 1;
 				bool bNumSym = false;
@@ -829,14 +829,14 @@ namespace ElveRo.PG5.SymbolManager
 					if (Filter.Block == -1)
 					{
 						if (m_DB.AddToGlobal)
-							p_tr["ScopeID"] = SymbolSrvRT.Public;
+							p_tr["ScopeID"] = (int)Symbols.Scopes.Public;
 						else
-							p_tr["ScopeID"] = SymbolSrvRT.Local;
+							p_tr["ScopeID"] = (int)Symbols.Scopes.Local;
 
 					}
 					else if (Filter.Block == 0)
 					{
-						p_tr["ScopeID"] = SymbolSrvRT.Public;
+						p_tr["ScopeID"] = (int)Symbols.Scopes.Public;
 					}
 					else
 					{
@@ -845,7 +845,7 @@ namespace ElveRo.PG5.SymbolManager
 					// check symbol does not exist at some other level
 					if (sGlobal.Length > 0 && m_DB.GlobalSelect(
 						string.Format("FullName LIKE '{0}'", sGlobal), "").Length > 0)
-						p_tr["ScopeID"] = SymbolSrvRT.External;
+						p_tr["ScopeID"] = (int)Symbols.Scopes.External;
 				}
 				// Hardware identifiers, if this is the internal registers or has been coded 
 				// needs to keep the base type

@@ -575,7 +575,7 @@ namespace ElveRo.PG5.SymbolManager
                 return;
 
             // The undo step is set before the first Swap changes any row.
-            m_Symbols.SetUndoStep(UndoStep.Move);                   // 030317
+            m_Symbols.SetUndoStep(UndoStep.MoveUp);                   // 030317
 
             gdbSyms.FreezePaint = true;
             SetUpdateTree(false);
@@ -983,7 +983,7 @@ namespace ElveRo.PG5.SymbolManager
                         SortIDhili = 0;
                     }
 
-                    m_Symbols.SetUndoStep(UndoStep.Add);
+                    m_Symbols.SetUndoStep(UndoStep.Insert);
                     DataRow r = m_Symbols.SymbolTable.NewRow();
 
                     // Room is only made when the grid is sorted by SortIndex. Following symbols in

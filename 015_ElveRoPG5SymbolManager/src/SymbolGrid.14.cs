@@ -48,7 +48,7 @@ namespace ElveRo.PG5.SymbolManager
 
 
                 // Undo to return deleted rows
-                m_Symbols.SetUndoStep(UndoStep.enum_None);
+                m_Symbols.SetUndoStep(UndoStep.Delete);
                 if (!this.gdbSyms.Selections.Ranges.ActiveRange.IsEmpty)
                 {
                     int iCurrentRow = this.gdbSyms.CurrentCell.RowIndex;
@@ -300,7 +300,7 @@ namespace ElveRo.PG5.SymbolManager
                                     // The undo step is set to enum_Delete before the symbol is
                                     // created, so undoing the creation removes the new symbol
                                     // again.
-                                    m_Symbols.SetUndoStep(UndoStep.enum_Delete);
+                                    m_Symbols.SetUndoStep(UndoStep.Delete);
                                     int iGroup = (int)oRow["GroupID"];
                                     iSym = NewSymbol(oRow);
                                     RefreshGroup(iGroup);

@@ -402,7 +402,7 @@ namespace ElveRo.PG5.SymbolManager
 				// Tree updates are held off during the edits, and the edits are recorded as a
 				// single name-edit undo step.
 				m_Symbols.SetUpdate(false);
-				m_Symbols.SetUndoStep(UndoStep.uEditNames);
+				m_Symbols.SetUndoStep(UndoStep.Indexing);
 				DataRow p_dr;
 				GridRangeInfoList selections = gdbSyms.Selections.Ranges;
 				for (int i = 0; i < selections.Count; i++)
@@ -652,7 +652,7 @@ namespace ElveRo.PG5.SymbolManager
 		private void insertPregroupToolStripMenuItem_Click(object sender, EventArgs e)
 		{
 			Cursor = Cursors.WaitCursor;
-			m_Symbols.SetUndoStep(UndoStep.uAdd);
+			m_Symbols.SetUndoStep(UndoStep.PreGroup);
 			gdbSyms.FreezePaint = true;
 			SetUpdateTree(false);
 			List<DataRow> selectedDataRows = GetSelectedDataRows(false, true);
@@ -733,7 +733,7 @@ namespace ElveRo.PG5.SymbolManager
 			if (resourceForm.ShowDialog() == DialogResult.OK)
 			{
 				// All expression changes share one undo step.
-				m_Symbols.SetUndoStep(UndoStep.uChangeMode);
+				m_Symbols.SetUndoStep(UndoStep.Renumber);
 				SetUpdateTree(false);
 				foreach (int item2 in list)
 				{
@@ -813,7 +813,7 @@ namespace ElveRo.PG5.SymbolManager
 				m_iRpColIndex = gdbSyms.CurrentCell.ColIndex;
 			}
 			gdbSyms.CurrentCell.MoveTo(2, 2);
-			m_Symbols.SetUndoStep(UndoStep.uSymbolEdit);
+			m_Symbols.SetUndoStep(UndoStep.Replace);
 			SetUpdateTree(false);
 			gdbSyms.BeginUpdate();
 			gdbSyms.FreezePaint = true;
@@ -855,7 +855,7 @@ namespace ElveRo.PG5.SymbolManager
 		private void m_ReplaceForm_ReplaceEvent()
 		{
 			Cursor = Cursors.WaitCursor;
-			m_Symbols.SetUndoStep(UndoStep.uSymbolEdit);
+			m_Symbols.SetUndoStep(UndoStep.Replace);
 			if (!FindStrItem(m_ReplaceForm.FindText, GetSelectedColumns(), true, true, m_ReplaceForm.ReplaceText, m_ReplaceForm.MatchWholeWord, m_ReplaceForm.MatchCase, m_bSearchRestart))
 			{
 				m_bSearchRestart = true;

@@ -345,7 +345,7 @@ namespace ElveRo.PG5.SymbolManager
                 return;
             }
             OpenResult result = globalHandler.OpenGlobalSymbolFile(m_DB);
-            if (result == OpenResult.OPEN_OK)
+            if (result == OpenResult.OK)
             {
                 List<DataRow> lRows = GetSelectedDataRows(false, true);
                 List<int> lIDs = new List<int>();
@@ -495,7 +495,7 @@ namespace ElveRo.PG5.SymbolManager
                     // Events are collected, and the undo step is opened before the loop, so the
                     // whole deletion forms one undo step.
                     m_DB.CollectEvents = true;
-                    m_Symbols.SetUndoStep(UndoStep.DeleteSymbols);
+                    m_Symbols.SetUndoStep(UndoStep.DeleteUnused);
                     foreach (int iRowID in DelSymbolsDlg.DeleteList)
                     {
                         DataRow dataRow = m_Symbols.SymbolTable.FindByID(iRowID);

@@ -68,7 +68,7 @@ namespace ElveRo.PG5.SymbolManager
         private void bw_DoWork(object sender, DoWorkEventArgs e)
         {
             // Setzt in der Symboltabelle ein neues Undo Level
-            m_Symbols.SetUndoStep(UndoStep.SymbolNames);
+            m_Symbols.SetUndoStep(UndoStep.Renumber);
 
             List<DataRow> selectedrowlist = (List<DataRow>)e.Argument;
 

@@ -29,7 +29,7 @@ namespace ElveRo.PG5.SymbolManager
                 if (iNew == 1)
                 {
                     m_bNewLine = true;
-                    m_Symbols.SetUndoStep(UndoStep.New);
+                    m_Symbols.SetUndoStep(UndoStep.Insert);
                     int iGroup = (int)dr["GroupID"];
                     DataTable dt = dr.Table;
                     SetUpdateTree(false);
@@ -38,7 +38,7 @@ namespace ElveRo.PG5.SymbolManager
                 }
                 else
                 {
-                    m_Symbols.SetUndoStep(UndoStep.Change);
+                    m_Symbols.SetUndoStep(UndoStep.Update);
                     int iGroup = (int)dr["GroupID"];
                     SetUpdateTree(false);
                     // A GrID below the GrID column's AutoIncrementSeed marks a group row; any

@@ -562,7 +562,7 @@ namespace ElveRo.PG5.SymbolManager
                 }
             }
             m_Symbols.SyntaxCheck = true;
-            m_Symbols.SetUndoStep(UndoStep.USP_PASTE);
+            m_Symbols.SetUndoStep(UndoStep.Paste);
             m_Symbols.EnClearMarked = false;
             // Formats are tried in this order, and the first one present wins.
             if (Clipboard.GetData("CF_PG5_SEGRID") != null) {

@@ -575,7 +575,7 @@ namespace ElveRo.PG5.SymbolManager
                 // The expanded state is saved now, before the deferred rebuild discards the
                 // current rows.
                 this.SaveExpandedState(null);
-                UpdateMessageHandler _update = new UpdateMessageHandler(SwitchDisplayMode);
+                VoidFunction _update = new VoidFunction(SwitchDisplayMode);
                 // The rebuild is queued instead of run inline, so it happens after the filter has
                 // finished raising its change event.
                 this.BeginInvoke(_update);

@@ -15,4 +15,7 @@ namespace ElveRo.PG5.SymbolManager
 	public delegate void RowsMovedHandler(DragEventArgs e);
 	public delegate void SortColumnHandler(int colIndex, GridDataBoundGrid grid, int sortStep);
 	public delegate void UpdateTreeDelegate(bool p_bEnable);
+	public delegate void RefreshGroupDelegate(int p_grID);
+	public delegate void ExpandGroup(int p_GroupID);
+	public delegate void DoDropSymbols(DragDropEffects p_effect, string p_data, string p_sGroup, int id, int sortid, int sortix);
 }

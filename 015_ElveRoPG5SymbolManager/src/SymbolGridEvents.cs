@@ -308,7 +308,7 @@ namespace ElveRo.PG5.SymbolManager
                     {
                         // invalid symbol: not recognized by symbolreader
 
-                        int flags = (int)Symbols.ScopeID.S_IMPORT;
+                        int flags = (int)Symbols.Scopes.Imported;
                         string sType = "R";
                         string sComment = "";
                         string sName = d[0];
@@ -330,11 +330,11 @@ namespace ElveRo.PG5.SymbolManager
                                     {
                                         SymReader.SymDecl sym = (SymReader.SymDecl)data;
 
-                                        flags = (int)Symbols.ScopeID.S_IMPORT;
+                                        flags = (int)Symbols.Scopes.Imported;
                                         if ((sym.Flags & F_SYM.F_PUBLIC) != 0)
-                                            flags = (int)Symbols.ScopeID.S_GLOBAL;
+                                            flags = (int)Symbols.Scopes.Public;
                                         else if ((sym.Flags & F_SYM.F_PRIVATE) != 0)
-                                            flags = (int)Symbols.ScopeID.S_LOCAL;
+                                            flags = (int)Symbols.Scopes.Local;
 
                                         // Attribute flags refine the plain type name. For example,
                                         // DB with RAM becomes "DB RAM", and a declaration with the
@@ -397,7 +397,7 @@ namespace ElveRo.PG5.SymbolManager
                 if (gdbSyms.DragSourceRow == iRow)
                     return;
                 bool bInvalidRead = false;
-                m_Symbols.SetUndoStep(UndoStep.US_SWAPSYMBOLS);
+                m_Symbols.SetUndoStep(UndoStep.Drop);
                 m_lSelectSymbols.Clear();
 
                 DataRow dr = gdbSyms.GetDataRow(iRow);
@@ -474,7 +474,7 @@ namespace ElveRo.PG5.SymbolManager
                                         drNew["SortID"] = iSortIndex++;
                                         drNew["SortIndex"] = iSortID++;
                                         drNew["BlockID"] = Filter.Block;
-                                        drNew["ScopeID"] = (int)Symbols.ScopeID.S_GLOBAL;
+                                        drNew["ScopeID"] = (int)Symbols.Scopes.Public;
                                         drNew["Type"] = parts1[2];
                                         drNew["Expression"] = parts1[3];
                                         drNew["Comment"] = parts1[4];
@@ -487,7 +487,7 @@ namespace ElveRo.PG5.SymbolManager
                                         drNew["Deleted"] = 0;
                                         m_lSelectSymbols.Add((int)drNew["ID"]);
                                     }
-                                    else if (found.Length == 1 && (int)found[0]["Deleted"] == 1 && (int)found[0]["ScopeID"] == (int)Symbols.ScopeID.S_GLOBAL)
+                                    else if (found.Length == 1 && (int)found[0]["Deleted"] == 1 && (int)found[0]["ScopeID"] == (int)Symbols.Scopes.Public)
                                     {
                                         m_Symbols.ResetGroupDeleted((int)found[0]["GroupID"]);
                                         found[0]["Deleted"] = 0;
@@ -495,7 +495,7 @@ namespace ElveRo.PG5.SymbolManager
                                     else
                                     {
                                         bInvalidRead = true;
-                                        m_DB.SendErrorMessage((int)SymbolMessages.SE_SYMBOLNAMEEXISTS, parts1[11] , (int)found[0]["ID"]);
+                                        m_DB.SendErrorMessage((int)SymbolErrors.NameExists, parts1[11] , (int)found[0]["ID"]);
                                     }
                                 }
                             }
@@ -561,7 +561,7 @@ namespace ElveRo.PG5.SymbolManager
         public void SymbolsDragDrop(DragDropEffects p_effect, string p_data, string p_sGroup, int id, int sortid, int sortix)
         {
             m_Symbols.SyntaxCheck = true;
-            m_Symbols.SetUndoStep(UndoStep.US_SWAPSYMBOLS);
+            m_Symbols.SetUndoStep(UndoStep.Drop);
             m_DB.SendToStatusBar("WORKING", false);
             SetUpdateTree(false);
             m_DB.EnableUpdate(false);
@@ -632,7 +632,7 @@ namespace ElveRo.PG5.SymbolManager
                                                 }
                                                 else if (drSym["Name"].ToString().Length == 0)
                                                 {
-                                                    m_DB.SendErrorMessage((int)SymbolMessages.SE_CANNOT_CREATE_GROUP, "", 0);
+                                                    m_DB.SendErrorMessage((int)EditorErrors.Action, "", 0);
                                                 }
                                             }
                                             else
@@ -644,7 +644,7 @@ namespace ElveRo.PG5.SymbolManager
                                                         drSym["Name"].ToString() :
                                                         string.Format("{0}.{1}", drg["FullName"].ToString(), drSym["Name"].ToString());
 
-                                                    m_DB.SendErrorMessage((int)SymbolMessages.SE_SYMBOLNAMEEXISTS, sn, 0);
+                                                    m_DB.SendErrorMessage((int)SymbolErrors.NameExists, sn, 0);
                                                 }
                                             }
                                         }
@@ -730,7 +730,7 @@ namespace ElveRo.PG5.SymbolManager
                                 if (drg != null || id == -1)
                                 {
                                     string sn = id == -1 ? drbr["Name"].ToString() : string.Format("{0}.{1}", drg["FullName"].ToString(), drbr["Name"].ToString());
-                                    m_DB.SendErrorMessage((int)SymbolMessages.SE_GROUPNAMEEXISTS, sn, 0);
+                                    m_DB.SendErrorMessage((int)SymbolErrors.GroupNameExists, sn, 0);
                                 }
                             }
                         }

@@ -25,6 +25,10 @@ namespace Flobbster.Windows.Forms
             DefaultValue = defaultValue;
         }
 
+        public PropertySpec(string name, Type type) : this(name, type.FullName, null, null, null)
+        {
+        }
+
         public virtual Type PropertyType
         {
             get { return Type.GetType(TypeName, false) ?? typeof(string); }

@@ -254,3 +254,6 @@ void *CommandLineToArgvW(const uint16_t *line, int *count)
 
 /* kernel32 */
 void *LocalFree(void *mem) { free(mem); return 0; }
+/* Sasm52.dll: the cross-reference window of the assembler library is a host dialog, not rebuilt;
+   it shows nothing and reports no error. */
+int PcdCreateXrefDlg(void *hwnd, const char *project, PCDSYM2 *sym, const char *source) { return 0; }

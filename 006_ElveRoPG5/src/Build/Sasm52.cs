@@ -46,6 +46,13 @@ namespace ElveRo.PG5.Build
             public int Scope;
             [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 260)]
             public string FileName;
+
+            /// <summary>The scope field as the flags that the symbol editor sets (bit 1: global).</summary>
+            public uint Flags
+            {
+                get { return (uint)Scope; }
+                set { Scope = (int)value; }
+            }
         }
 
         [DllImport(sDll, CharSet = CharSet.Ansi)]
@@ -64,5 +71,9 @@ namespace ElveRo.PG5.Build
 
         [DllImport(sDll)]
         public static extern void PcdDataListClose(HPCDDATALIST list);
+
+        /// <summary>The library's cross-reference window of a symbol in a project.</summary>
+        [DllImport(sDll, CharSet = CharSet.Ansi)]
+        public static extern int PcdCreateXrefDlg(IntPtr hWnd, string sProject, ref PCDSYM2 sym, string sSource);
     }
 }

@@ -6,13 +6,15 @@ namespace ElveRo.PG5.SymbolManager
 	public delegate void FilterChangedDelegate(ViewFilter p_filter);
 
 	/// <summary>
-	/// Which symbols a view shows: the local file, the global symbols or the module.
+	/// Which symbols a view shows: the local file, the global symbols, those of the project or of
+	/// the current database.
 	/// </summary>
 	public enum UsedDataSource
 	{
 		local,
 		global,
-		module
+		ProjectDb,
+		CurrentDb
 	}
 
 	/// <summary>

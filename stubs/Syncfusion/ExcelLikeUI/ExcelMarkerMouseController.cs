@@ -12,6 +12,7 @@ namespace ExcelLikeUI
     public class ExcelMarkerMouseController : IMouseController
     {
         GridControlBase m_Grid;
+        public bool IncrementValues = true;
         public event FieldUpdatedDelegate FieldUpdateEvent;
         public event UpdateDelegate UpdateEvent;
         public ExcelMarkerMouseController(GridControlBase grid) { m_Grid = grid; }

@@ -26,7 +26,8 @@ namespace Syncfusion.Windows.Forms.Grid
         public int DefaultRowHeight = 18;
         public Color AlphaBlendSelectionColor = Color.FromArgb(64, SystemColors.Highlight);
         public bool ThemesEnabled, SmartSizeBox, AllowResizeToFit, AllowDragSelectedCols, OptimizeInsertRemoveCells, UseListChangedEvent;
-        public bool VerticalThumbTrack, HorizontalThumbTrack, TransparentBackground, AutoScrolling;
+        public bool VerticalThumbTrack, HorizontalThumbTrack, TransparentBackground;
+        public ScrollBars AutoScrolling = ScrollBars.Both;
         public GridShowCurrentCellBorder ShowCurrentCellBorderBehavior = GridShowCurrentCellBorder.BorderAndByMouse;
         public GridSortBehavior SortBehavior = GridSortBehavior.DoubleClick;
         public BorderStyle BorderStyle = BorderStyle.Fixed3D;
@@ -113,6 +114,7 @@ namespace Syncfusion.Windows.Forms.Grid
         #region painting and layout
         public bool FreezePaint { get { return m_bFreezePaint; } set { m_bFreezePaint = value; if (!value) Invalidate(); } }
         public void BeginUpdate() { m_UpdateCount++; }
+        public void EndUpdate(bool invalidate) { EndUpdate(); }
         public void EndUpdate() { if (m_UpdateCount > 0) m_UpdateCount--; if (m_UpdateCount == 0) Invalidate(); }
         public void RefreshRange(GridRangeInfo range) { Invalidate(); }
         public void RefreshRange(GridRangeInfo range, bool emptyCache) { Invalidate(); }

@@ -73,7 +73,6 @@ namespace Syncfusion.Windows.Forms.Grid
 
         #region expand and collapse
         public bool IsExpandedAtRowIndex(int rowIndex) { GridBoundRecordState s = Binder.GetRecordStateAtRowIndex(rowIndex); return s != null && s.Expanded; }
-        public bool IsRowExpanded(int rowIndex) { return IsExpandedAtRowIndex(rowIndex); }
 
         public void ExpandAtRowIndex(int rowIndex) { SetExpanded(rowIndex, true); }
         public void CollapseAtRowIndex(int rowIndex) { SetExpanded(rowIndex, false); }

@@ -18,6 +18,8 @@ namespace Syncfusion.Windows.Forms.Grid
             m_Model.RaiseSelectionChanged(new GridSelectionChangedEventArgs(range, GridSelectionReason.SetCurrentCell));
         }
 
+        public void Clear(bool clearCurrentCell) { Clear(); }
+
         public void Clear()
         {
             if (Ranges.Count == 0) return;

@@ -10,6 +10,7 @@ namespace Syncfusion.Windows.Forms.Grid
         public DataObject DataObject;
         public GridRangeInfoList RangeList;
         public bool Handled;
+        public int ColCount, RowCount;
         public bool Result;
         public GridQueryOleDataSourceDataEventArgs(DataObject dataObject, GridRangeInfoList rangeList)
         {

@@ -41,6 +41,21 @@ namespace Syncfusion.Windows.Forms.Grid
             return Cells(Math.Max(Top, minRow), Math.Max(Left, minCol), Math.Min(Bottom, maxRow), Math.Min(Right, maxCol));
         }
 
+        /// <summary>The first cell of the range (a row range starts in column 1).</summary>
+        public bool GetFirstCell(out int row, out int col)
+        {
+            row = Top; col = IsRows || IsTable ? 1 : Left;
+            return !IsEmpty;
+        }
+
+        /// <summary>The next cell after row, col: along the row, then the next row (for a row range, the next row).</summary>
+        public bool GetNextCell(ref int row, ref int col)
+        {
+            if (IsEmpty) return false;
+            if (IsRows || IsTable || ++col > Right) { col = IsRows || IsTable ? 1 : Left; row++; }
+            return row <= Bottom;
+        }
+
         public override bool Equals(object obj)
         {
             GridRangeInfo r = obj as GridRangeInfo;

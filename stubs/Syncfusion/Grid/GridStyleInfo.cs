@@ -11,7 +11,7 @@ namespace Syncfusion.Windows.Forms.Grid
         public object CellValue;
         public string CellType = "TextBox";
         public string CellTipText = "";
-        public object CellIdentity;
+        public GridCellIdentity CellIdentity;
         public Color BackColor = Color.Empty;
         public Color TextColor = Color.Black;
         public bool ReadOnly, Clickable, WrapText = true, Enabled = true, ExclusiveChoiceList;

@@ -19,6 +19,10 @@ namespace Syncfusion.Windows.Forms.Tools
             m_Tip.BackColor = info.BackColor;
             m_Tip.Show(text, m_Owner, m_Owner.PointToClient(screenPoint) + new Size(12, 16));
         }
+        public void Show(ToolTipInfo info, Point screenPoint, int duration)
+        {
+            Show(info, screenPoint);
+        }
         public void Hide() { m_Tip.Hide(m_Owner); }
     }
 }
