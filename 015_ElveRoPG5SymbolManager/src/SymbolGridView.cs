@@ -213,7 +213,6 @@ namespace ElveRo.PG5.SymbolManager
             p_tr["SortID"] = p_dr["SortID"];
             p_tr["UID"] = p_dr["UID"];
             p_tr["Group"] = 0;
-            p_tr["GrID"] = -1;
             if (p_bNew)
                 p_tr["New"] = 0;
             if (p_bListView)

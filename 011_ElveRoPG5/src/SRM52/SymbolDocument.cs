@@ -158,11 +158,17 @@ namespace ElveRo.PG5.SRM52
 			return true;
 		}
 
-		protected override void OnFormClosed(FormClosedEventArgs e)
+		/// <summary>
+		/// When no handler cancels the close, the editor lets go of the database and the server.
+		/// </summary>
+		protected override void OnFormClosing(FormClosingEventArgs e)
 		{
-			m_Editor.ClearDataSet();
-			m_Editor.CloseCommunication();
-			base.OnFormClosed(e);
+			base.OnFormClosing(e);
+			if (!e.Cancel)
+			{
+				m_Editor.ClearDataSet();
+				m_Editor.CloseCommunication();
+			}
 		}
 	}
 }

@@ -37,8 +37,8 @@ namespace Syncfusion.Windows.Forms.Grid
 
         protected GridControlBase()
         {
-            Model = new GridModel(this);
             CellRenderers = new GridCellRendererCollection(this);
+            Model = new GridModel(this);
             CurrentCell = new GridCurrentCell(this);
             ViewLayout = new GridViewLayout(this);
             EditBox = new GridTextBoxControl(this);

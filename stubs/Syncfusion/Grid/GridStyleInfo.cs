@@ -42,9 +42,9 @@ namespace Syncfusion.Windows.Forms.Grid
         public string FormatValue(object value)
         {
             if (value == null || value == System.DBNull.Value) return "";
-            if (DataSource is System.Data.DataTable && ValueMember != null && DisplayMember != null && ValueMember != DisplayMember)
+            if (ValueMember != null && DisplayMember != null && ValueMember != DisplayMember)
             {
-                foreach (System.Data.DataRow row in ((System.Data.DataTable)DataSource).Rows)
+                foreach (System.Data.DataRow row in ChoiceRows())
                     if (object.Equals(row[ValueMember].ToString(), value.ToString())) return row[DisplayMember].ToString();
             }
             return value.ToString();
@@ -53,9 +53,9 @@ namespace Syncfusion.Windows.Forms.Grid
         /// <summary>The value stored for a text typed or chosen in the cell (the inverse of FormatValue).</summary>
         public object ParseValue(string text)
         {
-            if (DataSource is System.Data.DataTable && ValueMember != null && DisplayMember != null && ValueMember != DisplayMember)
+            if (ValueMember != null && DisplayMember != null && ValueMember != DisplayMember)
             {
-                foreach (System.Data.DataRow row in ((System.Data.DataTable)DataSource).Rows)
+                foreach (System.Data.DataRow row in ChoiceRows())
                     if (row[DisplayMember].ToString() == text) return row[ValueMember];
             }
             return text;
@@ -65,9 +65,18 @@ namespace Syncfusion.Windows.Forms.Grid
         public string[] GetChoices()
         {
             System.Collections.Generic.List<string> list = new System.Collections.Generic.List<string>();
-            if (DataSource is System.Data.DataTable && DisplayMember != null)
-                foreach (System.Data.DataRow row in ((System.Data.DataTable)DataSource).Rows) list.Add(row[DisplayMember].ToString());
+            if (DisplayMember != null)
+                foreach (System.Data.DataRow row in ChoiceRows()) list.Add(row[DisplayMember].ToString());
             return list.ToArray();
+        }
+
+        /// <summary>The rows of the data source of a combo box cell (a DataTable or a DataView).</summary>
+        System.Collections.Generic.IEnumerable<System.Data.DataRow> ChoiceRows()
+        {
+            if (DataSource is System.Data.DataTable)
+                foreach (System.Data.DataRow row in ((System.Data.DataTable)DataSource).Rows) yield return row;
+            else if (DataSource is System.Data.DataView)
+                foreach (System.Data.DataRowView row in (System.Data.DataView)DataSource) yield return row.Row;
         }
     }
 }

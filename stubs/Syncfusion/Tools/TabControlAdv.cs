@@ -6,7 +6,7 @@ using System.Windows.Forms;
 namespace Syncfusion.Windows.Forms.Tools
 {
     /// <summary>A tab control: a row of tab headers (with close buttons) over the selected page.</summary>
-    public class TabControlAdv : Panel
+    public class TabControlAdv : Panel, System.ComponentModel.ISupportInitialize
     {
         FlowLayoutPanel m_Headers = new FlowLayoutPanel { Dock = DockStyle.Top, Height = 24, WrapContents = false, AutoScroll = false };
         TabPageAdv m_Selected;
@@ -15,7 +15,8 @@ namespace Syncfusion.Windows.Forms.Tools
         public bool HotTrack, UserMoveTabs, ShowCloseButtonForActiveTabOnly, ThemesEnabled;
         public Font ActiveTabFont;
         public Size ItemSize;
-        public TabAlignment Alignment;
+        TabAlignment m_Alignment;
+        public TabAlignment Alignment { get { return m_Alignment; } set { m_Alignment = value; m_Headers.Dock = value == TabAlignment.Bottom ? DockStyle.Bottom : DockStyle.Top; } }
         public Type TabStyle;
         public Color TabPanelBackColor;
         public event SelectedIndexChangingEventHandler SelectedIndexChanging;
@@ -55,6 +56,9 @@ namespace Syncfusion.Windows.Forms.Tools
                 if (c.Bounds.Contains(pt)) return TabPages.IndexOf((TabPageAdv)c.Tag);
             return -1;
         }
+
+        public void BeginInit() { }
+        public void EndInit() { }
 
         internal void PageAdded(TabPageAdv page) { page.Owner = this; Controls.Add(page); page.Visible = false; m_Headers.SendToBack(); UpdateHeaders(); }
         internal void PageRemoved(TabPageAdv page) { Controls.Remove(page); page.Owner = null; if (page == m_Selected) { m_Selected = null; SelectVisible(); } UpdateHeaders(); }
