@@ -168,13 +168,14 @@ namespace ElveRo.PG5.SRM52
 		}
 
 		/// <summary>
-		/// Opens the files named on the command line (the options starting with '/' are left out).
+		/// Opens the files named on the command line; an option starts with '/' (an absolute path
+		/// of a file that exists is a file).
 		/// </summary>
 		public void OpenFile(string[] args)
 		{
 			foreach (string sArg in args)
 			{
-				if (sArg.Length == 0 || sArg.StartsWith("/"))
+				if (sArg.Length == 0 || sArg.StartsWith("/") && !File.Exists(sArg))
 					continue;
 				string sFile = Path.GetFullPath(sArg.Trim('"'));
 				m_sInitDir = Path.GetDirectoryName(sFile);
