@@ -213,6 +213,8 @@ namespace ElveRo.PG5.SRM52
 		/// </summary>
 		public void UpdateWindows()
 		{
+			if (IsDisposed || Disposing)
+				return;
 			Text = ActiveMdiChild != null ? string.Format("Symbol Editor - {0}", ActiveMdiChild.Text) : "Symbol Editor";
 			SetPaneText(languageManager.GetMessage("@READY"), false);
 		}

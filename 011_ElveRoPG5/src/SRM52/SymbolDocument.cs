@@ -13,8 +13,10 @@ namespace ElveRo.PG5.SRM52
 	/// The window of one open symbol file: its symbol database, read and written through the
 	/// importer plug-in of the file's extension, shown in a SymbolEditor.
 	/// </summary>
-	public class SymbolDocument : Form, IEditor
+	public class SymbolDocument : Form, IEditor, IMessageHandler
 	{
+		private Remotable.RemoteClass m_Remote;
+		private string m_sID = Guid.NewGuid().ToString();
 		private ISymbolDBHandler m_Importer;
 		private SymbolDataBase m_DB;
 		private SymbolEditor m_Editor;
@@ -29,6 +31,7 @@ namespace ElveRo.PG5.SRM52
 			m_Editor = new SymbolEditor();
 			m_Editor.Dock = DockStyle.Fill;
 			Controls.Add(m_Editor);
+			m_Editor.AddHandler(this);
 			Size = new System.Drawing.Size(900, 500);
 			Text = Path.GetFileName(p_sFileName);
 		}
@@ -53,7 +56,7 @@ namespace ElveRo.PG5.SRM52
 			m_DB.Init(true);
 			m_Importer.ClearErrors();
 			bool bOK = m_Importer.OpenFile(m_sFileName, m_DB);
-			ShowErrors();
+			ShowErrors(m_Importer);
 			if (!bOK)
 			{
 				MessageBox.Show(string.Format("Can't open file: {0}", m_sFileName), "Symbol Editor");
@@ -66,13 +69,13 @@ namespace ElveRo.PG5.SRM52
 			return true;
 		}
 
-		private void ShowErrors()
+		private void ShowErrors(ISymbolDBHandler p_handler)
 		{
 			StErrorMessage st = new StErrorMessage();
 			System.Text.StringBuilder sb = new System.Text.StringBuilder();
-			for (int i = 0; i < m_Importer.GetErrorCount() && i < 20; i++)
+			for (int i = 0; i < p_handler.GetErrorCount() && i < 20; i++)
 			{
-				if (m_Importer.GetErrorMessage(i, ref st))
+				if (p_handler.GetErrorMessage(i, ref st))
 					sb.AppendLine(string.Format("{0} {1}: {2}", st.Module, st.Source, st.Description));
 			}
 			if (sb.Length > 0)
@@ -119,7 +122,8 @@ namespace ElveRo.PG5.SRM52
 		}
 
 		/// <summary>
-		/// Writes the database to the file through the plug-in of its extension.
+		/// Writes the database to the file through the plug-in of its extension; the plug-in's
+		/// messages are shown when it could not write the file.
 		/// </summary>
 		public bool Save()
 		{
@@ -134,13 +138,75 @@ namespace ElveRo.PG5.SRM52
 			}
 			exporter.ClearErrors();
 			bool bOK = exporter.SaveFile(m_sFileName, m_DB, null);
-			if (bOK && exporter.GetErrorCount() == 0)
+			if (bOK)
 			{
 				m_DB.SetModified(false);
+				Send(delegate { m_Remote.Update(m_sFileName, m_sID); });
 				return true;
 			}
-			ShowErrors();
+			ShowErrors(exporter);
 			return false;
+		}
+		#endregion
+
+		#region IMessageHandler
+		public void SetCommObject(object p_obj)
+		{
+			m_Remote = p_obj as Remotable.RemoteClass;
+		}
+
+		private void Send(Action p_call)
+		{
+			try
+			{
+				if (m_Remote != null)
+					p_call();
+			}
+			catch (Exception ex)
+			{
+				System.Diagnostics.Debug.Print(ex.Message);
+			}
+		}
+
+		private bool IsFile(string p_sFile)
+		{
+			return string.Compare(Path.GetFullPath(p_sFile), Path.GetFullPath(m_sFileName), StringComparison.OrdinalIgnoreCase) == 0;
+		}
+
+		/// <summary>
+		/// "GETDB=file" is answered with the symbols of this window when it holds that file (as the
+		/// text of its plug-in). A symbol file that the server hands on (from another start's command
+		/// line or the global table) is opened in this program's window.
+		/// </summary>
+		public object SendMessageHandler(string message)
+		{
+			if (message.StartsWith("GETDB="))
+			{
+				string sLines = null;
+				if (IsFile(message.Substring(6)) && m_Importer.SaveToString(ref sLines, m_DB, null))
+					return sLines;
+				return null;
+			}
+			if (message != "ID=" && File.Exists(message) && MdiParent is MainForm && !IsFile(message))
+				((MainForm)MdiParent).OpenFile(new string[] { message });
+			return null;
+		}
+
+		/// <summary>
+		/// Another window saved a file that this one shows: unless it was changed here too, it is
+		/// read again.
+		/// </summary>
+		public void UpdateMessageHandler(string sFile, object obj)
+		{
+			if (m_sID.Equals(obj) || !IsFile(sFile))
+				return;
+			BeginInvoke(new MethodInvoker(delegate
+			{
+				if (m_DB.GetDataSet().Modified)
+					return;
+				m_Editor.ClearDataSet();
+				Load();
+			}));
 		}
 		#endregion
 

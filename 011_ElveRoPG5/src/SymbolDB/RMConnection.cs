@@ -69,7 +69,7 @@ namespace ElveRo.PG5.SymbolDB
 				string dir = System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
 
 				// start server and wait until it created the remote object
-				Process p = Process.Start(System.IO.Path.Combine(dir,"SRMSvr52.EXE"));
+				Process p = Process.Start(System.IO.Path.Combine(dir,"SRMSvr52.exe"));
 				// Waits at most 20 s for the server's message loop to go idle. WaitForInputIdle
 				// throws for a process without a GUI; the catch turns that into false.
 				if(p.WaitForInputIdle(20000))
@@ -118,7 +118,11 @@ namespace ElveRo.PG5.SymbolDB
 			try 
 			{
 				// Use IPC channel
-				IpcChannel channel = new IpcChannel(sname);
+				// The full type filter lets the server call back the editor's event handlers.
+				System.Collections.IDictionary props = new System.Collections.Hashtable();
+				props["portName"] = sname;
+				props["typeFilterLevel"] = "Full";
+				IpcChannel channel = new IpcChannel(props, null, new BinaryServerFormatterSinkProvider { TypeFilterLevel = System.Runtime.Serialization.Formatters.TypeFilterLevel.Full });
 				try 
 				{
 					// Registering a second channel with the same name throws, so repeated
@@ -167,17 +171,25 @@ namespace ElveRo.PG5.SymbolDB
 				// once the server is created remoting channel access possible... 
 				if(this.ConnectTo(sname)) 
 				{
-					try 
+					// A server that was just started takes a moment to offer its object (under Mono,
+					// WaitForInputIdle does not wait for it), so the first call is tried for up to 10 s.
+					for (int iTry = 0; !bInited && iTry < 50; iTry++)
 					{
-						// do something 'lighweigth'
-						remoteClass.Connect();
-						bInited=true; 
-						result=true;
-					}//on any error StopServer
-					catch 
-					{
-						StopServer();
+						try 
+						{
+							// do something 'lighweigth'
+							remoteClass.Connect();
+							bInited=true; 
+							result=true;
+						}
+						catch 
+						{
+							System.Threading.Thread.Sleep(200);
+						}
 					}
+					//on any error StopServer
+					if (!bInited)
+						StopServer();
 				}
 			}
 			return result;

@@ -1,6 +1,8 @@
 using System;
 using System.Text; 
 
+// Repeats of 011 CommunicationWithSPM (built in ElveRoPG5, the fullest copies).
+#if false
 namespace ElveRo.PG5.CommunicationWithSPM
 {
 	#region Win32Class
@@ -51,6 +53,7 @@ namespace ElveRo.PG5.CommunicationWithSPM
 	}
 	#endregion CopyDataStructures
 }
+#endif
 namespace ElveRo.PG5.SRMServer
 {
 	/// <summary>

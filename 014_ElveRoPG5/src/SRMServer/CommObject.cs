@@ -101,10 +101,10 @@ namespace ElveRo.PG5.SRMServer
 			BinaryClientFormatterSinkProvider clientProvider = new BinaryClientFormatterSinkProvider();
 			BinaryServerFormatterSinkProvider serverProvider = new BinaryServerFormatterSinkProvider();
 
-			serverProvider.TypeFilterLevel = TypeFilterLevel.Low;
+			serverProvider.TypeFilterLevel = TypeFilterLevel.Full;
 			IDictionary props = new Hashtable();
 			props["portName"] = "LanverexPG5SRMServer";
-			props["typeFilterLevel"] = TypeFilterLevel.Low;
+			props["typeFilterLevel"] = TypeFilterLevel.Full;
 			try
 			{
 				IpcChannel serverChannel = new IpcChannel(props, clientProvider, serverProvider);

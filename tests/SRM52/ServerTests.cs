@@ -1,0 +1,49 @@
+extern alias SRM52;
+using System;
+using System.IO;
+using System.Linq;
+using Xunit;
+
+namespace Suite.Tests.SRM52
+{
+    /// <summary>Issue 9: the symbol server and the link of each editor window to it.</summary>
+    public class ServerTests
+    {
+        /// <summary>The symbol servers running (a mono process whose command line names SRMSvr52.exe).</summary>
+        static int Servers()
+        {
+            return Directory.GetDirectories("/proc").Count(d =>
+            {
+                try { return File.ReadAllText(Path.Combine(d, "cmdline")).Contains("SRMSvr52.exe"); }
+                catch (Exception) { return false; }
+            });
+        }
+
+        [Fact]
+        public void TwoWindowsShareASavedChangeThroughTheServerWhichEndsAfterThem()
+        {
+            string sDir = Window.NewFolder();
+            string sFile = Path.Combine(sDir, "b.txt");
+            using (Window w1 = new Window(sFile))
+            using (Window w2 = new Window(sFile))
+            {
+                Assert.Equal(1, Servers());
+                var grid = Window.Grid(w1.Document("b.txt"));
+                Window.Type(grid, Window.Row(grid, "Flow"), "Comment", "flow of the pump");
+                Assert.True(w1.Form.SaveFile(w1.Document("b.txt")));
+                for (int i = 0; i < 50 && Window.Row(Window.Grid(w2.Document("b.txt")), "Flow") < 0; i++)
+                    Window.Pump();
+                var other = Window.Grid(w2.Document("b.txt"));
+                for (int i = 0; i < 50 && other[Window.Row(other, "Flow"), other.Model.NameToColIndex("Comment")].Text != "flow of the pump"; i++)
+                {
+                    Window.Pump();
+                    other = Window.Grid(w2.Document("b.txt"));
+                }
+                Assert.Equal("flow of the pump", other[Window.Row(other, "Flow"), other.Model.NameToColIndex("Comment")].Text);
+            }
+            for (int i = 0; i < 50 && Servers() > 0; i++)
+                System.Threading.Thread.Sleep(100);
+            Assert.Equal(0, Servers());
+        }
+    }
+}
