@@ -65,6 +65,8 @@ namespace ElveRo.PG5.SRM52
 			m_DB.SetOwner(m_sFileName, false);
 			m_DB.SetModified(false);
 			m_DB.GetDataSet().ModifiedEvent += new ModifiedDelegate(DataSet_ModifiedEvent);
+			m_DB.ShowStatusMsgEvent += new ShowStatusMsgDelegate(DataBase_ShowStatusMsgEvent);
+			m_DB.ShowErrorMsgEvent += new ShowErrorMsgDelegate(DataBase_ShowErrorMsgEvent);
 			m_Editor.SetDataSet(m_DB);
 			return true;
 		}
@@ -80,6 +82,19 @@ namespace ElveRo.PG5.SRM52
 			}
 			if (sb.Length > 0)
 				MessageBox.Show(sb.ToString(), Path.GetFileName(m_sFileName));
+		}
+
+		/// <summary>The database's messages go to the main window's status bar, errors in red.</summary>
+		private void DataBase_ShowStatusMsgEvent(string ids, string sMsg)
+		{
+			if (MdiParent is MainForm)
+				((MainForm)MdiParent).SetPaneText(sMsg, false);
+		}
+
+		private void DataBase_ShowErrorMsgEvent(string ids, string sMsg)
+		{
+			if (MdiParent is MainForm)
+				((MainForm)MdiParent).SetPaneText(sMsg, true);
 		}
 
 		private void DataSet_ModifiedEvent(bool p_bState, bool p_bOldState)

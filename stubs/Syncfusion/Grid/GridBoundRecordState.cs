@@ -13,7 +13,7 @@ namespace Syncfusion.Windows.Forms.Grid
         public GridHierarchyLevel GridHierarchyLevel;
         public System.Collections.IList Table;
         public bool Expanded;
-        public bool HasChildList { get { return ChildCount > 0; } }
+        public bool HasChildList;
         public System.Windows.Forms.CurrencyManager ListManager;
     }
 }

@@ -141,11 +141,12 @@ namespace Syncfusion.Windows.Forms.Grid
                 GridBoundRecordState state = new GridBoundRecordState
                 {
                     Row = rowView.Row, LevelIndex = level, Position = i, Table = view, ListManager = manager,
-                    GridHierarchyLevel = m_Levels[level], ChildCount = children != null ? children.Count : 0
+                    GridHierarchyLevel = m_Levels[level], HasChildList = children != null && children.Count > 0
                 };
                 state.Expanded = m_Expanded.Contains(rowView.Row);
                 m_Records.Add(state);
-                if (state.Expanded && children != null) AddRecords(children, level + 1);
+                // ChildCount: the rows shown below an expanded record, 0 while it is collapsed
+                if (state.Expanded && children != null) { int first = m_Records.Count; AddRecords(children, level + 1); state.ChildCount = m_Records.Count - first; }
             }
         }
 

@@ -1,0 +1,68 @@
+extern alias SRM52;
+using System;
+using System.IO;
+using System.Linq;
+using System.Drawing;
+using System.Windows.Forms;
+using Syncfusion.Windows.Forms.Grid;
+using SRM52::ElveRo.PG5.SymbolManager;
+using Suite.Tests.SRM52;
+using Xunit;
+
+namespace Suite.Tests.SRM52Find
+{
+    /// <summary>Issue 8, job 1: the find box, find next and previous, the fields to search, full-row select.</summary>
+    public class FindTests
+    {
+        [Fact]
+        public void FindNextAndPreviousLandOnTheMatchingCells()
+        {
+            string sDir = Commands.NewFolder();
+            using (Window w = new Window(Path.Combine(sDir, "plant.sy5")))
+            {
+                SymbolGrid symbols = Commands.Symbols(w, "plant.sy5");
+                var grid = Window.Grid(w.Document("plant.sy5"));
+                Commands.Run(symbols, "findToolStripMenuItem");
+                ToolStripComboBox find = Window.Get<ToolStripComboBox>(symbols, "tsFind");
+                find.Text = "level";
+                grid.CurrentCell.MoveTo(1, 2);
+                int name = grid.Model.NameToColIndex("Name"), comment = grid.Model.NameToColIndex("Comment");
+                Commands.Run(symbols, "findNextToolStripMenuItem");
+                Assert.Equal(Tuple.Create(Window.Row(grid, "Level"), name), Tuple.Create(grid.CurrentCell.RowIndex, grid.CurrentCell.ColIndex));
+                Commands.Run(symbols, "findNextToolStripMenuItem");
+                Assert.Equal(Tuple.Create(Window.Row(grid, "Level"), comment), Tuple.Create(grid.CurrentCell.RowIndex, grid.CurrentCell.ColIndex));
+                Commands.Run(symbols, "findNextToolStripMenuItem");
+                Assert.Equal(Tuple.Create(Window.Row(grid, "Lamp"), comment), Tuple.Create(grid.CurrentCell.RowIndex, grid.CurrentCell.ColIndex));
+                Commands.Run(symbols, "findPreviousToolStripMenuItem");
+                Assert.Equal(Tuple.Create(Window.Row(grid, "Level"), comment), Tuple.Create(grid.CurrentCell.RowIndex, grid.CurrentCell.ColIndex));
+                Assert.Contains("level", find.Items.Cast<object>().Select(o => o.ToString()));
+            }
+        }
+    
+        [Fact]
+        public void TheFieldsToSearchAndFullRowSelectSteerTheFindAndNothingFoundIsReported()
+        {
+            string sDir = Commands.NewFolder();
+            using (Window w = new Window(Path.Combine(sDir, "plant.sy5")))
+            {
+                SymbolGrid symbols = Commands.Symbols(w, "plant.sy5");
+                var grid = Window.Grid(w.Document("plant.sy5"));
+                Window.Get<ToolStripComboBox>(symbols, "tsFind").Text = "lamp";
+                grid.CurrentCell.MoveTo(1, 2);
+                Commands.Run(symbols, "findNextToolStripMenuItem");
+                Assert.Equal(Tuple.Create(Window.Row(grid, "Alarm"), grid.Model.NameToColIndex("Comment")), Tuple.Create(grid.CurrentCell.RowIndex, grid.CurrentCell.ColIndex));
+                // the comment is no longer searched: the find lands on the name
+                Commands.Run(symbols, "mnuFindInComment");
+                Assert.Equal(Tuple.Create(Window.Row(grid, "Lamp"), grid.Model.NameToColIndex("Name")), Tuple.Create(grid.CurrentCell.RowIndex, grid.CurrentCell.ColIndex));
+                Commands.Run(symbols, "mnuselectRows");
+                grid.CurrentCell.MoveTo(1, 2);
+                Commands.Run(symbols, "findNextToolStripMenuItem");
+                Assert.Equal(GridRangeInfo.Row(Window.Row(grid, "Lamp")), grid.Model.Selections.Ranges[0]);
+                ToolStripStatusLabel status = Window.Get<ToolStripStatusLabel>(w.Form, "statusPane");
+                Commands.Run(symbols, "findNextToolStripMenuItem");
+                Assert.Equal("@ENDOFFILEREACHED", status.Text);
+                Assert.Equal(Color.Red, status.ForeColor);
+            }
+        }
+    }
+}
