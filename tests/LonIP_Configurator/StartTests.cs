@@ -50,6 +50,20 @@ namespace Suite.Tests.LonIP_Configurator
         }
 
         [Fact]
+        public void RestartReopensTheLastResourceProfileAndNode()
+        {
+            string sDir = Window.NewProject();
+            using (Window w = new Window(Args(sDir)))
+                ProfileTests.GenerateSampleNode(w, sDir);
+            using (Window w = new Window(Args(sDir)))
+            {
+                Assert.Equal("SFPTtempSensor", Window.Get<TreeView>(w.Form, "treeViewInXML").Nodes[0].Text);
+                Assert.Equal("SFPTtempSensor", w.Form.treeViewWork.Nodes[0].Text);
+                Assert.Equal("tempSensor [2]", Window.Get<TreeView>(w.Form, "treeViewPCD").Nodes[1].Text);
+            }
+        }
+
+        [Fact]
         public void SystemMenuCommandsHideThePanesAndEditTheNetSettings()
         {
             string sDir = Window.NewProject();

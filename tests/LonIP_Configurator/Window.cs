@@ -14,7 +14,10 @@ namespace Suite.Tests.LonIP_Configurator
     public sealed class Window : IDisposable
     {
         public MainDialogue Form;
-        /// <summary>Answers a dialog (a form other than the main one); the texts of message boxes are kept in Messages.</summary>
+        /// <summary>
+        /// Answers a dialog (a form other than the main one), or leaves it open with None; the texts
+        /// of message boxes are kept in Messages.
+        /// </summary>
         public Func<Form, DialogResult> Answer;
         public List<string> Messages = new List<string>();
         readonly Timer timer = new Timer();
@@ -45,7 +48,17 @@ namespace Suite.Tests.LonIP_Configurator
                 FieldInfo text = f.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic);
                 if (text != null)
                     Messages.Add((string)text.GetValue(f));
-                f.DialogResult = Answer(f);
+                try
+                {
+                    DialogResult result = Answer(f);
+                    if (result != DialogResult.None)
+                        f.DialogResult = result;
+                }
+                catch (Exception ex)
+                {
+                    Messages.Add(f.GetType().Name + " not answered: " + ex.Message);
+                    f.DialogResult = DialogResult.Cancel;
+                }
             }
         }
 
@@ -77,13 +90,46 @@ namespace Suite.Tests.LonIP_Configurator
         public static string NewProject()
         {
             string sDir = Programs.NewFolder();
-            foreach (string sFile in Directory.GetFiles(Path.Combine(Programs.Bin, "data", "LonIP", "Project")))
-                File.Copy(sFile, Path.Combine(sDir, Path.GetFileName(sFile)));
+            string sSample = Path.Combine(Programs.Bin, "data", "LonIP", "Project");
+            foreach (string sFile in Directory.GetFiles(sSample, "*", SearchOption.AllDirectories))
+            {
+                string sTarget = Path.Combine(sDir, sFile.Substring(sSample.Length + 1));
+                Directory.CreateDirectory(Path.GetDirectoryName(sTarget));
+                File.Copy(sFile, sTarget);
+            }
             return sDir;
+        }
+
+        /// <summary>Answers a file dialog with the file given: types it in and presses its Open or Save button.</summary>
+        public static DialogResult ChooseFile(Form f, string sFile)
+        {
+            foreach (Control c in All(f))
+            {
+                if (c is ComboBox && ((ComboBox)c).DropDownStyle == ComboBoxStyle.DropDown)
+                    c.Text = sFile;
+            }
+            foreach (Control c in All(f))
+            {
+                string sText = c.Text.Replace("&", "");
+                if (c is Button && (sText == "Save" || sText == "Open"))
+                    ((Button)c).PerformClick();
+            }
+            return f.DialogResult;
+        }
+
+        static IEnumerable<Control> All(Control parent)
+        {
+            foreach (Control c in parent.Controls)
+            {
+                yield return c;
+                foreach (Control d in All(c))
+                    yield return d;
+            }
         }
 
         public void Dispose()
         {
+            Answer = f => DialogResult.No;
             if (!Form.IsDisposed)
                 Form.Close();
             Application.DoEvents();

@@ -206,23 +206,23 @@ namespace ElveRo.PG5.LonIP_Configurator
 						{
 							foreach (TreeNode eCP in lCPs) 
 							{
-								this.treeViewWork.Nodes.Remove(eCP);
+								eCP.Remove();
 							}
-							this.treeViewWork.Nodes.Remove(eNode);
+							eNode.Remove();
 							this.ArrangeIndexes();
 							ProfileModified = true;
 						}
 					}
 					else if (MessageBox.Show("Do you want to remove the Node '"+Utils.GetNameFromText(eNode.Text)+"' ?", "Delete Node", MessageBoxButtons.YesNo) == DialogResult.Yes) 
 					{
-						this.treeViewWork.Nodes.Remove(eNode);
+						eNode.Remove();
 						this.ArrangeIndexes();
 						ProfileModified = true;
 					}
 				}
 				else if (MessageBox.Show("Do you want to remove the Node '"+Utils.GetNameFromText(eNode.Text)+"' ?", "Delete Node", MessageBoxButtons.YesNo) == DialogResult.Yes) 
 				{
-					this.treeViewWork.Nodes.Remove(eNode);
+					eNode.Remove();
 					this.ArrangeIndexes();
 					ProfileModified = true;
 				}

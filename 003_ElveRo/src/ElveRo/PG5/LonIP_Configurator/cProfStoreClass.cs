@@ -304,7 +304,7 @@ namespace ElveRo.PG5.LonIP_Configurator
                             l++;
 
                             // NVT 
-                            if (sNV[0].Contains(@":"))
+                            if (Path.IsPathRooted(sNV[0].Trim()))
                             {
                                 // NV's from all NODEs in the same netmask
                                 if (String.Compare(filename, sNV[0].Trim(), StringComparison.OrdinalIgnoreCase) == 0)
@@ -584,7 +584,7 @@ namespace ElveRo.PG5.LonIP_Configurator
                             l++;
 
                             // CPT
-                            if (sNV[0].Contains(@":"))
+                            if (Path.IsPathRooted(sNV[0].Trim()))
                             {
                                 xdi = clsXmlHlp.getTypeNode(sNV[0].Trim(), "cpt", sNV[1].Trim());
                             }

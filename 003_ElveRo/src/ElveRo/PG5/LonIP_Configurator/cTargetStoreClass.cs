@@ -272,9 +272,9 @@ namespace ElveRo.PG5.LonIP_Configurator
                             iIndexCnt++;
                             XmlNode x1;
 
-                            // A colon marks an absolute, drive-rooted path. Any other value is
+                            // A rooted path is taken as it is. Any other value is
                             // taken as relative to the base directory.
-                            if (sData[0].Contains(":"))
+                            if (Path.IsPathRooted(sData[0].Trim()))
                             {
                                 x1 = nsClassLib.clsXmlHlp.getTypeNode(sData[0].Trim(), "nvt", sData[1].Trim());
                             }
@@ -457,7 +457,7 @@ namespace ElveRo.PG5.LonIP_Configurator
                             XmlNode x1;
                             // Same lookup and de-duplication as for NV types, but against the CPT
                             // document.
-                            if (sData[0].Contains(":"))
+                            if (Path.IsPathRooted(sData[0].Trim()))
                             {
                                 x1 = nsClassLib.clsXmlHlp.getTypeNode(sData[0].Trim(), "cpt", sData[1].Trim());
                             }
@@ -554,7 +554,7 @@ namespace ElveRo.PG5.LonIP_Configurator
             {
                 sXmlFile = sFilePath;
                 String sFileName = sXmlFile;
-                string[] sTokens = sFileName.Split('\\');
+                string[] sTokens = sFileName.Split('\\', '/');
                 // A file picked from outside a "Target" folder brings its whole directory along:
                 // every file beside it is copied into the target folder, replacing files with the
                 // same name. The path needs at least two '\\' parts, or the index is out of range.
@@ -566,7 +566,7 @@ namespace ElveRo.PG5.LonIP_Configurator
                     string[] sFiles = System.IO.Directory.GetFiles(sOriginalPath);
                     foreach (string s in sFiles)
                     {
-                        sTokens = s.Split('\\');
+                        sTokens = s.Split('\\', '/');
                         sErrorMessage = "Error copying file " + sTokens[sTokens.Length - 1];
                         File.Delete(pathString + "\\" + sTokens[sTokens.Length - 1]);
                         File.Copy(sOriginalPath + sTokens[sTokens.Length - 1], pathString + "\\" + sTokens[sTokens.Length - 1]);

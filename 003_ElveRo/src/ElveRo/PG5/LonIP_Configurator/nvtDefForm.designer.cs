@@ -210,6 +210,7 @@ namespace ElveRo.PG5.LonIP_Configurator
 			// Required by the Windows Form Designer
 			//
 			InitializeComponent();
+			SetLanguage();
 			this.Load += new EventHandler(nvtDefForm_Load);
 		}
 		

@@ -2350,9 +2350,9 @@ namespace ElveRo.PG5.LonIP_Configurator.nsLIPGen
 					}
 					else
 					{
-							// A path containing a colon is treated as absolute. Any other path is
+							// A rooted path is taken as it is. Any other path is
 							// taken relative to the project's LON folder.
-							if (s_params.Contains(":"))
+							if (Path.IsPathRooted(s_params))
 							{
 								fs = new FileStream(s_params, FileMode.Open, FileAccess.Read);
 							}
@@ -2533,7 +2533,7 @@ namespace ElveRo.PG5.LonIP_Configurator.nsLIPGen
 
 				try
 				{
-					if (s_params.Contains(":"))
+					if (Path.IsPathRooted(s_params))
 					{
 						fs = new FileStream(s_params, FileMode.Open, FileAccess.Read);
 					}
@@ -2656,7 +2656,7 @@ namespace ElveRo.PG5.LonIP_Configurator.nsLIPGen
 
 				try
 				{
-					if (sTags[0].Contains(":"))
+					if (Path.IsPathRooted(sTags[0]))
 					{
 						fs = new FileStream(sTags[0], FileMode.Open, FileAccess.Read);
 					}
