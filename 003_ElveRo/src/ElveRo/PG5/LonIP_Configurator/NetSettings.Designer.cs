@@ -17,7 +17,7 @@ namespace ElveRo.PG5.LonIP_Configurator
 		{
 			System.Windows.Forms.Label label = new System.Windows.Forms.Label();
 			label.Location = new System.Drawing.Point(12, 15 + iRow * 26);
-			label.Size = new System.Drawing.Size(150, 13);
+			label.Size = new System.Drawing.Size(150, 16);
 			label.Text = sLabel;
 			System.Windows.Forms.TextBox textBox = new System.Windows.Forms.TextBox();
 			textBox.Location = new System.Drawing.Point(168, 12 + iRow * 26);

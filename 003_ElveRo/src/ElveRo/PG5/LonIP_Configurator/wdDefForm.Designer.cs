@@ -22,7 +22,7 @@ namespace ElveRo.PG5.LonIP_Configurator
 			this.btCancel = new System.Windows.Forms.Button();
 			this.SuspendLayout();
 			this.lblWorkDir.Location = new System.Drawing.Point(12, 12);
-			this.lblWorkDir.Size = new System.Drawing.Size(360, 13);
+			this.lblWorkDir.Size = new System.Drawing.Size(360, 16);
 			this.lblWorkDir.Text = "Project folder";
 			this.workDirName_textBox.Location = new System.Drawing.Point(12, 30);
 			this.workDirName_textBox.Name = "workDirName_textBox";
