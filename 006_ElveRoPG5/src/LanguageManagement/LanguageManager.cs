@@ -45,9 +45,33 @@ namespace ElveRo.PG5.LanguageManagement
             return sText ?? sKey;
         }
 
-        /// <summary>Gives the control and its children the texts of the current language.</summary>
+        /// <summary>Gives the control and its children the texts that the control's resources hold
+        /// for the current language ("$this.Text", "name.Text").</summary>
         public void SetControlLanguage(Control control)
         {
+            Type type = control.GetType();
+            if (type.Assembly.GetManifestResourceInfo(type.FullName + ".resources") == null)
+                return;
+            CultureInfo culture;
+            try
+            {
+                culture = new CultureInfo(Language);
+            }
+            catch (CultureNotFoundException)
+            {
+                culture = CultureInfo.InvariantCulture;
+            }
+            SetText(new ResourceManager(type), control, "$this", culture);
+        }
+
+        static void SetText(ResourceManager rm, Control control, string sName, CultureInfo culture)
+        {
+            string sText = rm.GetString(sName + ".Text", culture);
+            if (sText != null)
+                control.Text = sText;
+            foreach (Control child in control.Controls)
+                if (!string.IsNullOrEmpty(child.Name))
+                    SetText(rm, child, child.Name, culture);
         }
     }
 }
