@@ -5,8 +5,8 @@ using System.Windows.Forms;
 namespace ElveRo.PG5.SymbolManager
 {
 	/// <summary>
-	/// Sets the order in which the symbols are sorted: the columns from first to last, each
-	/// ascending or descending ("Name ASC, Type DESC").
+	/// Sets the order in which the symbols are sorted: the first three columns of the list, each
+	/// ascending or descending ("Name ASC, Type DESC, ScopeID ASC").
 	/// </summary>
 	public class SortForm : SimpleDialog
 	{
@@ -76,11 +76,14 @@ namespace ElveRo.PG5.SymbolManager
 			item.Selected = true;
 		}
 
+		/// <summary>
+		/// The first three columns of the list, as many as the sort takes.
+		/// </summary>
 		public string GetSortOrder()
 		{
 			List<string> parts = new List<string>();
-			foreach (ListViewItem item in lvColumns.Items)
-				parts.Add(string.Format("{0} {1}", item.Tag, item.Checked ? "ASC" : "DESC"));
+			for (int i = 0; i < lvColumns.Items.Count && i < 3; i++)
+				parts.Add(string.Format("{0} {1}", lvColumns.Items[i].Tag, lvColumns.Items[i].Checked ? "ASC" : "DESC"));
 			return string.Join(", ", parts.ToArray());
 		}
 	}

@@ -32,10 +32,14 @@ namespace Syncfusion.Windows.Forms.Grid
         protected override GridStyleInfo GetStyleInfo(int row, int col)
         {
             int field = Binder.ColIndexToField(col);
-            GridStyleInfo style = field > -1 ? Binder.InternalColumns[field].StyleInfo.Clone() : new GridStyleInfo();
+            GridBoundRecordState state = row > 0 ? Binder.GetRecordStateAtRowIndex(row) : null;
+            // a row takes the style of its own level's column of that name
+            GridBoundColumn column = field > -1 ? Binder.InternalColumns[field] : null;
+            if (column != null && state != null && state.GridHierarchyLevel.GridBoundColumns[column.MappingName] != null)
+                column = state.GridHierarchyLevel.GridBoundColumns[column.MappingName];
+            GridStyleInfo style = column != null ? column.StyleInfo.Clone() : new GridStyleInfo();
             if (!TableStyle.WrapText) style.WrapText = false;
             if (row == 0) { style.Text = field > -1 ? Binder.InternalColumns[field].HeaderText : ""; return style; }
-            GridBoundRecordState state = Binder.GetRecordStateAtRowIndex(row);
             if (state != null && field > -1)
             {
                 string name = Binder.InternalColumns[field].MappingName;

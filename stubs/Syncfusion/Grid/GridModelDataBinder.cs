@@ -56,9 +56,10 @@ namespace Syncfusion.Windows.Forms.Grid
         }
         void ListenTable(DataTable t, bool add)
         {
-            t.RowChanged -= RowChanged; t.RowDeleted -= RowChanged; t.TableCleared -= TableCleared;
-            if (add) { t.RowChanged += RowChanged; t.RowDeleted += RowChanged; t.TableCleared += TableCleared; }
+            t.RowChanged -= RowChanged; t.RowDeleted -= RowChanged; t.TableCleared -= TableCleared; t.DefaultView.ListChanged -= ViewChanged;
+            if (add) { t.RowChanged += RowChanged; t.RowDeleted += RowChanged; t.TableCleared += TableCleared; t.DefaultView.ListChanged += ViewChanged; }
         }
+        void ViewChanged(object sender, System.ComponentModel.ListChangedEventArgs e) { if (e.ListChangedType == System.ComponentModel.ListChangedType.Reset) Reset(); }
         void TablesChanged(object sender, System.ComponentModel.CollectionChangeEventArgs e) { if (e.Element is DataTable) ListenTable((DataTable)e.Element, e.Action != System.ComponentModel.CollectionChangeAction.Remove); Reset(); }
         void RowChanged(object sender, DataRowChangeEventArgs e) { if (e.Action != DataRowAction.Commit) Reset(); }
         void TableCleared(object sender, DataTableClearEventArgs e) { Reset(); }
@@ -112,7 +113,15 @@ namespace Syncfusion.Windows.Forms.Grid
             }
         }
         public void InitializeColumns() { m_AutoColumns = null; m_Grid.Invalidate(); }
-        public void LayoutColumns(string[] names) { RootHierarchyLevel.LayoutColumns(names); m_Grid.Invalidate(); }
+        public void LayoutColumns(string[] names)
+        {
+            // without columns of its own the root takes the named columns of the data source
+            GridBoundColumnsCollection columns = InternalColumns;
+            if (RootHierarchyLevel.GridBoundColumns.Count == 0)
+                foreach (string n in names) if (columns[n] != null) RootHierarchyLevel.GridBoundColumns.Add(columns[n]);
+            RootHierarchyLevel.LayoutColumns(names);
+            m_Grid.Invalidate();
+        }
 
         public int ColIndexToField(int colIndex) { int f = colIndex - FirstFieldColIndex; return f >= 0 && f < InternalColumns.Count ? f : -1; }
         public int FieldToColIndex(int field) { return field < 0 ? -1 : field + FirstFieldColIndex; }
@@ -133,7 +142,8 @@ namespace Syncfusion.Windows.Forms.Grid
 
         void AddRecords(DataView view, int level)
         {
-            CurrencyManager manager = m_Grid.BindingContext != null ? m_Grid.BindingContext[view] as CurrencyManager : null;
+            // the list of a level is its table's default view: its sort orders the child rows of every record of that level
+            CurrencyManager manager = m_Grid.BindingContext != null ? m_Grid.BindingContext[view.Table.DefaultView] as CurrencyManager : null;
             for (int i = 0; i < view.Count; i++)
             {
                 DataRowView rowView = view[i];
