@@ -5,7 +5,8 @@ namespace ElveRo.PG5.SymbolManager
 {
 	/// <summary>
 	/// Edits the address ranges of the address mode (start and end per type), opened on the ranges
-	/// of one kind of resource; OK keeps the changes, Cancel drops them.
+	/// of one kind of resource; OK keeps the changes (a range that ends below its start is refused),
+	/// Cancel drops them.
 	/// </summary>
 	public class AddressForm : SimpleDialog
 	{
@@ -28,6 +29,24 @@ namespace ElveRo.PG5.SymbolManager
 			{
 				dgvRanges.DataSource = p_AddressDB.Tables[0];
 			}
+		}
+
+		/// <summary>
+		/// OK is refused while a range ends below its start.
+		/// </summary>
+		protected override void OnFormClosing(FormClosingEventArgs e)
+		{
+			dgvRanges.EndEdit();
+			if (DialogResult == DialogResult.OK && m_AddressDB != null)
+			{
+				foreach (DataRow dr in m_AddressDB.Tables[0].Select("Start > End"))
+				{
+					MessageBox.Show(string.Format("The range of {0} ends below its start.", dr["Type"]), Text);
+					e.Cancel = true;
+					return;
+				}
+			}
+			base.OnFormClosing(e);
 		}
 
 		protected override void OnFormClosed(FormClosedEventArgs e)
