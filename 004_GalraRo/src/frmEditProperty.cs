@@ -75,6 +75,22 @@ namespace GalraRo
                     if (dValue < dMin || dValue > dMax)
                         return string.Format(Strings.PcdStrings.ERR_VALUE_RANGE, dMin, dMax);
                     break;
+                case EnumFormat.DATE:
+                case EnumFormat.TIME:
+                    // "(weekday,DD-MM-YYYY)" and "HH:MM:SS.hh", where '?' leaves a field open
+                    string sPattern = format == EnumFormat.DATE ? @"^\(\s*(\?|[1-7])\s*,\s*(\?|\d{1,2})-(\?|\d{1,2})-(\?|\d{4})\s*\)$"
+                                                                : @"^(\?|\d{1,2}):(\?|\d{1,2}):(\?|\d{1,2})\.(\?|\d{1,2})$";
+                    System.Text.RegularExpressions.Match m = System.Text.RegularExpressions.Regex.Match(sValue, sPattern);
+                    int[] max = format == EnumFormat.DATE ? new[] { 7, 31, 12, 9999 } : new[] { 23, 59, 59, 99 };
+                    bool bOk = m.Success;
+                    for (int i = 0; bOk && i < 4; i++)
+                        bOk = m.Groups[i + 1].Value == "?" || int.Parse(m.Groups[i + 1].Value) <= max[i] && (format == EnumFormat.TIME || int.Parse(m.Groups[i + 1].Value) > 0);
+                    DateTime dt;
+                    if (bOk && format == EnumFormat.DATE && m.Groups[2].Value != "?" && m.Groups[3].Value != "?" && m.Groups[4].Value != "?")
+                        bOk = DateTime.TryParseExact(m.Groups[2].Value.PadLeft(2, '0') + m.Groups[3].Value.PadLeft(2, '0') + m.Groups[4].Value, "ddMMyyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out dt);
+                    if (!bOk)
+                        return string.Format(Strings.PcdStrings.ERR_VALUE_FORMAT, sValue, format);
+                    break;
             }
             return null;
         }
