@@ -74,8 +74,8 @@ namespace GalraRo
 		{
 			pcd3Conf = config;
 			// TrimEnd keeps a PrjPath that ends in a backslash from giving a doubled separator.
-			sRootPath = pcd3Conf.PrjPath.TrimEnd('\\') + "\\" + pcd3Conf.PrjName + "\\" + "temp";
-			sPathname = sRootPath +"\\" + "temp";
+			sRootPath = Path.Combine(pcd3Conf.PrjPath, pcd3Conf.PrjName, "temp");
+			sPathname = Path.Combine(sRootPath, "temp");
 			sMergePrj = sPathname + sPrjExt;
 			main = null;
 		}
@@ -804,7 +804,7 @@ namespace GalraRo
 
 			// try to solve relative paths, otherwise it won't work!
 			if (appName.StartsWith("."))
-				appName = Application.StartupPath + "\\" + appName;
+				appName = Path.Combine(Application.StartupPath, appName);
 
 			Process process = new Process();
 			process.StartInfo.FileName = appName;

@@ -58,7 +58,7 @@ namespace Suite.Tests.DrataVan
                     nested.Tick += (s, e) => Answer();
                     nested.Start();
                     Edit(f);
-                    if (!f.IsDisposed && f.Visible)
+                    if (!f.IsDisposed && f.Visible && f.DialogResult == DialogResult.None)
                         Click(f, "OK");
                 }
                 // still open after OK (its message box answered meanwhile): the value was refused
