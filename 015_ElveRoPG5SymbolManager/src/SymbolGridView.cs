@@ -68,6 +68,12 @@ namespace ElveRo.PG5.SymbolManager
         {
             if (e.Action != DataRowAction.Commit && e.Action != DataRowAction.Nothing)
             {
+                // A symbol changed by an edit of the grid gets the database's check; its errors
+                // are shown on its row.
+                if (m_Symbols.SyntaxCheck && sender == m_Symbols.SymbolTable && e.Action != DataRowAction.Delete)
+                {
+                    m_Symbols.CheckSymbol((int)e.Row["ID"], m_DB.AddressMode);
+                }
                 PostViewRefresh();
             }
         }

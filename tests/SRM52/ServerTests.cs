@@ -9,12 +9,13 @@ namespace Suite.Tests.SRM52
     /// <summary>Issue 9: the symbol server and the link of each editor window to it.</summary>
     public class ServerTests
     {
-        /// <summary>The symbol servers running (a mono process whose command line names SRMSvr52.exe).</summary>
+        /// <summary>The symbol servers of the test's folder running (mono processes whose command line names its SRMSvr52.exe).</summary>
         static int Servers()
         {
+            string sServer = Path.Combine(Programs.Bin, "SRMSvr52.exe");
             return Directory.GetDirectories("/proc").Count(d =>
             {
-                try { return File.ReadAllText(Path.Combine(d, "cmdline")).Contains("SRMSvr52.exe"); }
+                try { return File.ReadAllText(Path.Combine(d, "cmdline")).Contains(sServer); }
                 catch (Exception) { return false; }
             });
         }

@@ -112,7 +112,14 @@ namespace Syncfusion.Windows.Forms.Grid
                 return m_AutoColumns;
             }
         }
-        public void InitializeColumns() { m_AutoColumns = null; m_Grid.Invalidate(); }
+        /// <summary>Builds the columns again: those bound last (their styles kept), or one for each column of the root table.</summary>
+        public void InitializeColumns()
+        {
+            m_AutoColumns = null;
+            GridBoundColumnsCollection root = RootHierarchyLevel.GridBoundColumns;
+            if (root.Count == 0 && root.Cleared != null) root.AddRange(root.Cleared);
+            m_Grid.Invalidate();
+        }
         public void LayoutColumns(string[] names)
         {
             // without columns of its own the root takes the named columns of the data source

@@ -1,0 +1,118 @@
+extern alias SRM52;
+using System;
+using System.IO;
+using System.Windows.Forms;
+using SRM52::ElveRo.PG5.SymbolManager;
+using Xunit;
+
+namespace Suite.Tests.SRM52
+{
+    /// <summary>Issue 7: editing symbols in the grid.</summary>
+    public class EditTests
+    {
+        static SymbolGrid View(Window w, string sName)
+        {
+            return Window.Get<GridControl>(w.Document(sName).Editor, "gridCtrl").GetActiveGrid();
+        }
+
+        static void Click(SymbolGrid view, string sItem)
+        {
+            Window.Get<ToolStripItem>(view, sItem).PerformClick();
+            Window.Pump();
+        }
+
+        static string Cell(DataBoundSortGrid grid, string sName, string sColumn)
+        {
+            int row = Window.Row(grid, sName);
+            return row < 0 ? null : grid[row, grid.Model.NameToColIndex(sColumn)].Text;
+        }
+
+        [Fact]
+        public void AnInvalidNameIsMarkedWithItsMessageOnTheRowAndAValidOneIsTaken()
+        {
+            string sDir = Window.NewFolder();
+            using (Window w = new Window(Path.Combine(sDir, "a.sy5")))
+            {
+                var grid = Window.Grid(w.Document("a.sy5"));
+                Window.Type(grid, Window.Row(grid, "Level"), "Name", "9Level");
+                int row = Window.Row(grid, "9Level");
+                Assert.NotEqual("", grid[row, grid.Model.NameToColIndex("Name")].CellTipText);
+                Window.Type(grid, row, "Name", "Height");
+                Assert.Equal("3000", Cell(grid, "Height", "Expression"));
+                Assert.Equal("", grid[Window.Row(grid, "Height"), grid.Model.NameToColIndex("Name")].CellTipText);
+            }
+        }
+
+        [Fact]
+        public void InsertDeleteUndoAndRedo()
+        {
+            string sDir = Window.NewFolder();
+            using (Window w = new Window(Path.Combine(sDir, "a.sy5")))
+            {
+                SymbolGrid view = View(w, "a.sy5");
+                var grid = Window.Grid(w.Document("a.sy5"));
+                int rows = grid.Model.RowCount;
+                grid.CurrentCell.MoveTo(Window.Row(grid, "Alarm"), 2);
+                Click(view, "newToolStripMenuItem");
+                Assert.Equal(rows + 1, grid.Model.RowCount);
+                grid.CurrentCell.MoveTo(Window.Row(grid, "Alarm"), 2);
+                grid.Selections.Add(Syncfusion.Windows.Forms.Grid.GridRangeInfo.Row(Window.Row(grid, "Alarm")));
+                Click(view, "deleteToolStripMenuItem1");
+                Assert.Equal(-1, Window.Row(grid, "Alarm"));
+                Click(view, "undoToolStripMenuItem");
+                Assert.True(Window.Row(grid, "Alarm") > 0);
+                Click(view, "redoToolStripMenuItem");
+                Assert.Equal(-1, Window.Row(grid, "Alarm"));
+            }
+        }
+    
+        [Fact]
+        public void ANewGroupAndASymbolTypedIntoItsNewRow()
+        {
+            string sDir = Window.NewFolder();
+            string sFile = Path.Combine(sDir, "a.sy5");
+            using (Window w = new Window(sFile))
+            {
+                SymbolGrid view = View(w, "a.sy5");
+                var grid = Window.Grid(w.Document("a.sy5"));
+                grid.CurrentCell.MoveTo(1, 2);
+                Click(view, "newGroupToolStripMenuItem");
+                int group = -1;
+                for (int i = 1; i <= grid.Model.RowCount; i++)
+                    if (grid[i, grid.Model.NameToColIndex("Type")].Text == "GROUP" && grid[i, 2].Text != "Tank")
+                        group = i;
+                Assert.True(group > 0);
+                grid.ExpandAtRowIndex(group);
+                int row = group + 1;
+                Window.Type(grid, row, "Name", "Pump");
+                Window.Type(grid, Window.Row(grid, "Pump"), "Type", "R");
+                Assert.True(w.Form.SaveFile(w.Document("a.sy5")));
+            }
+            Assert.Contains("Pump", File.ReadAllText(sFile));
+        }
+
+        [Fact]
+        public void MoveUpListViewSortAndHiddenColumns()
+        {
+            string sDir = Window.NewFolder();
+            using (Window w = new Window(Path.Combine(sDir, "a.sy5")))
+            {
+                SymbolGrid view = View(w, "a.sy5");
+                var grid = Window.Grid(w.Document("a.sy5"));
+                int level = Window.Row(grid, "Level");
+                Assert.True(Window.Row(grid, "Mixer_On") == level - 1);
+                grid.CurrentCell.MoveTo(level, 2);
+                grid.Selections.Add(Syncfusion.Windows.Forms.Grid.GridRangeInfo.Row(level));
+                Click(view, "tbCmdMoveUp");
+                Assert.True(Window.Row(grid, "Level") == Window.Row(grid, "Mixer_On") - 1, Window.Row(grid, "Level") + " " + Window.Row(grid, "Mixer_On"));
+                Assert.Equal(-1, Window.Row(grid, "Temp"));
+                Click(view, "tbSymbolView");
+                string names = "";
+                for (int i = 1; i <= grid.Model.RowCount; i++) names += grid[i, 2].Text + ",";
+                Assert.True(Window.Row(grid, "Tank.Temp") > 0, names);
+                Click(view, "tsShowComment");
+                Assert.True(grid.Model.Cols.Hidden["Comment"]);
+            }
+        }
+    }
+}
