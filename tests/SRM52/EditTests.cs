@@ -114,5 +114,51 @@ namespace Suite.Tests.SRM52
                 Assert.True(grid.Model.Cols.Hidden["Comment"]);
             }
         }
+    
+        [Fact]
+        public void CopyInOneFileAndPasteIntoAnother()
+        {
+            string sDir = Window.NewFolder();
+            using (Window w = new Window(Path.Combine(sDir, "a.sy5"), Path.Combine(sDir, "b.txt")))
+            {
+                var a = Window.Grid(w.Document("a.sy5"));
+                int level = Window.Row(a, "Level");
+                a.CurrentCell.MoveTo(level, 2);
+                a.Selections.Add(Syncfusion.Windows.Forms.Grid.GridRangeInfo.Row(level));
+                View(w, "a.sy5").Copy();
+                Window.Pump();
+                var b = Window.Grid(w.Document("b.txt"));
+                b.CurrentCell.MoveTo(Window.Row(b, "Flow"), 2);
+                View(w, "b.txt").Paste();
+                Window.Pump();
+                Assert.True(Window.Row(b, "Level") > 0, string.Join("|", w.Messages));
+                Assert.Equal("3000", Cell(b, "Level", "Expression"));
+            }
+        }
+    
+        [Fact]
+        public void TheTagsButtonOpensTheTagEditorWhoseTagsTheSymbolTakes()
+        {
+            string sDir = Window.NewFolder();
+            string sFile = Path.Combine(sDir, "a.sy5");
+            using (Window w = new Window(sFile))
+            {
+                w.Answer = f =>
+                {
+                    if (!(f is TagEditDlg))
+                        return DialogResult.Cancel;
+                    Window.Get<CheckedListBox>(f, "lbTags").Items.Add("alarm", true);
+                    return DialogResult.OK;
+                };
+                var grid = Window.Grid(w.Document("a.sy5"));
+                int row = Window.Row(grid, "Alarm"), col = grid.Model.NameToColIndex("Tags");
+                typeof(SymbolGrid).GetMethod("GridCellButtonClicked", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                    .Invoke(View(w, "a.sy5"), new object[] { grid, new Syncfusion.Windows.Forms.Grid.GridCellButtonClickedEventArgs(row, col, 0) });
+                Window.Pump();
+                Assert.Equal("alarm", Cell(grid, "Alarm", "Tags"));
+                Assert.True(w.Form.SaveFile(w.Document("a.sy5")));
+            }
+            Assert.Contains("alarm", File.ReadAllText(sFile));
+        }
     }
 }
