@@ -11,6 +11,39 @@ namespace Suite.Tests.GalraRo
     public class StartTests
     {
         [Fact]
+        public void TheReadmeStartShowsTheUserKeyRefusal()
+        {
+            // the exe under Mono, as the README starts it; its message box ("Error") is looked for on the display
+            System.Diagnostics.ProcessStartInfo psi = new System.Diagnostics.ProcessStartInfo("mono", "\"" + Path.Combine(Programs.Bin, "GalraRo.exe") + "\"");
+            psi.UseShellExecute = false;
+            psi.WorkingDirectory = Programs.NewFolder();
+            psi.EnvironmentVariables["MONO_IOMAP"] = "all";
+            using (System.Diagnostics.Process p = System.Diagnostics.Process.Start(psi))
+            {
+                try
+                {
+                    string sWindows = "";
+                    for (int i = 0; i < 100 && !sWindows.Contains("\"Error\""); i++)
+                    {
+                        System.Threading.Thread.Sleep(200);
+                        System.Diagnostics.ProcessStartInfo x = new System.Diagnostics.ProcessStartInfo("xwininfo", "-root -tree");
+                        x.UseShellExecute = false;
+                        x.RedirectStandardOutput = true;
+                        using (System.Diagnostics.Process xw = System.Diagnostics.Process.Start(x))
+                            sWindows = xw.StandardOutput.ReadToEnd();
+                    }
+                    Assert.Contains("\"Error\"", sWindows);
+                    Assert.False(p.HasExited);   // waiting on the refusal's OK
+                }
+                finally
+                {
+                    if (!p.HasExited)
+                        p.Kill();
+                }
+            }
+        }
+
+        [Fact]
         public void WithoutTheSetupFileItSaysSoAndCloses()
         {
             // Main's start in this process: the runner's folder holds no setup file
@@ -83,6 +116,33 @@ namespace Suite.Tests.GalraRo
                 Assert.Contains("Save the changes to the project?", w.Messages);
                 Assert.True(File.Exists(sIni));
                 Assert.True(File.Exists(sUser));
+            }
+        }
+
+        [Fact]
+        public void ACommandLineHandedToTheMessageWindowOpensItsProject()
+        {
+            string sPrj = Window.NewProject();
+            string sDir = Path.Combine(Path.GetDirectoryName(Path.GetDirectoryName(sPrj)), "My Plant");
+            Directory.Move(Path.GetDirectoryName(sPrj), sDir);
+            sPrj = Path.Combine(sDir, "plant.bnt");
+            using (Window w = new Window(f => DialogResult.None, Window.NewProject()))
+            {
+                // as the project manager hands on a second start: WM_COPYDATA, kind 1, the command line
+                string sLine = "\"" + sPrj + "\" \"cpu.xml\" /ERROR=\"Error:plant.bnt:9:[AO 1]:present-value - too big\"";
+                byte[] data = System.Text.Encoding.Unicode.GetBytes(sLine + '\0');
+                var h = System.Runtime.InteropServices.GCHandle.Alloc(data, System.Runtime.InteropServices.GCHandleType.Pinned);
+                var cds = new ElveRo.PG5.CommunicationWithSPM.COPYDATASTRUCT { dwData = 1, cbData = (uint)data.Length, lpData = h.AddrOfPinnedObject() };
+                IntPtr p = System.Runtime.InteropServices.Marshal.AllocHGlobal(System.Runtime.InteropServices.Marshal.SizeOf(cds));
+                System.Runtime.InteropServices.Marshal.StructureToPtr(cds, p, false);
+                Form mess = Window.Get<Form>(w.Form, "_mess");
+                object[] m = { Message.Create(mess.Handle, 0x4a, IntPtr.Zero, p) };
+                typeof(Control).GetMethod("WndProc", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(mess, m);
+                System.Runtime.InteropServices.Marshal.FreeHGlobal(p);
+                h.Free();
+                Assert.Equal(sPrj, Window.GetProperty<string>(w.Config, "sPrjFile"));
+                Assert.Equal("cpu.xml", Window.GetProperty<string>(w.Config, "sCPUPath"));
+                Assert.Equal("Valve [AO 1]", Window.Get<TreeView>(w.Form, "tv_Device").SelectedNode.Text);
             }
         }
 
