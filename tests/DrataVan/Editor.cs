@@ -21,6 +21,7 @@ namespace Suite.Tests.DrataVan
         public Action<Form> Edit = f => { };
         readonly Timer timer = new Timer();
         readonly HashSet<Form> done = new HashSet<Form>();
+        readonly List<Form> answered = new List<Form>();
 
         public Editor()
         {
@@ -51,6 +52,7 @@ namespace Suite.Tests.DrataVan
                 }
                 if (!done.Add(f))
                     continue;   // being edited (a dialog of it is open) or answered
+                answered.Add(f);
                 // a timer does not tick inside its own tick: another one answers the dialogs that this one opens
                 using (Timer nested = new Timer())
                 {
@@ -109,6 +111,11 @@ namespace Suite.Tests.DrataVan
         {
             timer.Stop();
             timer.Dispose();
+            // the dialogs that their callers leave undisposed go now, each before its owner: under
+            // Mono a dialog finalized after its owner lays out the disposed owner and fails
+            answered.Reverse();
+            foreach (Form f in answered)
+                f.Dispose();
             foreach (Form f in new List<Form>(Forms()))
                 f.Dispose();
             Application.DoEvents();
