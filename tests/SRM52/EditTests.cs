@@ -160,5 +160,50 @@ namespace Suite.Tests.SRM52
             }
             Assert.Contains("alarm", File.ReadAllText(sFile));
         }
+    
+        [Fact]
+        public void TheColumnLayoutIsSavedAndRestored()
+        {
+            string sDir = Window.NewFolder();
+            string sLayout;
+            using (Window w = new Window(Path.Combine(sDir, "a.sy5")))
+            {
+                SymbolGrid view = View(w, "a.sy5");
+                var grid = Window.Grid(w.Document("a.sy5"));
+                Click(view, "tsShowScope");
+                grid.Model.ColWidths["Expression"] = 150;
+                sLayout = view.GetConfigString();
+            }
+            using (Window w = new Window(Path.Combine(sDir, "b.txt")))
+            {
+                SymbolGrid view = View(w, "b.txt");
+                var grid = Window.Grid(w.Document("b.txt"));
+                Assert.False(grid.Model.Cols.Hidden["ScopeID"]);
+                Assert.True(view.InitFromConfigString(sLayout));
+                Window.Pump();
+                Assert.True(grid.Model.Cols.Hidden["ScopeID"]);
+                Assert.Equal(150, grid.Model.ColWidths["Expression"]);
+                Assert.Equal(System.Windows.Forms.CheckState.Unchecked, Window.Get<ToolStripButton>(view, "tsShowScope").CheckState);
+            }
+        }
+    
+        [Fact]
+        public void SortByAColumnHeaderAndExpandAndCollapseAll()
+        {
+            string sDir = Window.NewFolder();
+            using (Window w = new Window(Path.Combine(sDir, "a.sy5")))
+            {
+                SymbolGrid view = View(w, "a.sy5");
+                var grid = Window.Grid(w.Document("a.sy5"));
+                typeof(DataBoundSortGrid).GetMethod("OnColumnHeaderClick", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                    .Invoke(grid, new object[] { grid.Model.NameToColIndex("Name") });
+                Window.Pump();
+                Assert.True(Window.Row(grid, "Alarm") < Window.Row(grid, "Level") && Window.Row(grid, "Level") < Window.Row(grid, "Mixer_On"));
+                Click(view, "expandAllToolStripMenuItem");
+                Assert.True(Window.Row(grid, "Temp") > 0);
+                Click(view, "collapseAllToolStripMenuItem");
+                Assert.Equal(-1, Window.Row(grid, "Temp"));
+            }
+        }
     }
 }
