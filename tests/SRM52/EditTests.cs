@@ -205,5 +205,31 @@ namespace Suite.Tests.SRM52
                 Assert.Equal(-1, Window.Row(grid, "Temp"));
             }
         }
+    
+        [Fact]
+        public void CutAndPasteIntoAGroupMovesTheSymbolAndUndoBringsItBack()
+        {
+            string sDir = Window.NewFolder();
+            using (Window w = new Window(Path.Combine(sDir, "a.sy5")))
+            {
+                SymbolGrid view = View(w, "a.sy5");
+                var grid = Window.Grid(w.Document("a.sy5"));
+                var symbols = w.Document("a.sy5").DataBase.GetDataSet().SymbolTable;
+                int alarm = Window.Row(grid, "Alarm");
+                grid.CurrentCell.MoveTo(alarm, 2);
+                grid.Selections.Add(Syncfusion.Windows.Forms.Grid.GridRangeInfo.Row(alarm));
+                view.Cut();
+                Window.Pump();
+                int tank = Window.Row(grid, "Tank");
+                grid.ExpandAtRowIndex(tank);
+                grid.CurrentCell.MoveTo(tank + 1, 2);
+                view.Paste();
+                Window.Pump();
+                Assert.Single(symbols.Select("FullName = 'Tank.Alarm' AND Deleted = 0"));
+                Assert.Empty(symbols.Select("FullName = 'Alarm' AND Deleted = 0"));
+                Click(view, "undoToolStripMenuItem");
+                Assert.Single(symbols.Select("FullName = 'Alarm' AND Deleted = 0"));
+            }
+        }
     }
 }
