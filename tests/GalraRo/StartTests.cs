@@ -11,8 +11,12 @@ namespace Suite.Tests.GalraRo
     public class StartTests
     {
         [Fact]
-        public void TheReadmeStartShowsTheUserKeyRefusal()
+        public void TheReadmeStartCopiesThePresetsAndShowsTheUserKeyRefusal()
         {
+            // the program's shared folder of presets (CommonAppDataPath), filled from its Preset folder when missing
+            string sPresets = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "GalraRo", "GalraRo", "Preset");
+            if (Directory.Exists(sPresets))
+                Directory.Delete(sPresets, true);
             // the exe under Mono, as the README starts it; its message box ("Error") is looked for on the display
             System.Diagnostics.ProcessStartInfo psi = new System.Diagnostics.ProcessStartInfo("mono", "\"" + Path.Combine(Programs.Bin, "GalraRo.exe") + "\"");
             psi.UseShellExecute = false;
@@ -34,6 +38,7 @@ namespace Suite.Tests.GalraRo
                     }
                     Assert.Contains("\"Error\"", sWindows);
                     Assert.False(p.HasExited);   // waiting on the refusal's OK
+                    Assert.True(File.Exists(Path.Combine(sPresets, "AI_Temperature.bnv")));
                 }
                 finally
                 {
