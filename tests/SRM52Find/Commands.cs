@@ -32,6 +32,18 @@ namespace Suite.Tests.SRM52Find
             Window.Pump();
         }
 
+        /// <summary>Answers a file dialog: types the path as its file name and presses Open or Save.</summary>
+        public static DialogResult ChooseFile(Form dialog, string sPath)
+        {
+            foreach (Control c in dialog.Controls)
+                if (c is ComboBox && ((ComboBox)c).DropDownStyle == ComboBoxStyle.DropDown && c.GetType() == typeof(ComboBox))
+                    c.Text = sPath;
+            foreach (Control c in dialog.Controls)
+                if (c is Button && (c.Text == "Open" || c.Text == "Save"))
+                    ((Button)c).PerformClick();
+            return dialog.DialogResult;
+        }
+
         /// <summary>A field of a symbol in the file's database, by the symbol's name.</summary>
         public static string Field(Window w, string sFile, string sName, string sColumn)
         {
