@@ -188,6 +188,10 @@ namespace Suite.Tests.LonIP_Configurator
                 Assert.StartsWith("nvoTemp;#2", profile.Nodes[1].Text);
                 Click(w, "moveDownToolStripMenuItem_Click");
                 Assert.StartsWith("nviSetpoint;#2", profile.Nodes[1].Text);
+                profile.Nodes[0].Text = "nvoTemp;#5,SNVT_temp_p";
+                w.Answer = f => DialogResult.Yes;
+                Click(w, "alignIndexesToolStripMenuItem_Click");
+                Assert.StartsWith("nvoTemp;#1", profile.Nodes[0].Text);
 
                 work.SelectedNode = profile.Nodes[2];
                 Click(w, "mnuiAssignResource_Click");
@@ -199,6 +203,10 @@ namespace Suite.Tests.LonIP_Configurator
                 Click(w, "deleteToolStripMenuItem_Click");
                 Assert.Equal("CPList", sList);
                 Assert.Equal(new[] { "nviSetpoint;#1,SNVT_temp_p" }, profile.Nodes.Cast<TreeNode>().Select(n => n.Text));
+
+                Click(w, "sourceToolStripMenuItem2_Click");
+                Form view = Application.OpenForms.Cast<Form>().Single(f => f.GetType().Name == "XmlView");
+                Assert.Equal(w.Form.sLipFile, view.Text);
             }
         }
 

@@ -121,6 +121,10 @@ namespace Suite.Tests.LonIP_Configurator
                 ushort molecule = PG5Messaging.GlobalAddMolecule(w.Form.sLipFile);
                 Assert.Equal((IntPtr)12336, w.Send(messaging, msg("Lanverex52.CommandLine"), (IntPtr)molecule, IntPtr.Zero));
 
+                w.Answer = f => DialogResult.OK;
+                w.Send(messaging, msg("Lanverex52.SaveIfModified"), IntPtr.Zero, IntPtr.Zero);
+                Assert.Contains("<ConfigFile", File.ReadAllText(w.Form.sLipFile));
+
                 w.Send(w.Form, msg(CW_Global.sMESSAGE_SHUTDOWN), IntPtr.Zero, IntPtr.Zero);
                 Assert.False(w.Form.Visible);
             }
