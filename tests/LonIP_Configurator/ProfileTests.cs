@@ -27,11 +27,10 @@ namespace Suite.Tests.LonIP_Configurator
             Window.Call(w.Form, sHandler, null, EventArgs.Empty);
         }
 
-        /// <summary>Runs the handler with the file dialog that it opens answered with sFile.</summary>
-        internal static void WithFile(Window w, string sHandler, string sFile)
+        /// <summary>Loads a resource file as the Load Resource button does once its file is chosen.</summary>
+        internal static void Load(Window w, string sFile)
         {
-            w.Answer = f => Window.ChooseFile(f, sFile);
-            Click(w, sHandler);
+            Window.Call(w.Form, "LoadLonMarkXML", sFile);
         }
 
         static TreeView Tree(Window w, string sName)
@@ -42,7 +41,7 @@ namespace Suite.Tests.LonIP_Configurator
         /// <summary>Loads the sample functional profile and copies it into the profile; the SNVT_xxx member takes SNVT_temp_p.</summary>
         internal static void CopySampleProfile(Window w, string sDir)
         {
-            WithFile(w, "button1_Click", Resource(sDir, "fpt.xml"));
+            Load(w, Resource(sDir, "fpt.xml"));
             TreeView source = Tree(w, "treeViewInXML");
             Window.Call(w.Form, "treeViewInXML_NodeMouseClick", source, new TreeNodeMouseClickEventArgs(source.Nodes[0], MouseButtons.Left, 1, 40, 5));
             w.Answer = f =>
@@ -54,13 +53,13 @@ namespace Suite.Tests.LonIP_Configurator
             Click(w, "FormCpyButton_Click");
         }
 
-        /// <summary>The sample profile stored, added twice to the node and generated.</summary>
+        /// <summary>The sample profile stored (as the project manager's save request stores it), added twice to the node and generated.</summary>
         internal static void GenerateSampleNode(Window w, string sDir)
         {
             CopySampleProfile(w, sDir);
-            WithFile(w, "StoreProfileButton_Click", Path.Combine(sDir, "LON", "Profiles", "tempSensor.xml"));
-            Window.Get<TextBox>(w.Form, "NumProfileTxt").Text = "2";
             w.Answer = f => DialogResult.OK;
+            w.Form.PG5Messaging_SaveModifiedFiles();
+            Window.Get<TextBox>(w.Form, "NumProfileTxt").Text = "2";
             Click(w, "SetTargetProfile_Click");
             Click(w, "CreateTargetButton_Click");
         }
@@ -68,230 +67,257 @@ namespace Suite.Tests.LonIP_Configurator
         [Fact]
         public void ResourceLoadsIntoTheSourceTreeIsSearchedAndShown()
         {
-            string sDir = Window.NewProject();
-            using (Window w = new Window(Args(sDir)))
+            Window.Run(() =>
             {
-                WithFile(w, "button1_Click", Resource(sDir, "fpt.xml"));
-                TreeView source = Tree(w, "treeViewInXML");
-                Assert.Equal("SFPTtempSensor", source.Nodes[0].Text);
-                Assert.Equal(new[] { "nvoTemp     ;#1, SNVT_temp_p", "nviSetpoint     ;#2, SNVT_xxx", "nciMaxSendTime     ;1, SCPTmaxSendTime" },
-                    source.Nodes[0].Nodes.Cast<TreeNode>().Select(n => n.Text));
+                string sDir = Window.NewProject();
+                using (Window w = new Window(Args(sDir)))
+                {
+                    Load(w, Resource(sDir, "fpt.xml"));
+                    TreeView source = Tree(w, "treeViewInXML");
+                    Assert.Equal("SFPTtempSensor", source.Nodes[0].Text);
+                    Assert.Equal(new[] { "nvoTemp     ;#1, SNVT_temp_p", "nviSetpoint     ;#2, SNVT_xxx", "nciMaxSendTime     ;1, SCPTmaxSendTime" },
+                        source.Nodes[0].Nodes.Cast<TreeNode>().Select(n => n.Text));
 
-                Window.Get<TextBox>(w.Form, "txFilter").Text = "nv";
-                Assert.Same(source.Nodes[0].Nodes[0], source.SelectedNode);
-                Click(w, "btNext_Click");
-                Assert.Same(source.Nodes[0].Nodes[1], source.SelectedNode);
-                Click(w, "collapseAllSource_Click");
-                Assert.False(source.Nodes[0].IsExpanded);
+                    Window.Get<TextBox>(w.Form, "txFilter").Text = "nv";
+                    Assert.Same(source.Nodes[0].Nodes[0], source.SelectedNode);
+                    Click(w, "btNext_Click");
+                    Assert.Same(source.Nodes[0].Nodes[1], source.SelectedNode);
+                    Click(w, "collapseAllSource_Click");
+                    Assert.False(source.Nodes[0].IsExpanded);
 
-                WithFile(w, "button1_Click", Resource(sDir, "nvs.xml"));
-                Assert.Equal(new[] { "SNVT_temp_p", "SNVT_count" }, source.Nodes.Cast<TreeNode>().Select(n => n.Text));
-                source.SelectedNode = source.Nodes[0];
-                Click(w, "sourceToolStripMenuItem_Click");
-                Form view = Application.OpenForms.Cast<Form>().Single(f => f.GetType().Name == "XmlView");
-                Assert.Equal("SNVT_temp_p", view.Text);
-                Assert.Contains("<p-name>SNVT_temp_p</p-name>", Window.Get<TextBox>(view, "textView").Text);
-            }
+                    Load(w, Resource(sDir, "nvs.xml"));
+                    Assert.Equal(new[] { "SNVT_temp_p", "SNVT_count" }, source.Nodes.Cast<TreeNode>().Select(n => n.Text));
+                    source.SelectedNode = source.Nodes[0];
+                    Click(w, "sourceToolStripMenuItem_Click");
+                    Form view = Application.OpenForms.Cast<Form>().Single(f => f.GetType().Name == "XmlView");
+                    Assert.Equal("SNVT_temp_p", view.Text);
+                    Assert.Contains("<p-name>SNVT_temp_p</p-name>", Window.Get<TextBox>(view, "textView").Text);
+                }
+            });
         }
 
         [Fact]
         public void CopiedMembersAreMappedToRegistersAndAskForTypeAndCP()
         {
-            string sDir = Window.NewProject();
-            using (Window w = new Window(Args(sDir)))
+            Window.Run(() =>
             {
-                CopySampleProfile(w, sDir);
-                TreeNode profile = w.Form.treeViewWork.Nodes[0];
-                Assert.Equal("SFPTtempSensor", profile.Text);
-                Assert.Equal("nviSetpoint     ;#2, SNVT_temp_p", profile.Nodes[1].Text);
-                Assert.Equal("temp_p:R;signed long 1 bit=0.01", profile.Nodes[0].Nodes[0].Text);
-                Assert.Equal("B=2;S=1", profile.Nodes[0].Nodes[0].Tag);
-                Assert.Equal("B=1;S=1", profile.Nodes[2].Nodes[0].Tag);
-
-                WithFile(w, "button1_Click", Resource(sDir, "cps.xml"));
-                TreeView source = Tree(w, "treeViewInXML");
-                Window.Call(w.Form, "treeViewInXML_NodeMouseClick", source, new TreeNodeMouseClickEventArgs(source.Nodes[0], MouseButtons.Left, 1, 40, 5));
-                w.Answer = f =>
+                string sDir = Window.NewProject();
+                using (Window w = new Window(Args(sDir)))
                 {
-                    cpDefForm cp = (cpDefForm)f;
-                    cp.textBoxName.Text = "nciMinSendTime";
-                    cp.listBoxApplies.SelectedItem = "nviSetpoint     ";
-                    Window.Call(f, "OK_button_Click", null, EventArgs.Empty);
-                    return f.DialogResult;
-                };
-                Click(w, "FormCpyButton_Click");
-                Assert.True(profile.Nodes.Count == 4, string.Join("\n", w.Messages));
-                Assert.Equal("nciMinSendTime   ; 2, SCPTmaxSendTime", profile.Nodes[3].Text);
-                Assert.Contains(";ap=nviSetpoint;sz=2;", (string)profile.Nodes[3].Tag);
-            }
+                    CopySampleProfile(w, sDir);
+                    TreeNode profile = w.Form.treeViewWork.Nodes[0];
+                    Assert.Equal("SFPTtempSensor", profile.Text);
+                    Assert.Equal("nviSetpoint     ;#2, SNVT_temp_p", profile.Nodes[1].Text);
+                    Assert.Equal("temp_p:R;signed long 1 bit=0.01", profile.Nodes[0].Nodes[0].Text);
+                    Assert.Equal("B=2;S=1", profile.Nodes[0].Nodes[0].Tag);
+                    Assert.Equal("B=1;S=1", profile.Nodes[2].Nodes[0].Tag);
+
+                    Load(w, Resource(sDir, "cps.xml"));
+                    TreeView source = Tree(w, "treeViewInXML");
+                    Window.Call(w.Form, "treeViewInXML_NodeMouseClick", source, new TreeNodeMouseClickEventArgs(source.Nodes[0], MouseButtons.Left, 1, 40, 5));
+                    w.Answer = f =>
+                    {
+                        cpDefForm cp = (cpDefForm)f;
+                        cp.textBoxName.Text = "nciMinSendTime";
+                        cp.listBoxApplies.SelectedItem = "nviSetpoint     ";
+                        Window.Call(f, "OK_button_Click", null, EventArgs.Empty);
+                        return f.DialogResult;
+                    };
+                    Click(w, "FormCpyButton_Click");
+                    Assert.True(profile.Nodes.Count == 4, string.Join("\n", w.Messages));
+                    Assert.Equal("nciMinSendTime   ; 2, SCPTmaxSendTime", profile.Nodes[3].Text);
+                    Assert.Contains(";ap=nviSetpoint;sz=2;", (string)profile.Nodes[3].Tag);
+                }
+            });
         }
 
         [Fact]
         public void ProfilesAreStoredRenewedLoadedAndSwapped()
         {
-            string sDir = Window.NewProject();
-            string sProfile = Path.Combine(sDir, "LON", "Profiles", "tempSensor.xml");
-            using (Window w = new Window(Args(sDir)))
+            Window.Run(() =>
             {
-                CopySampleProfile(w, sDir);
-                WithFile(w, "StoreProfileButton_Click", sProfile);
-                Assert.True(File.Exists(sProfile));
-                Assert.False(w.Form.ProfileModified);
+                string sDir = Window.NewProject();
+                string sProfile = Path.Combine(sDir, "LON", "Profiles", "_Backup.xml");
+                using (Window w = new Window(Args(sDir)))
+                {
+                    CopySampleProfile(w, sDir);
+                    w.Answer = f => DialogResult.OK;
+                    w.Form.PG5Messaging_SaveModifiedFiles();
+                    Assert.Contains("<fpt id=\"SFPTtempSensor\"", File.ReadAllText(sProfile));
+                    Assert.False(w.Form.ProfileModified);
 
-                Click(w, "CreateNewProfButton_Click");
-                Assert.Equal("UFPTdefaultName", w.Form.treeViewWork.Nodes[0].Text);
-                Assert.Empty(w.Form.treeViewWork.Nodes[0].Nodes);
+                    Click(w, "CreateNewProfButton_Click");
+                    Assert.Equal("UFPTdefaultName", w.Form.treeViewWork.Nodes[0].Text);
+                    Assert.Empty(w.Form.treeViewWork.Nodes[0].Nodes);
 
-                WithFile(w, "GetProfileButton_Click", sProfile);
-                TreeNode profile = w.Form.treeViewWork.Nodes[0];
-                Assert.Equal("SFPTtempSensor", profile.Text);
-                Assert.Equal(3, profile.Nodes.Count);
-                Assert.StartsWith("nvoTemp", profile.Nodes[0].Text);
+                    Window.Call(w.Form, "LoadProfile", sProfile);
+                    TreeNode profile = w.Form.treeViewWork.Nodes[0];
+                    Assert.Equal("SFPTtempSensor", profile.Text);
+                    Assert.Equal(3, profile.Nodes.Count);
+                    Assert.StartsWith("nvoTemp", profile.Nodes[0].Text);
 
-                w.Answer = f => DialogResult.OK;
-                Click(w, "SwapNvDirButton_Click");
-                Assert.StartsWith("nviTemp", profile.Nodes[0].Text);
-                Assert.StartsWith("nvoSetpoint", profile.Nodes[1].Text);
-                Assert.True(w.Form.ProfileModified);
-            }
+                    w.Answer = f => DialogResult.OK;
+                    Click(w, "SwapNvDirButton_Click");
+                    Assert.StartsWith("nviTemp", profile.Nodes[0].Text);
+                    Assert.StartsWith("nvoSetpoint", profile.Nodes[1].Text);
+                    Assert.True(w.Form.ProfileModified);
+                    w.Form.PG5Messaging_SaveModifiedFiles();
+                    Assert.False(w.Form.ProfileModified);
+                    Assert.Contains("<f-nv id=\"nviTemp\"", File.ReadAllText(sProfile));
+                }
+            });
         }
 
         [Fact]
         public void ProfileTreeEditsAreCheckedAndABadSymbolNameIsRefused()
         {
-            string sDir = Window.NewProject();
-            using (Window w = new Window(Args(sDir)))
+            Window.Run(() =>
             {
-                CopySampleProfile(w, sDir);
-                TreeView work = w.Form.treeViewWork;
-                TreeNode profile = work.Nodes[0];
-
-                bool bTried = false;
-                w.Answer = f =>
+                string sDir = Window.NewProject();
+                using (Window w = new Window(Args(sDir)))
                 {
-                    if (!(f is pfDefForm))
-                        return DialogResult.OK;
-                    if (bTried)
-                        return DialogResult.Cancel;
-                    bTried = true;
-                    Window.Get<TextBox>(f, "profName_textBox").Text = "SFPT1Sensor";
-                    f.BeginInvoke((Action)(() => Window.Call(f, "OK_button_Click", null, EventArgs.Empty)));
-                    return DialogResult.None;
-                };
-                Window.Call(w.Form, "ShowProperties", profile, work, false);
-                Assert.Contains("The profile name must start with a letter or _.", w.Messages);
-                Assert.Equal("SFPTtempSensor", profile.Text);
+                    CopySampleProfile(w, sDir);
+                    TreeView work = w.Form.treeViewWork;
+                    TreeNode profile = work.Nodes[0];
 
-                work.SelectedNode = profile.Nodes[1];
-                Click(w, "moveUpToolStripMenuItem_Click");
-                Assert.StartsWith("nviSetpoint;#1", profile.Nodes[0].Text);
-                Assert.StartsWith("nvoTemp;#2", profile.Nodes[1].Text);
-                Click(w, "moveDownToolStripMenuItem_Click");
-                Assert.StartsWith("nviSetpoint;#2", profile.Nodes[1].Text);
-                profile.Nodes[0].Text = "nvoTemp;#5,SNVT_temp_p";
-                w.Answer = f => DialogResult.Yes;
-                Click(w, "alignIndexesToolStripMenuItem_Click");
-                Assert.StartsWith("nvoTemp;#1", profile.Nodes[0].Text);
+                    bool bTried = false;
+                    w.Answer = f =>
+                    {
+                        if (!(f is pfDefForm))
+                            return DialogResult.OK;
+                        if (bTried)
+                            return DialogResult.Cancel;
+                        bTried = true;
+                        Window.Get<TextBox>(f, "profName_textBox").Text = "SFPT1Sensor";
+                        f.BeginInvoke((Action)(() => Window.Call(f, "OK_button_Click", null, EventArgs.Empty)));
+                        return DialogResult.None;
+                    };
+                    Window.Call(w.Form, "ShowProperties", profile, work, false);
+                    Assert.Contains("The profile name must start with a letter or _.", w.Messages);
+                    Assert.Equal("SFPTtempSensor", profile.Text);
 
-                work.SelectedNode = profile.Nodes[2];
-                Click(w, "mnuiAssignResource_Click");
-                Assert.Equal((int)MainDialogue.eISel.eCfg, profile.Nodes[2].ImageIndex);
+                    work.SelectedNode = profile.Nodes[1];
+                    Click(w, "moveUpToolStripMenuItem_Click");
+                    Assert.StartsWith("nviSetpoint;#1", profile.Nodes[0].Text);
+                    Assert.StartsWith("nvoTemp;#2", profile.Nodes[1].Text);
+                    Click(w, "moveDownToolStripMenuItem_Click");
+                    Assert.StartsWith("nviSetpoint;#2", profile.Nodes[1].Text);
+                    profile.Nodes[0].Text = "nvoTemp;#5,SNVT_temp_p";
+                    w.Answer = f => DialogResult.Yes;
+                    Click(w, "alignIndexesToolStripMenuItem_Click");
+                    Assert.StartsWith("nvoTemp;#1", profile.Nodes[0].Text);
 
-                string sList = null;
-                w.Answer = f => { sList = f.GetType().Name; return DialogResult.Yes; };
-                work.SelectedNode = profile.Nodes[0];
-                Click(w, "deleteToolStripMenuItem_Click");
-                Assert.Equal("CPList", sList);
-                Assert.Equal(new[] { "nviSetpoint;#1,SNVT_temp_p" }, profile.Nodes.Cast<TreeNode>().Select(n => n.Text));
+                    work.SelectedNode = profile.Nodes[2];
+                    Click(w, "mnuiAssignResource_Click");
+                    Assert.Equal((int)MainDialogue.eISel.eCfg, profile.Nodes[2].ImageIndex);
 
-                Click(w, "sourceToolStripMenuItem2_Click");
-                Form view = Application.OpenForms.Cast<Form>().Single(f => f.GetType().Name == "XmlView");
-                Assert.Equal(w.Form.sLipFile, view.Text);
-            }
+                    string sList = null;
+                    w.Answer = f => { sList = f.GetType().Name; return DialogResult.Yes; };
+                    work.SelectedNode = profile.Nodes[0];
+                    Click(w, "deleteToolStripMenuItem_Click");
+                    Assert.Equal("CPList", sList);
+                    Assert.Equal(new[] { "nviSetpoint;#1,SNVT_temp_p" }, profile.Nodes.Cast<TreeNode>().Select(n => n.Text));
+
+                    Click(w, "sourceToolStripMenuItem2_Click");
+                    Form view = Application.OpenForms.Cast<Form>().Single(f => f.GetType().Name == "XmlView");
+                    Assert.Equal(w.Form.sLipFile, view.Text);
+                }
+            });
         }
 
         [Fact]
         public void NodeTakesTheProfileTimesAndIsBackedUpLoadedAndEdited()
         {
-            string sDir = Window.NewProject();
-            using (Window w = new Window(Args(sDir)))
+            Window.Run(() =>
             {
-                GenerateSampleNode(w, sDir);
-                TreeView node = Tree(w, "treeViewPCD");
-                Assert.Equal(new[] { "NodeObject", "tempSensor [2]" }, node.Nodes.Cast<TreeNode>().Select(n => n.Text));
-                Assert.Equal("9f", Window.Get<TextBox>(w.Form, "textBox1").Text);
-                Assert.Contains("Set Prog ID, ID defaults to 9f:ff:ff:06:00:0a:9a:00", w.Messages);
+                string sDir = Window.NewProject();
+                using (Window w = new Window(Args(sDir)))
+                {
+                    GenerateSampleNode(w, sDir);
+                    TreeView node = Tree(w, "treeViewPCD");
+                    Assert.Equal(new[] { "NodeObject", "tempSensor [2]" }, node.Nodes.Cast<TreeNode>().Select(n => n.Text));
+                    Assert.Equal("9f", Window.Get<TextBox>(w.Form, "textBox1").Text);
+                    Window.Get<TextBox>(w.Form, "textBox3").Text = "";
+                    Assert.Equal("9f:ff:ff:06:00:0a:9a:00", Window.Call(w.Form, "CreateProgID", true));
+                    Assert.Contains("Set Prog ID, ID defaults to 9f:ff:ff:06:00:0a:9a:00", w.Messages);
 
-                node.SelectedNode = node.Nodes[1];
-                Window.Get<TextBox>(w.Form, "NumProfileTxt").Text = "1";
-                Click(w, "btRemove_Click");
-                Assert.Equal("tempSensor", node.Nodes[1].Text);
+                    node.SelectedNode = node.Nodes[1];
+                    Window.Get<TextBox>(w.Form, "NumProfileTxt").Text = "1";
+                    Click(w, "btRemove_Click");
+                    Assert.Equal("tempSensor", node.Nodes[1].Text);
 
-                w.Answer = f => DialogResult.OK;
-                System.Threading.Thread.Sleep(1100); // the backups are named by the second
-                Click(w, "StoreNodeButton_Click");
-                Assert.Contains("The node has been backed up.", w.Messages);
+                    w.Answer = f => DialogResult.OK;
+                    System.Threading.Thread.Sleep(1100); // the backups are named by the second
+                    Click(w, "StoreNodeButton_Click");
+                    Assert.Contains("The node has been backed up.", w.Messages);
 
-                w.Answer = f => DialogResult.Yes;
-                Click(w, "CreateNewNodeButton_Click");
-                Assert.Equal(new[] { "NodeObject" }, node.Nodes.Cast<TreeNode>().Select(n => n.Text));
+                    w.Answer = f => DialogResult.Yes;
+                    Click(w, "CreateNewNodeButton_Click");
+                    Assert.Equal(new[] { "NodeObject" }, node.Nodes.Cast<TreeNode>().Select(n => n.Text));
 
-                WithFile(w, "GetNodeButton_Click", Path.Combine(sDir, "LON", "Target", "LonNodeDesc.xml"));
-                node = Tree(w, "treeViewPCD");
-                Assert.Equal(new[] { "NodeObject", "tempSensor [2]" }, node.Nodes.Cast<TreeNode>().Select(n => n.Text));
-                Assert.Equal("00", Window.Get<TextBox>(w.Form, "textBox8").Text);
+                    Window.Call(w.Form, "GetLastNode");
+                    node = Tree(w, "treeViewPCD");
+                    Assert.Equal(new[] { "NodeObject", "tempSensor [2]" }, node.Nodes.Cast<TreeNode>().Select(n => n.Text));
+                    Assert.Equal("00", Window.Get<TextBox>(w.Form, "textBox8").Text);
 
-                string sDialog = null;
-                w.Answer = f => { sDialog = f.GetType().Name; return DialogResult.Cancel; };
-                node.SelectedNode = node.Nodes[1].Nodes[0];
-                Click(w, "propertiesToolStripMenuItem_Click");
-                Assert.Equal("nvDefForm", sDialog);
+                    string sDialog = null;
+                    w.Answer = f => { sDialog = f.GetType().Name; return DialogResult.Cancel; };
+                    node.SelectedNode = node.Nodes[1].Nodes[0];
+                    Click(w, "propertiesToolStripMenuItem_Click");
+                    Assert.Equal("nvDefForm", sDialog);
 
-                w.Answer = f => DialogResult.Yes;
-                node.SelectedNode = node.Nodes[1];
-                Click(w, "cmnuDelete_Click");
-                Assert.Equal(new[] { "NodeObject" }, node.Nodes.Cast<TreeNode>().Select(n => n.Text));
-            }
+                    w.Answer = f => DialogResult.Yes;
+                    node.SelectedNode = node.Nodes[1];
+                    Click(w, "cmnuDelete_Click");
+                    Assert.Equal(new[] { "NodeObject" }, node.Nodes.Cast<TreeNode>().Select(n => n.Text));
+                }
+            });
         }
 
         [Fact]
         public void GeneratedLipCompilesIntoA5lp()
         {
-            string sDir = Window.NewProject();
-            using (Window w = new Window(Args(sDir)))
-                GenerateSampleNode(w, sDir);
-            Assert.True(File.Exists(Path.Combine(sDir, "LON", "tmp", "NVD.xml")));
-            Assert.True(File.Exists(Path.Combine(sDir, "LON", "Target", "__LonIP_config.lip")));
-            string sSy5 = File.ReadAllText(Path.Combine(sDir, "LonIP_defs.sy5"));
-            Assert.Contains("EXTN  LONIP.tempSensor_1.nvoTemp.temp_p", sSy5);
+            Window.Run(() =>
+            {
+                string sDir = Window.NewProject();
+                using (Window w = new Window(Args(sDir)))
+                    GenerateSampleNode(w, sDir);
+                Assert.True(File.Exists(Path.Combine(sDir, "LON", "tmp", "NVD.xml")));
+                Assert.True(File.Exists(Path.Combine(sDir, "LON", "Target", "__LonIP_config.lip")));
+                string sSy5 = File.ReadAllText(Path.Combine(sDir, "LonIP_defs.sy5"));
+                Assert.Contains("EXTN  LONIP.tempSensor_1.nvoTemp.temp_p", sSy5);
 
-            // the symbols of the program built with LonIP_defs.sy5, as the assembler gives them
-            int iAddress = 100;
-            File.WriteAllLines(Path.Combine(sDir, "Node1.pcd"), sSy5.Split('\n').Where(l => l.Trim().StartsWith("EXTN"))
-                .Select(l => l.Trim().Substring(4).Trim()).Distinct()
-                .Select(n => n + (n.EndsWith("ServicePin") || n.EndsWith("ServiceLed") || n.EndsWith("WinkActive") ? " F " : " R ") + iAddress++ + " PUBLIC").ToArray());
-            string sOut;
-            Assert.Equal(0, Programs.Run("LonIPCompiler.exe", sDir, out sOut, "Node1.lip", "Node1.pcd", Path.Combine(Programs.Bin, "LonIP_config.xsd")));
-            Assert.True(new FileInfo(Path.Combine(sDir, "Node1.5lp")).Length > 0);
+                // the symbols of the program built with LonIP_defs.sy5, as the assembler gives them
+                int iAddress = 100;
+                File.WriteAllLines(Path.Combine(sDir, "Node1.pcd"), sSy5.Split('\n').Where(l => l.Trim().StartsWith("EXTN"))
+                    .Select(l => l.Trim().Substring(4).Trim()).Distinct()
+                    .Select(n => n + (n.EndsWith("ServicePin") || n.EndsWith("ServiceLed") || n.EndsWith("WinkActive") ? " F " : " R ") + iAddress++ + " PUBLIC").ToArray());
+                string sOut;
+                Assert.Equal(0, Programs.Run("LonIPCompiler.exe", sDir, out sOut, "Node1.lip", "Node1.pcd", Path.Combine(Programs.Bin, "LonIP_config.xsd")));
+                Assert.True(new FileInfo(Path.Combine(sDir, "Node1.5lp")).Length > 0);
+            });
         }
 
         [Fact]
         public void F1OpensTheHelpTopicOfEachDialog()
         {
-            List<string> topics = new List<string>();
-            TraceListener listener = new HelpListener(topics);
-            Trace.Listeners.Add(listener);
-            try
+            Window.Run(() =>
             {
-                foreach (Form f in new Form[] { new pfDefForm(), new nvDefForm(), new cpDefForm(), new rgDefForm(), new nvtDefForm() })
-                    using (f)
-                        Window.Call(f, f.Name + "_HelpRequested", f, new HelpEventArgs(System.Drawing.Point.Empty));
-            }
-            finally
-            {
-                Trace.Listeners.Remove(listener);
-            }
-            Assert.Equal(new[] { "pfDefForm", "nvDefForm", "cpDefForm", "rgDefForm", "nvtDefForm" }, topics.Select(t => t.Split(' ').Last()));
+                List<string> topics = new List<string>();
+                TraceListener listener = new HelpListener(topics);
+                Trace.Listeners.Add(listener);
+                try
+                {
+                    foreach (Form f in new Form[] { new pfDefForm(), new nvDefForm(), new cpDefForm(), new rgDefForm(), new nvtDefForm() })
+                        using (f)
+                            Window.Call(f, f.Name + "_HelpRequested", f, new HelpEventArgs(System.Drawing.Point.Empty));
+                }
+                finally
+                {
+                    Trace.Listeners.Remove(listener);
+                }
+                Assert.Equal(new[] { "pfDefForm", "nvDefForm", "cpDefForm", "rgDefForm", "nvtDefForm" }, topics.Select(t => t.Split(' ').Last()));
+            });
         }
 
         class HelpListener : TraceListener

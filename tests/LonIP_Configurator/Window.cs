@@ -100,31 +100,34 @@ namespace Suite.Tests.LonIP_Configurator
             return sDir;
         }
 
-        /// <summary>Answers a file dialog with the file given: types it in and presses its Open or Save button.</summary>
-        public static DialogResult ChooseFile(Form f, string sFile)
+        static readonly System.Collections.Concurrent.BlockingCollection<Action> queue = new System.Collections.Concurrent.BlockingCollection<Action>();
+        static readonly System.Threading.Thread ui = StartUiThread();
+
+        static System.Threading.Thread StartUiThread()
         {
-            foreach (Control c in All(f))
-            {
-                if (c is ComboBox && ((ComboBox)c).DropDownStyle == ComboBoxStyle.DropDown)
-                    c.Text = sFile;
-            }
-            foreach (Control c in All(f))
-            {
-                string sText = c.Text.Replace("&", "");
-                if (c is Button && (sText == "Save" || sText == "Open"))
-                    ((Button)c).PerformClick();
-            }
-            return f.DialogResult;
+            System.Threading.Thread t = new System.Threading.Thread(() => { foreach (Action a in queue.GetConsumingEnumerable()) a(); });
+            t.IsBackground = true;
+            t.SetApartmentState(System.Threading.ApartmentState.STA);
+            t.Start();
+            return t;
         }
 
-        static IEnumerable<Control> All(Control parent)
+        /// <summary>Runs a test's body on the one thread that holds the windows of all the tests, as Windows Forms keeps to its thread.</summary>
+        public static void Run(Action body)
         {
-            foreach (Control c in parent.Controls)
+            Exception error = null;
+            using (System.Threading.ManualResetEvent done = new System.Threading.ManualResetEvent(false))
             {
-                yield return c;
-                foreach (Control d in All(c))
-                    yield return d;
+                queue.Add(() =>
+                {
+                    try { body(); }
+                    catch (Exception ex) { error = ex; }
+                    finally { done.Set(); }
+                });
+                done.WaitOne();
             }
+            if (error != null)
+                System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(error is TargetInvocationException && error.InnerException != null ? error.InnerException : error).Throw();
         }
 
         public void Dispose()

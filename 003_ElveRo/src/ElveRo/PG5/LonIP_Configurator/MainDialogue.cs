@@ -592,7 +592,7 @@ namespace ElveRo.PG5.LonIP_Configurator
 			// With no profile on record, a default _Backup.xml under LON\Profiles is used, and its
 			// path is stored relative to the project folder. Any existing file is backed up before
 			// it is overwritten.
-			string sProfile = Settings.LastProfile;
+			string sProfile = String.IsNullOrEmpty(Settings.LastProfile) ? null : clsDirHlpr.ResolveRelativePath(gPG5ProjFilepath, Settings.LastProfile);
 			if (String.IsNullOrEmpty(sProfile))
 			{
 				sProfile = Path.Combine(sProfiles, "_Backup.xml");
