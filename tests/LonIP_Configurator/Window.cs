@@ -109,6 +109,7 @@ namespace Suite.Tests.LonIP_Configurator
             t.IsBackground = true;
             t.SetApartmentState(System.Threading.ApartmentState.STA);
             t.Start();
+            AppDomain.CurrentDomain.DomainUnload += (s, e) => queue.CompleteAdding();
             return t;
         }
 
