@@ -45,7 +45,7 @@ namespace GalraRo
 			get
 			{
 				bool ret = true;
-				if (string.Compare(_ini["MainConfig"]["Ports"], "hex", StringComparison.OrdinalIgnoreCase) == 0) 
+				if (string.Compare(_ini["MainConfig"]["Ports"], "dec", StringComparison.OrdinalIgnoreCase) == 0) 
 				{
                     ret = false;
 				}

@@ -112,7 +112,7 @@ namespace Suite.Tests.GalraRo
                 Select(w, "Damper_10 [AO 10]");
                 e.Edit = f => ((global::GalraRo.frmEditObject)f).tb_ObjName.Text = "Valve";
                 Menu(w, "mi_DevObj_Prop_Click");
-                Assert.Equal(new[] { "The address 'AO 10' of object 'Valve' has a wrong format." }, e.Messages.ToArray());
+                Assert.Equal(new[] { "The address 'AO 10' or the object name 'Valve' is already in use." }, e.Messages.ToArray());
                 Select(w, "Plant [DEV 100]");
                 e.Messages.Clear();
                 e.Edit = f => ((global::GalraRo.frmNewDevice)f).tb_Name.Text = "";
