@@ -1,0 +1,124 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using GalraRo;
+using Suite.Tests.DrataVan;
+using Suite.Tests.GalraRo;
+using Xunit;
+
+namespace Suite.Tests.GalraRo13
+{
+    /// <summary>
+    /// Issue 13, the paths that tests/GalraRo/ProjectTests leaves out: a client property and how it
+    /// is read, a property reset to "---", a device made from a preset, the ports in hex or decimal.
+    /// </summary>
+    public class JobTests
+    {
+        /// <summary>A new project folder (Plant) with the sample of tests/data/GalraRo13 (a client device reads a temperature); gives the .bnt.</summary>
+        static string NewProject()
+        {
+            string sDir = Path.Combine(Programs.NewFolder(), "Plant");
+            Directory.CreateDirectory(sDir);
+            File.Copy(Path.Combine(Programs.Bin, "data", "GalraRo13", "Plant", "plant.bnt"), Path.Combine(sDir, "plant.bnt"));
+            return Path.Combine(sDir, "plant.bnt");
+        }
+
+        static void Menu(Window w, string sHandler)
+        {
+            Window.Call(w.Form, sHandler, null, EventArgs.Empty);
+        }
+
+        /// <summary>Selects the node (a device or an object) and, with a name, its property row.</summary>
+        static void Select(Window w, string sNode, string sProperty = null)
+        {
+            TreeView tv = Window.Get<TreeView>(w.Form, "tv_Device");
+            foreach (TreeNode dev in tv.Nodes)
+                foreach (TreeNode n in new[] { dev }.Concat(dev.Nodes.Cast<TreeNode>()))
+                    if (n.Text == sNode)
+                        tv.SelectedNode = n;
+            ListView lv = Window.Get<ListView>(w.Form, "lv_Properties");
+            foreach (ListViewItem item in lv.Items)
+                item.Selected = item.Text == sProperty;
+            (sProperty != null ? (Control)lv : tv).Focus();
+        }
+
+        /// <summary>The lines of the section [sHeader] of a saved file that hold a value.</summary>
+        static string Section(string sFile, string sHeader)
+        {
+            return string.Join("\n", File.ReadAllLines(sFile).SkipWhile(l => l != "[" + sHeader + "]").Skip(1)
+                .TakeWhile(l => !l.StartsWith("[")).Where(l => l.Trim() != "" && !l.StartsWith("# ")).Select(l => l.TrimEnd()));
+        }
+
+        [Fact]
+        public void AClientPropertyKeepsHowItIsReadAndADeletedPropertyIsSavedAsUnset()
+        {
+            string sPrj = NewProject();
+            using (Window w = new Window(f => DialogResult.None, sPrj))
+            using (Editor e = new Editor())
+            {
+                e.Edit = f =>
+                {
+                    Editor.Find<CheckBox>(f, c => c.Text == "Poll").Checked = true;
+                    Editor.Find<TextBox>(f, c => c.Left > 100 && c.Top > Editor.Find<CheckBox>(f, x => x.Text == "Poll").Top).Text = "10";
+                };
+                Select(w, "Boiler_Temp [AI 3]", "present-value");
+                Window.Call(w.Form, "lv_Properties_DoubleClick", null, EventArgs.Empty);
+                Select(w, "Temp_Room [AI 1]", "high-limit");
+                Menu(w, "mi_DevObj_Del_Click");
+                Menu(w, "mi_Save_Click");
+                Assert.Equal("#@clobject-name = Boiler_Temp\n#@clobject-description = Boiler temperature\npresent-value = $R 100 || RI(10)S(1)", Section(sPrj, "200.AI 3"));
+                Assert.Equal("object-name = Temp_Room\npresent-value = 21.5 || W\ndescription = Room temperature\nunits = degrees-Celsius", Section(sPrj, "AI 1"));
+                Assert.Contains("# high-limit = --- ", File.ReadAllText(sPrj));
+            }
+        }
+
+        [Fact]
+        public void ADeviceSavedAsAPresetMakesTheNewDevice()
+        {
+            string sPrj = NewProject();
+            using (Window w = new Window(f => DialogResult.None, sPrj))
+            using (Editor e = new Editor())
+            {
+                Select(w, "Plant [DEV 100]");
+                Menu(w, "mi_Mask_New_Click");   // Plant.bnv, this project's preset
+                Assert.Equal("description = Test plant\nlocation = Basement\nmax-apdu-length-accepted = 1476",
+                    Section(Path.Combine(Path.GetDirectoryName(Path.GetDirectoryName(sPrj)), "Preset", "Plant.bnv"), "DEV"));
+
+                // the last server device deleted, a new one is asked for: made from the preset
+                e.Reply = DialogResult.Yes;
+                e.Edit = f =>
+                {
+                    frmNewDevice n = (frmNewDevice)f;
+                    n.cb_Mask.SelectedItem = "[P] Plant.bnv";
+                    n.tb_Name.Text = "Hall";
+                    n.ud_ID.Value = 300;
+                };
+                Select(w, "Plant [DEV 100]");
+                Menu(w, "mi_DevObj_Del_Click");
+                Menu(w, "mi_Save_Click");
+                Assert.Equal("object-name = Hall\ndescription = Test plant\nlocation = Basement\nmax-apdu-length-accepted = 1476", Section(sPrj, "DEV 300"));
+                Assert.DoesNotContain("[DEV 100]", File.ReadAllText(sPrj));
+            }
+        }
+
+        [Fact]
+        public void ThePortsAreShownInHexOrInDecimalAsTheGeneralSettingsSay()
+        {
+            using (Window w = new Window(f => DialogResult.None, NewProject()))
+            using (Editor e = new Editor())
+            {
+                string sPort = null;
+                foreach (bool bHex in new[] { false, true })
+                {
+                    e.Edit = f => Editor.Find<CheckBox>(f, c => c.Text == "Ports in hexadecimal").Checked = bHex;
+                    Menu(w, "mi_General_Click");
+                    Assert.Contains(bHex ? "Ports = hex" : "Ports = dec", File.ReadAllText(Path.Combine(ElveRo.PG5.LanverexLib.GetLanverexPG5LocalDirectory(), "GalraRo.ini")));
+                    e.Edit = f => { if (f is frmBACNetDataLink) { sPort = Editor.Field<TextBox>(f, "tb_UdpPort").Text; f.DialogResult = DialogResult.Cancel; } };
+                    Menu(w, "mi_Datalink_Click");
+                    Assert.Equal(bHex ? "0xBAC0" : "47808", sPort);
+                }
+            }
+        }
+    }
+}
