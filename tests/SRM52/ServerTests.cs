@@ -30,6 +30,10 @@ namespace Suite.Tests.SRM52
             {
                 // The port is the same for every server on this machine: another test run's server
                 // may be the one that answers, and then this folder's server ends at once.
+                // Each window's connection starts a server (Mono can't tell that one runs); those
+                // that find the channel taken end at once.
+                for (int i = 0; i < 50 && Servers() > 1; i++)
+                    System.Threading.Thread.Sleep(100);
                 Assert.True(Servers() <= 1);
                 var grid = Window.Grid(w1.Document("b.txt"));
                 Window.Type(grid, Window.Row(grid, "Flow"), "Comment", "flow of the pump");
@@ -47,6 +51,20 @@ namespace Suite.Tests.SRM52
             for (int i = 0; i < 50 && Servers() > 0; i++)
                 System.Threading.Thread.Sleep(100);
             Assert.Equal(0, Servers());
+        }
+    
+        [Fact]
+        public void AFileOnTheCommandLineOfASecondServerStartOpensInTheRunningEditor()
+        {
+            string sDir = Window.NewFolder();
+            using (Window w = new Window(Path.Combine(sDir, "a.sy5")))
+            {
+                string sOutput;
+                Programs.Run("SRMSvr52.exe", sDir, out sOutput, Path.Combine(sDir, "b.txt"));
+                for (int i = 0; i < 50 && w.Document("b.txt") == null; i++)
+                    Window.Pump();
+                Assert.NotNull(w.Document("b.txt"));
+            }
         }
     }
 }

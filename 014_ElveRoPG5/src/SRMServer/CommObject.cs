@@ -16,7 +16,7 @@ namespace ElveRo.PG5.SRMServer
 	/// Common object for SRMServer <-> SPM52.exe
 	/// </summary>
 	[Serializable]
-	class CommObject
+	partial class CommObject
 	{
 		#region FIELDS
 		static string url = "ipc://LanverexPG5SRMServer/"; 
