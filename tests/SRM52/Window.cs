@@ -18,6 +18,7 @@ namespace Suite.Tests.SRM52
         public MainForm Form;
         public Func<Form, DialogResult> Answer = f => DialogResult.No;
         public List<string> Messages = new List<string>();
+        readonly List<Form> dialogs = new List<Form>();
         readonly Timer timer = new Timer();
 
         public Window(params string[] args)
@@ -40,6 +41,8 @@ namespace Suite.Tests.SRM52
                 FieldInfo text = f.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic);
                 if (text != null)
                     Messages.Add((string)text.GetValue(f));
+                else if (!dialogs.Contains(f))
+                    dialogs.Add(f);
                 f.DialogResult = Answer(f);
             }
         }
@@ -133,6 +136,10 @@ namespace Suite.Tests.SRM52
             }
             timer.Stop();
             timer.Dispose();
+            // the dialogs that the editor showed and left to the garbage collector
+            foreach (Form f in dialogs)
+                if (!f.IsDisposed)
+                    f.Dispose();
         }
     }
 }
