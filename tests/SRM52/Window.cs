@@ -41,7 +41,7 @@ namespace Suite.Tests.SRM52
                 FieldInfo text = f.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic);
                 if (text != null)
                     Messages.Add((string)text.GetValue(f));
-                else if (!dialogs.Contains(f))
+                if (!dialogs.Contains(f))
                     dialogs.Add(f);
                 f.DialogResult = Answer(f);
             }
