@@ -4,6 +4,8 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using ElveRo.PG5.Messages;
+using ElveRo.PG5.DeviceConfiguration;
+using LanverexDockingClient;
 using System.Media;
 using System.Drawing.Printing;
 using System.Diagnostics;

@@ -4,12 +4,9 @@ using System.Windows.Forms;
 
 using Syncfusion.Windows.Forms.Tools;
 
-using LanverexLib;
-using ElveRo.PG5.SDevConf;
 using ElveRo.PG5.Build;
-using Network = ElveRo.PG5.SDevConf.Network;
-using Module = ElveRo.PG5.SDevConf.Network.Module;
-using Symbol = ElveRo.PG5.SDevConf.Network.Symbol;
+using Module = ElveRo.PG5.SRIO.Network.Module;
+using Symbol = ElveRo.PG5.SRIO.Network.Symbol;
 
 namespace ElveRo.PG5.SRIO
 {

@@ -3,8 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using Syncfusion.Windows.Forms.Tools;
-using Network = ElveRo.PG5.RIODevConfig.Network;
-using TreeListView = Syncfusion.Windows.Forms.Tools.TreeListView;
 
 namespace ElveRo.PG5.SRIO
 {
@@ -260,14 +258,14 @@ namespace ElveRo.PG5.SRIO
                                     ColNum iCell = (ColNum)i;
                                     switch (iCell)
                                     {
-                                        case ColNum.Name:
-                                        case ColNum.DevConfigDescription:
+                                        case ColNum.MasterSymbol:
+                                        case ColNum.SlaveSymbol:
                                             sText = "&Paste Symbol";
                                             bEnabled = true;
                                             break;
 
-                                        case ColNum.MasterAddress:
-                                        case ColNum.SlaveAddress:
+                                        case ColNum.MasterAdds:
+                                        case ColNum.SlaveAdds:
                                             // A base address can be pasted only on a base address
                                             // row (SymbolOffset -1).
                                             if (tagData.BaseIndex >= 0 && tagData.SymbolOffset == -1)
@@ -277,16 +275,16 @@ namespace ElveRo.PG5.SRIO
                                             }
                                             break;
 
-                                        case ColNum.Description:
-                                        case ColNum.Comment:
+                                        case ColNum.MasterComment:
+                                        case ColNum.SlaveComment:
                                             sText = "&Paste Comment";
                                             bEnabled = true;
                                             break;
 
-                                        case ColNum.Attributes:
-                                        case ColNum.Mode:
-                                        case ColNum.TransferType:
-                                        case ColNum.SlotNumber:
+                                        case ColNum.MasterType:
+                                        case ColNum.TransferRate:
+                                        case ColNum.Direction:
+                                        case ColNum.SlaveType:
                                             // Can't paste into these columns
                                             break;
                                     }
@@ -309,7 +307,7 @@ namespace ElveRo.PG5.SRIO
                             iCol = (ColNum)treeListView1.FocusedCell.Index;
                             // This relies on the ColNum order: columns up to Description hold
                             // master info.
-                            if (iCol <= ColNum.Description)
+                            if (iCol <= ColNum.MasterComment)
                             {
                                 // Always show SYMBOLTAGS for Master info cells (including base address, attributes and comment)
                                 bEnabled = true;
@@ -330,7 +328,7 @@ namespace ElveRo.PG5.SRIO
                     // A row with StationID -1 is allowed only for the cross reference list, and
                     // only if it has a name; the cell count check guards the Name cell index.
                     if (sID == "idCrossReferenceList" && tagData != null &&
-                        tagData.StationID == -1 && focusedNode.Cells.Count > (int)ColNum.MasterAddress && !String.IsNullOrEmpty(focusedNode.Cells[(int)ColNum.Name].Text))
+                        tagData.StationID == -1 && focusedNode.Cells.Count > (int)ColNum.MasterAdds && !String.IsNullOrEmpty(focusedNode.Cells[(int)ColNum.MasterSymbol].Text))
                     {
                         bEnabled = true;
                     }
@@ -339,7 +337,7 @@ namespace ElveRo.PG5.SRIO
                         )
                     {
                         iCol = (ColNum)treeListView1.FocusedCell.Index;
-                        if (iCol <= ColNum.Description)
+                        if (iCol <= ColNum.MasterComment)
                         {
                             // Always show SYMBOLTAGS for Master info cells (including base address, attributes and comment)
                             bEnabled = true;
@@ -417,7 +415,7 @@ namespace ElveRo.PG5.SRIO
                     break;
 
                 case "idAddToWatchWindow":
-                    if (iCol < ColNum.TransferType && this.HasSelectedSymbols())
+                    if (iCol < ColNum.Direction && this.HasSelectedSymbols())
                     {
                         bEnabled = true;
                     }
@@ -613,7 +611,7 @@ namespace ElveRo.PG5.SRIO
                                 // (no slot).
                                 if (module.SlotNumber == -1)
                                 {
-                                    moduleNode.Cells[(int)ColNum.Name].Text = GetModuleText(module);
+                                    moduleNode.Cells[(int)ColNum.MasterSymbol].Text = GetModuleText(module);
                                 }
                                 if (moduleNode.ChildNodes == null)
                                 {
@@ -641,7 +639,7 @@ namespace ElveRo.PG5.SRIO
                                             return;
                                         }
                                         Network.Symbol symbol = module.Symbols[index];
-                                        symbolNode.Cells[(int)ColNum.MasterAddress].Text = symbol.MasterAddress;
+                                        symbolNode.Cells[(int)ColNum.MasterAdds].Text = symbol.MasterAddress;
                                         if (symbolNode.Item != null)
                                         {
                                             treeListView1.Invalidate(symbolNode.Item.Bounds);
@@ -903,7 +901,7 @@ namespace ElveRo.PG5.SRIO
                             }
                             else
                             {
-                                moduleNode.Cells[(int)ColNum.Name].Text = GetModuleText(module);
+                                moduleNode.Cells[(int)ColNum.MasterSymbol].Text = GetModuleText(module);
                                 for (int k = 0; k < moduleNode.ChildNodes.Count; k++)
                                 {
                                     TreeListView.Node symbolNode = moduleNode.ChildNodes[k];
@@ -925,7 +923,7 @@ namespace ElveRo.PG5.SRIO
                                         return;
                                     }
                                     Network.Symbol symbol = module.Symbols[index];
-                                    symbolNode.Cells[(int)ColNum.SlaveAddress].Text = symbol.SlaveAddress;
+                                    symbolNode.Cells[(int)ColNum.SlaveAdds].Text = symbol.SlaveAddress;
                                     if (symbolNode.Item != null)
                                     {
                                         treeListView1.Invalidate(symbolNode.Item.Bounds);
@@ -1006,7 +1004,7 @@ namespace ElveRo.PG5.SRIO
             }
 
             int iStart = 0;
-            ColNum iCell = (bMaster ? ColNum.Name : ColNum.DevConfigDescription);
+            ColNum iCell = (bMaster ? ColNum.MasterSymbol : ColNum.SlaveSymbol);
             string template = node.Cells[(int)iCell].Text;
 
             if (String.IsNullOrEmpty(template))

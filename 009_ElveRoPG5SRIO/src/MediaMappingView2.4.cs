@@ -5,8 +5,6 @@ using System.Windows.Forms;
 using System.Security.Cryptography;
 
 using ElveRo.PG5.Build;
-using ElveRo.Lanverex.LL;
-using ElveRo.Lanverex.Models;
 
 namespace ElveRo.PG5.SRIO
 {

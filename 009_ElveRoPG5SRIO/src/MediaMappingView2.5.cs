@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Runtime.InteropServices;
 using Syncfusion.Windows.Forms.Tools;
-using ElveRo.PG5.Build.Network;
+using static ElveRo.PG5.SRIO.Network;
 
 namespace ElveRo.PG5.SRIO
 {

@@ -321,7 +321,7 @@ namespace ElveRo.PG5.SRIO
         {
             switch (colNum)
             {
-            case MediaMappingView2.ColNum.MasterName:
+            case MediaMappingView2.ColNum.MasterSymbol:
             case MediaMappingView2.ColNum.MasterType:
                 return MediaMappingView2.SRIOClipboardData.DataType.MasterSymbols;
 

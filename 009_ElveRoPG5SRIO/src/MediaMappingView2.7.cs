@@ -439,7 +439,7 @@ namespace ElveRo.PG5.SRIO {
 
 			// Address columns are handled before symbols. A single symbol dropped on an address
 			// field becomes a base-address paste, not a symbol paste.
-			if (destColumn == (int) ColNum.MasterAddr || destColumn == (int) ColNum.SlaveAddr) {
+			if (destColumn == (int) ColNum.MasterAdds || destColumn == (int) ColNum.SlaveAdds) {
 				Action action = new Action();
 				action.Command = Action.Commands.PasteBaseAddress;
 				action.Param1 = destTagData;

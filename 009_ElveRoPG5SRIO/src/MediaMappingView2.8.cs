@@ -43,10 +43,10 @@ namespace ElveRo.PG5.SRIO
 
 			// Any destination column other than SlaveName is treated as the manager side,
 			// including the tag columns.
-			bool bMasterColumnDst = nColumnDst != (int)ColNum.SlaveName;
+			bool bMasterColumnDst = nColumnDst != (int)ColNum.SlaveSymbol;
 			// This flag is passed as the master/slave selector when clearing moved source symbols,
 			// so it follows the source column, not the destination.
-			bool bSlaveSymbols = (clipboardData != null) && (clipboardData.Column != (int)ColNum.SlaveName);
+			bool bSlaveSymbols = (clipboardData != null) && (clipboardData.Column != (int)ColNum.SlaveSymbol);
 
 			TreeListView.Node node = ViewFindSymbol(tagDataDst);
 			if (node == null || node.Item == null)
@@ -276,7 +276,7 @@ namespace ElveRo.PG5.SRIO
 				// update the symbol sub-nodes
 				node.Cells[(int)nColumnDst].Text = sMName;
 				if (sMComment != null)
-					node.Cells[bMasterColumnDst ? (int)ColNum.MasterTags : (int)ColNum.SlaveTags].Text = sMComment;
+					node.Cells[bMasterColumnDst ? (int)ColNum.MasterComment : (int)ColNum.SlaveComment].Text = sMComment;
 
 				// select here so the update is seen as we step through each symbol
 				node.Selected = true;
@@ -358,8 +358,8 @@ namespace ElveRo.PG5.SRIO
 				Program.Bug();
 				return true;
 			}
-			bool bMasterColumnDst = nColumnDst != (int)ColNum.SlaveName;
-			bool bSlaveSymbols = (clipboardData != null) && (clipboardData.Column != (int)ColNum.SlaveName);
+			bool bMasterColumnDst = nColumnDst != (int)ColNum.SlaveSymbol;
+			bool bSlaveSymbols = (clipboardData != null) && (clipboardData.Column != (int)ColNum.SlaveSymbol);
 
 			TagData tagData = new TagData(tagDataDst);
 			treeListView1.BeginUpdate();

@@ -5,11 +5,6 @@ using System.Drawing;
 using System.IO;
 using System.Text;
 using System.Windows.Forms;
-using ExportUtils;
-using Lanverex;
-using Lanverex.SBC;
-using ElveRo.PG5.SRIO;
-using ElveRo.PG5.SRIO.Symbols;
 
 namespace ElveRo.PG5.SRIO
 {
@@ -559,7 +554,7 @@ namespace ElveRo.PG5.SRIO
 
 			if (!Program.Network.IsReadOnly)
 			{
-				cell.Editor = TreeListView.Editor.Textbox;
+				cell.Editor = TreeListView.Editor.TextBox;
 				cell.ValidateMethod = new TreeListView.Node.Cell.ValidateDelegate(ValidateDiagFlagAddress);
 				cell.BackBrush = symbolBackBrush;
 			}

@@ -8,6 +8,7 @@ using System.Collections.Generic;
 using System.Collections.Specialized;
 using ElveRo.PG5.Build;
 using ElveRo.PG5.Messages;
+using ElveRo.PG5.DeviceConfiguration;
 using ElveRo.PG5.XMLTools;
 
 namespace ElveRo.PG5.SRIO

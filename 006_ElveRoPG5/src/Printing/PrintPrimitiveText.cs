@@ -1,0 +1,50 @@
+using System.Drawing;
+
+namespace ElveRo.PG5.Printing
+{
+	/// <summary>Text in one font, split between pages at the lines that fit.</summary>
+	public class PrintPrimitiveText : IPrintPrimitive
+	{
+		readonly string sText;
+		readonly Font font;
+		string sRest;
+		string sPrint;
+
+		public PrintPrimitiveText(string sText, Font font)
+		{
+			this.sText = sText;
+			this.font = font;
+		}
+
+		public void OnBeginDraw()
+		{
+			sRest = sText;
+		}
+
+		public float CalculateHeight(PrintEngine engine, Graphics graphics, RectangleF elementBounds, out DrawWithinBounds elementWithinBounds)
+		{
+			int charsFitted, linesFilled;
+			SizeF size = graphics.MeasureString(sRest.Length == 0 ? " " : sRest, font, elementBounds.Size, StringFormat.GenericDefault, out charsFitted, out linesFilled);
+			if (sRest.Length == 0 || charsFitted >= sRest.Length)
+			{
+				elementWithinBounds = DrawWithinBounds.Within;
+				sPrint = sRest;
+				return size.Height;
+			}
+			if (linesFilled == 0)
+			{
+				elementWithinBounds = DrawWithinBounds.Overflow;
+				return 0f;
+			}
+			elementWithinBounds = DrawWithinBounds.OverflowLeftSide;
+			sPrint = sRest.Substring(0, charsFitted);
+			sRest = sRest.Substring(charsFitted);
+			return size.Height;
+		}
+
+		public void Draw(PrintEngine engine, float fYPos, Graphics graphics, RectangleF elementBounds)
+		{
+			graphics.DrawString(sPrint, font, engine.PrintBrush, elementBounds, StringFormat.GenericDefault);
+		}
+	}
+}
