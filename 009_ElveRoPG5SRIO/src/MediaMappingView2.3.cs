@@ -244,7 +244,7 @@ namespace ElveRo.PG5.SRIO
                         }
                         else
                         {
-                            if (Clipboard.ContainsData(DataFormats.String))
+                            if (Clipboard.ContainsData(DataFormats.StringFormat))
                             {
                                 if (this.IsBaseAddressSelected())
                                 {

@@ -18,7 +18,7 @@ namespace ElveRo.PG5.SRIO
 			int direction = (int)a.Param4;
 			string sName = a.Param5 as string;
 			TagData nodeData = a.UndoNodeTagData;
-			ElveRo.PG5.Build.Network.Network network = Program.Network;
+			Network network = Program.Network;
 			Station station = network.FindStationID(iStationID);
 			if (station == null)
 			{
@@ -70,7 +70,7 @@ namespace ElveRo.PG5.SRIO
 			int iStationID = (int)a.Param1;
 			TagData nodeData = a.UndoNodeTagData;
 
-			ElveRo.PG5.Build.Network.Network network = Program.Network;
+			Network network = Program.Network;
 			Station station = network.FindStationID(iStationID);
 			if (station == null)
 			{
@@ -113,7 +113,7 @@ namespace ElveRo.PG5.SRIO
 				return;
 			}
 			TagData nodeData = (TagData)node.Tag;
-			ElveRo.PG5.Build.Network.Network network = Program.Network;
+			Network network = Program.Network;
 			Station station = network.FindStationID(nodeData.StationID);
 			if (station == null)
 			{
@@ -140,7 +140,7 @@ namespace ElveRo.PG5.SRIO
 				}
 				// Analogue and digital input modes map to direction 1, and all other modes map to
 				// 0. DoUndo uses the same mapping when it rebuilds a deleted array.
-				dlg.Direction = (symbol.Mode == ElveRo.PG5.Build.Network.Symbol.Modes.AnalogueInput || symbol.Mode == ElveRo.PG5.Build.Network.Symbol.Modes.DigitalInput) ? 1 : 0;
+				dlg.Direction = (symbol.Mode == Network.Symbol.Modes.AnalogueInput || symbol.Mode == Network.Symbol.Modes.DigitalInput) ? 1 : 0;
 				dlg.sType = symbol.Type;
 				dlg.NumberOfMedia = symbol.NumberOfMedia;
 				// The array name is the text after the last dot of the master name. A module with
@@ -180,7 +180,7 @@ namespace ElveRo.PG5.SRIO
 				Program.Bug(); return false;
 			}
 			TagData nodeData = (TagData)a.Param1;
-			ElveRo.PG5.Build.Network.Network network = Program.Network;
+			Network network = Program.Network;
 			Station station = network.FindStationID(nodeData.StationID);
 			if (station == null)
 			{
@@ -238,7 +238,7 @@ namespace ElveRo.PG5.SRIO
 				Program.Bug(); return false;
 			}
 
-			ElveRo.PG5.Build.Network.Network network = Program.Network;
+			Network network = Program.Network;
 			Station station = network.FindStationID(nodeData.StationID);
 			if (station == null)
 			{
@@ -399,7 +399,7 @@ namespace ElveRo.PG5.SRIO
 			bool bCut = (bool)a.Param2;
 			List<Module> undoClone = a.UndoData as List<Module>;
 
-			ElveRo.PG5.Build.Network.Network network = Program.Network;
+			Network network = Program.Network;
 
 			if (nodeData == null || undoClone == null || nodeData.Count != undoClone.Count)
 			{
@@ -429,7 +429,7 @@ namespace ElveRo.PG5.SRIO
 
 				//get the data transfer module template to make a new module
 				Symbol symbol = clone.Symbols[0];
-				int direction = (symbol.Mode == ElveRo.PG5.Build.Network.Symbol.Modes.AnalogueInput || symbol.Mode == ElveRo.PG5.Build.Network.Symbol.Modes.DigitalInput) ? 1 : 0;
+				int direction = (symbol.Mode == Network.Symbol.Modes.AnalogueInput || symbol.Mode == Network.Symbol.Modes.DigitalInput) ? 1 : 0;
 				string sMasterName = symbol.MasterName;
 				int ix = sMasterName.LastIndexOf('.');
 				// This rejects a master name with no dot or with a dot at index 0. For example,
@@ -493,7 +493,7 @@ namespace ElveRo.PG5.SRIO
 			// columns to the remote station.
 			bool bMaster = treeListView1.FocusedCell.Index <= (int)MediaMappingView2.ColNum.MasterComment;
 
-			ElveRo.PG5.Build.Network.Symbol symbol = null;
+			Network.Symbol symbol = null;
 			string sPath = null;
 			// A StationID of -1 marks a master row. That row has no module to look up, so the
 			// symbol is rebuilt from the cell texts, and only master columns are accepted.
@@ -503,7 +503,7 @@ namespace ElveRo.PG5.SRIO
 				{
 					Program.Bug(); return;
 				}
-				symbol = new ElveRo.PG5.Build.Network.Symbol();
+				symbol = new Network.Symbol();
 				symbol.MasterName = node.Cells[(int)ColNum.MasterSymbol].Text;
 				if (String.IsNullOrEmpty(symbol.MasterName))
 					return;

@@ -14,7 +14,7 @@ using System.Text;
 
 namespace ElveRo.PG5.SRIO
 {
-	public class PG5Messaging : Form
+	public partial class PG5Messaging : Form
 	{
 		protected  const int sbMaxLen = 1024;
 		public	   const string SPGLIB52DLL		  = "Spglib52.dll";
@@ -156,7 +156,7 @@ namespace ElveRo.PG5.SRIO
 			msgRenameSymbols = RegisterWindowMessage ("Saia52.RenameSymbols");
 			sb = new StringBuilder(sbMaxLen);
 
-			String sdir = SaiaLib.GetSaiaPG5ApplicationDirectory();
+			String sdir = LanverexLib.GetLanverexPG5ApplicationDirectory();
 			if (!String.IsNullOrEmpty(sdir) && Directory.Exists(sdir))
 			{
 				// Put the application folder first on PATH before any Spglib52.dll import is

@@ -79,6 +79,13 @@ namespace ElveRo.PG5.SRIO
 				Insert(Count, node);
 			}
 
+			public Node Insert(int index, string sText)
+			{
+				Node node = new Node(sText);
+				Insert(index, node);
+				return node;
+			}
+
 			public new void Insert(int index, Node node)
 			{
 				node.ParentNode = _parent;
@@ -115,7 +122,7 @@ namespace ElveRo.PG5.SRIO
 			{
 				public delegate string ValidateDelegate(ref object data, object tag, int index, bool bModified);
 
-				public Node Node;
+				public Node OwnerNode;
 				public int Index;
 				public string Text = "";
 				public Brush ForeBrush = Brushes.Black;
@@ -123,6 +130,22 @@ namespace ElveRo.PG5.SRIO
 				public Editor Editor;
 				public ValidateDelegate ValidateMethod;
 				public string ComboBoxText;
+
+				/// <summary>Setting it makes the cell the focused cell of its row, and its row the focused row.</summary>
+				public bool Focused
+				{
+					get { return OwnerNode.Focused && OwnerNode.TreeListView != null && OwnerNode.TreeListView.SelectedCellIndex == Index; }
+					set
+					{
+						TreeListView tree = OwnerNode.TreeListView;
+						if (!value || tree == null)
+							return;
+						tree.SelectedCellIndex = Index;
+						if (OwnerNode.ListView == tree)
+							tree.FocusedItem = OwnerNode;
+						tree.Invalidate();
+					}
+				}
 			}
 
 			public class CellCollection : List<Cell>
@@ -137,7 +160,7 @@ namespace ElveRo.PG5.SRIO
 				public Cell Add(object value)
 				{
 					Cell cell = new Cell();
-					cell.Node = _node;
+					cell.OwnerNode = _node;
 					cell.Index = Count;
 					cell.Text = value == null ? "" : value.ToString();
 					Add(cell);
@@ -333,16 +356,16 @@ namespace ElveRo.PG5.SRIO
 		/// <summary>Shows the cell's node, and focuses and selects it with the cell.</summary>
 		public void EnsureCellVisible(Node.Cell cell)
 		{
-			EnsureNodeVisible(cell.Node);
+			EnsureNodeVisible(cell.OwnerNode);
 			SelectedCellIndex = cell.Index;
-			cell.Node.Selected = true;
-			FocusedItem = cell.Node;
+			cell.OwnerNode.Selected = true;
+			FocusedItem = cell.OwnerNode;
 			Invalidate();
 		}
 
 		public bool IsCellVisible(Node.Cell cell)
 		{
-			return cell != null && cell.Node.ListView == this;
+			return cell != null && cell.OwnerNode.ListView == this;
 		}
 
 		public Node GetNextVisibleSiblingNode(Node node)
@@ -355,9 +378,9 @@ namespace ElveRo.PG5.SRIO
 		/// <summary>The next cell of the tree, row by row in tree order (collapsed rows too); null after the last.</summary>
 		public Node.Cell GetNextCell(Node.Cell cell)
 		{
-			if (cell.Index + 1 < cell.Node.Cells.Count)
-				return cell.Node.Cells[cell.Index + 1];
-			Node next = NextNode(cell.Node);
+			if (cell.Index + 1 < cell.OwnerNode.Cells.Count)
+				return cell.OwnerNode.Cells[cell.Index + 1];
+			Node next = NextNode(cell.OwnerNode);
 			return next == null ? null : next.Cells[1];
 		}
 
@@ -565,14 +588,14 @@ namespace ElveRo.PG5.SRIO
 		bool BeginEditing(string sFirstKey)
 		{
 			Node.Cell cell = FocusedCell;
-			if (cell == null || cell.Editor == Editor.None || cell.Node.ListView != this)
+			if (cell == null || cell.Editor == Editor.None || cell.OwnerNode.ListView != this)
 				return false;
 			if (sFirstKey != null && Validate(sFirstKey[0]) != null)
 				return true;
-			Rectangle r = cell.Node.SubItems[Math.Min(cell.Index - 1, cell.Node.SubItems.Count - 1)].Bounds;
+			Rectangle r = cell.OwnerNode.SubItems[Math.Min(cell.Index - 1, cell.OwnerNode.SubItems.Count - 1)].Bounds;
 			if (cell.Index == 1)
 			{
-				int x = r.X + (cell.Node.Level + 1) * Indent;
+				int x = r.X + (cell.OwnerNode.Level + 1) * Indent;
 				r = new Rectangle(x, r.Y, r.Right - x, r.Height);
 			}
 			if (cell.Editor == Editor.ComboBox)
@@ -617,7 +640,7 @@ namespace ElveRo.PG5.SRIO
 			if (cell == null || cell.ValidateMethod == null)
 				return null;
 			object data = c;
-			string sError = cell.ValidateMethod(ref data, cell.Node.Tag, cell.Index, false);
+			string sError = cell.ValidateMethod(ref data, cell.OwnerNode.Tag, cell.Index, false);
 			if (sError != null && StatusBarMessageMethod != null)
 				StatusBarMessageMethod(sError, true);
 			return sError;
@@ -637,7 +660,7 @@ namespace ElveRo.PG5.SRIO
 			{
 				object data = editControl.Text;
 				bool bModified = editControl.Text != _sEditStartText;
-				string sError = cell.ValidateMethod == null ? null : cell.ValidateMethod(ref data, cell.Node.Tag, cell.Index, bModified);
+				string sError = cell.ValidateMethod == null ? null : cell.ValidateMethod(ref data, cell.OwnerNode.Tag, cell.Index, bModified);
 				if (sError != null)
 				{
 					if (StatusBarMessageMethod != null)

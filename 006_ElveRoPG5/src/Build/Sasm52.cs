@@ -46,6 +46,11 @@ namespace ElveRo.PG5.Build
             public int Scope;
             [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 260)]
             public string FileName;
+            // The cross-reference window's part: the symbol's expression and comment.
+            [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 260)]
+            public string sExpression;
+            [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 260)]
+            public string Comment;
 
             /// <summary>The scope field as the flags that the symbol editor sets (bit 1: global).</summary>
             public uint Flags

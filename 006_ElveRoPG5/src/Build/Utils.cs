@@ -46,5 +46,11 @@ namespace ElveRo.PG5.Build
             sFormatted = bNumber ? iValue.ToString(CultureInfo.InvariantCulture) : sValue;
             return bNumber;
         }
+
+        /// <summary>True when the name is valid for a symbol that the user defines (Sasm52's check, groups allowed).</summary>
+        public static bool IsValidUserSymbol(string sName)
+        {
+            return Sasm52.PcdIsSymbolValid(sName, true) == 0;
+        }
     }
 }
