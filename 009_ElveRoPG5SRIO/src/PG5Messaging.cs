@@ -365,7 +365,7 @@ namespace ElveRo.PG5.SRIO
 		public bool FindSPMWindow (string sProjectPath)
 		{
 			hSpmWnd = IntPtr.Zero;
-			IntPtr hWnd = FindWindow ("Saia52:SpmWClass", null);
+			IntPtr hWnd = FindWindow (ElveRo.PG5.CommunicationWithSPM.CW_Global.sSPMWINDOW, null);
 			if (hWnd == IntPtr.Zero)
 				return false;
 

@@ -60,7 +60,7 @@ namespace ElveRo.PG5.SRIO
 		static public void Bug(string sMsg)
 		{
 			// Called before any message box so a stuck lock cannot outlive the error dialog.
-			if (MainForm != null)
+			if (MainForm != null && PG5Messaging != null)
 				MainForm.UnlockSPM();
 
 			StackTrace stackTrace = new StackTrace(true);

@@ -163,7 +163,7 @@ namespace ElveRo.PG5.SRIO
 					cell.OwnerNode = _node;
 					cell.Index = Count;
 					cell.Text = value == null ? "" : value.ToString();
-					Add(cell);
+					base.Add(cell);
 					return cell;
 				}
 			}
@@ -326,9 +326,14 @@ namespace ElveRo.PG5.SRIO
 			SetExpanded(Nodes, true);
 		}
 
+		/// <summary>Collapses every node below the top level; the top-level nodes stay open.</summary>
 		public void CollapseAll()
 		{
+			BeginUpdate();
 			SetExpanded(Nodes, false);
+			foreach (Node node in Nodes)
+				node.Expanded = true;
+			EndUpdate();
 		}
 
 		void SetExpanded(List<Node> nodes, bool bExpanded)

@@ -257,3 +257,101 @@ void *LocalFree(void *mem) { free(mem); return 0; }
 /* Sasm52.dll: the cross-reference window of the assembler library is a host dialog, not rebuilt;
    it shows nothing and reports no error. */
 int PcdCreateXrefDlg(void *hwnd, const char *project, PCDSYM2 *sym, const char *source) { return 0; }
+/* user32: a window of another program is never there to be shown or replied to */
+int ReplyMessage(intptr_t result) { return 0; }
+int InSendMessage(void) { return 0; }
+int ShowWindow(intptr_t hwnd, int cmd) { return 0; }
+int SetForegroundWindow(intptr_t hwnd) { return 0; }
+int IsWindow(intptr_t hwnd) { return 0; }
+unsigned short GlobalFindAtom(const char *name)
+{
+    int i;
+    for (i = 0; i < NAMES; i++)
+        if (names[i] && !strcasecmp(names[i], name)) return (unsigned short)(0xC000 + i);
+    return 0;
+}
+
+/* kernel32: the INI files ("[section]" and "key=value" lines, names without case; a path with '\'
+   as on Windows). Reads give the value or the default; a write replaces or adds the key (a NULL
+   value deletes it, a NULL key the section, a NULL section only flushes, which is nothing here). */
+#define INI_LINES 4096
+static int ini_load(const char *file, char **lines, char *path)
+{
+    char buf[1024];
+    int n = 0;
+    FILE *f;
+    strncpy(path, file, 1023);
+    path[1023] = 0;
+    for (char *p = path; *p; p++) if (*p == '\\') *p = '/';
+    if (!(f = fopen(path, "r"))) return 0;
+    while (n < INI_LINES && fgets(buf, sizeof buf, f)) {
+        buf[strcspn(buf, "\r\n")] = 0;
+        lines[n++] = strdup(buf);
+    }
+    fclose(f);
+    return n;
+}
+
+static int ini_is_section(const char *line, const char *section)
+{
+    size_t len = strlen(section);
+    while (*line == ' ' || *line == '\t') line++;
+    return line[0] == '[' && !strncasecmp(line + 1, section, len) && line[len + 1] == ']';
+}
+
+static const char *ini_is_key(const char *line, const char *key)
+{
+    size_t len = strlen(key);
+    while (*line == ' ' || *line == '\t') line++;
+    if (strncasecmp(line, key, len)) return 0;
+    line += len;
+    while (*line == ' ' || *line == '\t') line++;
+    return *line == '=' ? line + 1 : 0;
+}
+
+int GetPrivateProfileString(const char *section, const char *key, const char *def, char *out, int size, const char *file)
+{
+    static char *lines[INI_LINES];
+    char path[1024];
+    const char *value = def ? def : "";
+    int n = ini_load(file, lines, path), in = 0, i;
+    for (i = 0; i < n; i++) {
+        const char *v;
+        if (lines[i][strspn(lines[i], " \t")] == '[') in = section && ini_is_section(lines[i], section);
+        else if (in && key && (v = ini_is_key(lines[i], key)) && value == (def ? def : "")) value = v;
+    }
+    if (size > 0) {
+        strncpy(out, value, size - 1);
+        out[size - 1] = 0;
+    }
+    for (i = 0; i < n; i++) free(lines[i]);
+    return size > 0 ? (int)strlen(out) : 0;
+}
+
+int WritePrivateProfileString(const char *section, const char *key, const char *value, const char *file)
+{
+    static char *lines[INI_LINES];
+    char path[1024];
+    int n, i, in = 0, found = 0, done = 0;
+    FILE *f;
+    if (!section) return 1;
+    n = ini_load(file, lines, path);
+    if (!(f = fopen(path, "w"))) { for (i = 0; i < n; i++) free(lines[i]); return 0; }
+    for (i = 0; i <= n; i++) {
+        int header = i < n && lines[i][strspn(lines[i], " \t")] == '[';
+        if ((header || i == n) && in && key && value && !done) {
+            fprintf(f, "%s=%s\n", key, value);
+            done = 1;
+        }
+        if (i == n) break;
+        if (header) found |= in = ini_is_section(lines[i], section);
+        if (in && (!key || (!header && ini_is_key(lines[i], key)))) {
+            if (key && value && !done) { fprintf(f, "%s=%s\n", key, value); done = 1; }
+        }
+        else fprintf(f, "%s\n", lines[i]);
+        free(lines[i]);
+    }
+    if (!found && key && value) fprintf(f, "[%s]\n%s=%s\n", section, key, value);
+    fclose(f);
+    return 1;
+}

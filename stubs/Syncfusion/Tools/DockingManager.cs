@@ -55,7 +55,7 @@ namespace Syncfusion.Windows.Forms.Tools
                 caption.Height = 18;
                 caption.BackColor = SystemColors.ActiveCaption;
                 caption.ForeColor = SystemColors.ActiveCaptionText;
-                caption.Text = control.Name;
+                caption.Text = string.IsNullOrEmpty(control.Text) ? control.Name : control.Text;
                 control.Dock = DockStyle.Fill;
                 panel.Controls.Add(control);
                 panel.Controls.Add(caption);
