@@ -56,6 +56,7 @@ namespace Suite.Tests.SRIO
             Assembly srio = Assembly.LoadFrom(Path.Combine(Programs.Bin, "SRio52.exe"));
             Type program = srio.GetType("ElveRo.PG5.SRIO.Program");
             Type mainFormType = srio.GetType("ElveRo.PG5.SRIO.MainForm");
+            program.GetField("sMasterPath").SetValue(null, null);
             program.GetField("Network").SetValue(null, Activator.CreateInstance(srio.GetType("ElveRo.PG5.SRIO.Network")));
             Form mainForm = (Form)Activator.CreateInstance(mainFormType, new object[] { new string[] { "/device=" + sMaster } });
             program.GetField("MainForm").SetValue(null, mainForm);
