@@ -9,7 +9,7 @@ namespace Suite.Tests.SRIO
     public class SRIOTests
     {
         /// <summary>A copy of the sample project (a manager and two RIOs); gives the manager's device file.</summary>
-        static string CopyProject(out string sDir)
+        internal static string CopyProject(out string sDir)
         {
             sDir = Programs.NewFolder();
             string sData = Path.Combine(Programs.Bin, "data", "SRIO");
@@ -22,7 +22,7 @@ namespace Suite.Tests.SRIO
             return Path.Combine(sDir, "Proj", "Master", "Master.lanverex5pc");
         }
 
-        static string NetworkFile(string sDir)
+        internal static string NetworkFile(string sDir)
         {
             return Path.Combine(sDir, "Proj", "Master", "RIO Network.saiario");
         }
@@ -51,7 +51,7 @@ namespace Suite.Tests.SRIO
         }
 
         /// <summary>Opens the main window as Program.Main does, runs the action on it, then closes it.</summary>
-        static void WithMainWindow(string sMaster, Action<Form, Type> action)
+        internal static void WithMainWindow(string sMaster, Action<Form, Type> action)
         {
             Assembly srio = Assembly.LoadFrom(Path.Combine(Programs.Bin, "SRio52.exe"));
             Type program = srio.GetType("ElveRo.PG5.SRIO.Program");
@@ -75,6 +75,7 @@ namespace Suite.Tests.SRIO
                 messaging.Dispose();
                 program.GetField("MainForm").SetValue(null, null);
                 program.GetField("PG5Messaging").SetValue(null, null);
+                program.GetField("sMasterPath").SetValue(null, null);
             }
         }
 
@@ -114,7 +115,7 @@ namespace Suite.Tests.SRIO
             Assert.Contains("[Stn1]\nName=RIO2", sNet);
         }
 
-        static T FindControl<T>(Control.ControlCollection controls, string sName) where T : Control
+        internal static T FindControl<T>(Control.ControlCollection controls, string sName) where T : Control
         {
             foreach (Control c in controls)
             {

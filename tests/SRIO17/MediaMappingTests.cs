@@ -1,0 +1,157 @@
+using System;
+using System.Drawing;
+using System.IO;
+using System.Reflection;
+using System.Windows.Forms;
+using ElveRo.PG5.SRIO;
+using Xunit;
+using static Suite.Tests.SRIO.SRIOTests;
+
+namespace Suite.Tests.SRIO17
+{
+    public class MediaMappingTests
+    {
+        const BindingFlags Members = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
+
+        static object Field(object o, string sName)
+        {
+            for (Type t = o.GetType(); t != null; t = t.BaseType)
+            {
+                FieldInfo field = t.GetField(sName, Members);
+                if (field != null)
+                    return field.GetValue(o);
+            }
+            throw new MissingFieldException(sName);
+        }
+
+        static void Click(Control owner, string sItem)
+        {
+            ((ToolStripItem)Field(owner, sItem)).PerformClick();
+        }
+
+        static string Dump(TreeListView tree)
+        {
+            string s = "";
+            foreach (TreeListView.Node node in tree.Items)
+            {
+                s += node.Level + ":";
+                foreach (TreeListView.Node.Cell cell in node.Cells)
+                    s += cell.Text + "|";
+                s += "\n";
+            }
+            return s;
+        }
+
+        /// <summary>The first row whose first cell (the manager symbol or caption) starts with the text.</summary>
+        static TreeListView.Node Row(TreeListView tree, string sText)
+        {
+            foreach (TreeListView.Node node in tree.Items)
+                if (node.Cells[1].Text.StartsWith(sText))
+                    return node;
+            throw new Exception(sText + " not shown:\n" + Dump(tree));
+        }
+
+        static void Select(TreeListView tree, params TreeListView.Node[] nodes)
+        {
+            tree.ClearSelectedNodes();
+            foreach (TreeListView.Node node in nodes)
+                node.Selected = true;
+            nodes[0].Focused = true;
+        }
+
+        /// <summary>Edits a cell as F2, typing and Enter do; gives what the status bar then says.</summary>
+        static string Edit(Form mainForm, TreeListView tree, TreeListView.Node node, MediaMappingView2.ColNum column, string sText)
+        {
+            Select(tree, node);
+            tree.SelectedCellIndex = (int)column;
+            Assert.True((bool)typeof(TreeListView).GetMethod("BeginEditing", Members).Invoke(tree, new object[] { null }));
+            tree.GetEditControl().Text = sText;
+            tree.EndEditing(true);
+            return (string)Field(mainForm, "sLastStatusBarMessage");
+        }
+
+        /// <summary>Answers the next dialog of type T (fill, then OK) once it shows.</summary>
+        static void Answer<T>(Action<T> fill) where T : Form
+        {
+            Timer timer = new Timer { Interval = 20 };
+            timer.Tick += (s, e) =>
+            {
+                foreach (Form form in Application.OpenForms)
+                    if (form is T && form.Visible)
+                    {
+                        timer.Dispose();
+                        fill((T)form);
+                        ((Button)Field(form, "buttonOK")).PerformClick();
+                        return;
+                    }
+            };
+            timer.Start();
+        }
+
+        /// <summary>Opens S-RIO on the sample network with the media mapping expanded, runs the job, saves; gives the saved network file.</summary>
+        static string WithMediaMapping(Action<Form, TreeListView> job)
+        {
+            string sDir;
+            string sMaster = CopyProject(out sDir);
+            WithMainWindow(sMaster, (mainForm, program) =>
+            {
+                TreeListView tree = FindControl<TreeListView>(mainForm.Controls, "treeListView1");
+                Click(tree.Parent, "idExpandAll");
+                try
+                {
+                    job(mainForm, tree);
+                    Assert.True(((MainForm)mainForm).DoSave(true));
+                }
+                finally
+                {
+                    Network network = (Network)program.GetField("Network").GetValue(null);
+                    network.IsModified = false;
+                }
+            });
+            return File.ReadAllText(NetworkFile(sDir)).Replace("\r", "");
+        }
+
+        [Fact]
+        public void EditsManagerAddressesSymbolsAndComments()
+        {
+            string sNet = WithMediaMapping((mainForm, tree) =>
+            {
+                Edit(mainForm, tree, Row(tree, "S.RIO.RIO1.Slot1.AnalogueOutput"), MediaMappingView2.ColNum.MasterAdds, "3000");
+                Edit(mainForm, tree, Row(tree, "RIO.RIO1.Out01"), MediaMappingView2.ColNum.MasterSymbol, "Hall.Fan");
+                Edit(mainForm, tree, Row(tree, "Hall.Fan"), MediaMappingView2.ColNum.MasterComment, "Fan speed");
+                Assert.Equal("Error: Invalid symbol name", Edit(mainForm, tree, Row(tree, "RIO.RIO1.Out03"), MediaMappingView2.ColNum.MasterSymbol, "3Fan"));
+                tree.EndEditing(false);
+                Assert.True(((MainForm)mainForm).UndoRedoManager.Undo());
+                Row(tree, "RIO.RIO1.Out03");
+                Assert.Equal("3001", Row(tree, "Hall.Fan").Cells[(int)MediaMappingView2.ColNum.MasterAdds].Text);
+            });
+            Assert.Contains("BaseAdds=3000\n", sNet);
+            Assert.Contains("Name1=Hall.Fan\nDesc1=Fan speed\nTags1=S_RIO\nAdds1=3001\n", sNet);
+            Assert.Contains("Name3=RIO.RIO1.Out03\n", sNet);
+        }
+
+        [Fact]
+        public void NewAndEditedDataTransferArrays()
+        {
+            string sNet = WithMediaMapping((mainForm, tree) =>
+            {
+                Select(tree, Row(tree, "RIO1"));
+                Answer<DataTransferForm>(form =>
+                {
+                    ((TextBox)Field(form, "textName")).Text = "Setpoints";
+                    ((NumericUpDown)Field(form, "numberOfMedia")).Value = 3;
+                });
+                Click(tree.Parent, "idNewDataTransferArray");
+                TreeListView.Node array = Row(tree, "Data Transfer Array: Setpoints");
+                Edit(mainForm, tree, array.ChildNodes[0], MediaMappingView2.ColNum.SlaveAdds, "500");
+                Edit(mainForm, tree, array.ChildNodes[1], MediaMappingView2.ColNum.SlaveSymbol, "Setpoint.Day");
+                Select(tree, Row(tree, "Data Transfer Array: Setpoints"));
+                Answer<DataTransferForm>(form => ((ComboBox)Field(form, "comboDirection")).SelectedIndex = 1);
+                Click(tree.Parent, "idEditDataTransferArray");
+                Row(tree, "Data Transfer Array: Setpoints, Manager R 1004[3] -> RIO R 500[3]");
+            });
+            Assert.Contains("BaseName=S.RIO.RIO1.Setpoints\nBaseDesc=Data Transfer Array base address\nBaseTags=S_RIO\nBaseMode=AnalogueOutput\nBaseType=R\nBaseAdds=1004\n", sNet);
+            Assert.Contains("BaseAdds=500\nNumberOfMedia=3\nName0=Setpoint.Day\n", sNet);
+        }
+    }
+}
