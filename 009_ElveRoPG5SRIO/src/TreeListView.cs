@@ -175,8 +175,12 @@ namespace ElveRo.PG5.SRIO
 			internal TreeListView TreeListView;
 			bool _bExpanded;
 
+			/// <summary>The row's data. The item's own Tag (as a ListViewItem) gives the node, as the view reads its selected items.</summary>
+			public new object Tag;
+
 			public Node(string sText)
 			{
+				base.Tag = this;
 				Cells = new CellCollection(this);
 				Cells.Add("");
 				Cells.Add(sText);

@@ -153,5 +153,22 @@ namespace Suite.Tests.SRIO17
             Assert.Contains("BaseName=S.RIO.RIO1.Setpoints\nBaseDesc=Data Transfer Array base address\nBaseTags=S_RIO\nBaseMode=AnalogueOutput\nBaseType=R\nBaseAdds=1004\n", sNet);
             Assert.Contains("BaseAdds=500\nNumberOfMedia=3\nName0=Setpoint.Day\n", sNet);
         }
+
+        [Fact]
+        public void TransferRateAndDisabledTransfer()
+        {
+            string sNet = WithMediaMapping((mainForm, tree) =>
+            {
+                Select(tree, Row(tree, "Slot 0, 8 digital inputs"));
+                Answer<TransferRateForm>(form => ((ComboBox)Field(form, "comboRate")).Text = "400");
+                Click(tree.Parent, "idTransferRate");
+                Assert.Equal("400ms", Row(tree, "S.RIO.RIO1.Slot0.DigitalInput").Cells[(int)MediaMappingView2.ColNum.TransferRate].Text);
+                Select(tree, Row(tree, "Slot 1, 4 analogue outputs"));
+                Click(tree.Parent, "idTransferDisabled");
+                Row(tree, "Slot 1, 4 analogue outputs [Transfer Disabled]");
+            });
+            Assert.Matches(@"\[Stn0:Module0:Range0\]\nTransferID=\d+\nTransferRate=400\n", sNet);
+            Assert.Contains("SlotNumber=1\nNumberOfSlots=1\nNumberOfRanges=1\nTransferDisabled=1\n", sNet);
+        }
     }
 }
