@@ -2,11 +2,12 @@ using System.Windows.Forms;
 
 namespace ElveRo.PG5.SRIO
 {
-	/// <summary>The columns of the media mapping to show: an unticked column is hidden (width 0), a ticked hidden one gets its width back.</summary>
+	/// <summary>The columns of the media mapping to show (the button column, without a title, is not listed): an unticked column is hidden (width 0), a ticked hidden one gets its width back.</summary>
 	public class ColumnsForm : DialogForm
 	{
 		public ListView.ColumnHeaderCollection Columns;
 
+		readonly System.Collections.Generic.List<ColumnHeader> listed = new System.Collections.Generic.List<ColumnHeader>();
 		readonly CheckedListBox listColumns = new CheckedListBox { Height = 180, CheckOnClick = true };
 
 		public ColumnsForm()
@@ -17,19 +18,23 @@ namespace ElveRo.PG5.SRIO
 			Load += (s, e) =>
 			{
 				foreach (ColumnHeader column in Columns)
-					listColumns.Items.Add(column.Text, column.Width > 0);
+					if (column.Text.Length > 0)
+					{
+						listed.Add(column);
+						listColumns.Items.Add(column.Text, column.Width > 0);
+					}
 			};
 		}
 
 		protected override bool OnOK()
 		{
-			for (int i = 0; i < Columns.Count; i++)
+			for (int i = 0; i < listed.Count; i++)
 			{
 				bool bShow = listColumns.GetItemChecked(i);
 				if (!bShow)
-					Columns[i].Width = 0;
-				else if (Columns[i].Width == 0)
-					Columns[i].Width = 80;
+					listed[i].Width = 0;
+				else if (listed[i].Width == 0)
+					listed[i].Width = 80;
 			}
 			return true;
 		}

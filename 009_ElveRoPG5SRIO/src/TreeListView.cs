@@ -267,6 +267,8 @@ namespace ElveRo.PG5.SRIO
 		{
 			if (_updateCount > 0)
 				return;
+			if (!NoButtonColumn && (Columns.Count == 0 || Columns[0].Name != "Button"))
+				Columns.Insert(0, new ColumnHeader { Name = "Button", Width = Indent });
 			List<Node> selected = new List<Node>();
 			foreach (ListViewItem item in SelectedItems)
 				selected.Add((Node)item);
@@ -423,14 +425,15 @@ namespace ElveRo.PG5.SRIO
 		protected override void OnDrawSubItem(DrawListViewSubItemEventArgs e)
 		{
 			Node node = e.Item as Node;
-			if (node == null || e.ColumnIndex + 1 >= node.Cells.Count && e.ColumnIndex > 0)
+			int cellIndex = e.ColumnIndex + ButtonColumnOffset;
+			if (node == null || cellIndex == 0 || cellIndex >= node.Cells.Count && cellIndex > 1)
 			{
-				e.Graphics.FillRectangle(SystemBrushes.Window, e.Bounds);
+				e.Graphics.FillRectangle(cellIndex == 0 ? SystemBrushes.Control : SystemBrushes.Window, e.Bounds);
 				return;
 			}
-			Node.Cell cell = node.Cells[e.ColumnIndex + 1];
+			Node.Cell cell = node.Cells[cellIndex];
 			Rectangle r = e.Bounds;
-			if (e.ColumnIndex == 0)
+			if (cellIndex == 1)
 			{
 				int x = r.X + node.Level * Indent;
 				e.Graphics.FillRectangle(SystemBrushes.Window, r.X, r.Y, x + Indent - r.X, r.Height);
@@ -476,6 +479,12 @@ namespace ElveRo.PG5.SRIO
 
 		#region Mouse and keys
 
+		/// <summary>The button column (cell 0) is the first column, so a column's index is its cell's; without it the columns start at cell 1.</summary>
+		int ButtonColumnOffset
+		{
+			get { return NoButtonColumn ? 1 : 0; }
+		}
+
 		int CellIndexAt(Point pt)
 		{
 			int x = 0;
@@ -483,7 +492,7 @@ namespace ElveRo.PG5.SRIO
 			{
 				x += Columns[i].Width;
 				if (pt.X < x)
-					return i + 1;
+					return Math.Max(1, i + ButtonColumnOffset);
 			}
 			return 1;
 		}
@@ -495,7 +504,7 @@ namespace ElveRo.PG5.SRIO
 			if (node != null)
 			{
 				SelectedCellIndex = CellIndexAt(e.Location);
-				int x = node.Level * Indent;
+				int x = node.SubItems[1 - ButtonColumnOffset].Bounds.X + node.Level * Indent;
 				if (SelectedCellIndex == 1 && e.X >= x && e.X < x + Indent && node.ChildNodes.Count > 0)
 				{
 					node.Expanded = !node.Expanded;
@@ -601,7 +610,7 @@ namespace ElveRo.PG5.SRIO
 				return false;
 			if (sFirstKey != null && Validate(sFirstKey[0]) != null)
 				return true;
-			Rectangle r = cell.OwnerNode.SubItems[Math.Min(cell.Index - 1, cell.OwnerNode.SubItems.Count - 1)].Bounds;
+			Rectangle r = cell.OwnerNode.SubItems[Math.Min(cell.Index - ButtonColumnOffset, cell.OwnerNode.SubItems.Count - 1)].Bounds;
 			if (cell.Index == 1)
 			{
 				int x = r.X + (cell.OwnerNode.Level + 1) * Indent;

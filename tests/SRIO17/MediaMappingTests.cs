@@ -170,5 +170,41 @@ namespace Suite.Tests.SRIO17
             Assert.Matches(@"\[Stn0:Module0:Range0\]\nTransferID=\d+\nTransferRate=400\n", sNet);
             Assert.Contains("SlotNumber=1\nNumberOfSlots=1\nNumberOfRanges=1\nTransferDisabled=1\n", sNet);
         }
+
+        [Fact]
+        public void CutCopyPasteAndDragAndDrop()
+        {
+            string sNet = WithMediaMapping((mainForm, tree) =>
+            {
+                Select(tree, Row(tree, "RIO.RIO1.Input00"));
+                tree.SelectedCellIndex = (int)MediaMappingView2.ColNum.MasterSymbol;
+                Click(tree.Parent, "idCut");
+                Assert.Equal("", Row(tree, "Slot 0, 8 digital inputs").ChildNodes[1].Text);
+                Select(tree, Row(tree, "RIO.RIO1.Out00"));
+                Click(tree.Parent, "idPaste");
+                Assert.Equal("Error: Cannot paste symbols: Incompatible types F -> R", Field(mainForm, "sLastStatusBarMessage"));
+                Select(tree, Row(tree, "RIO.RIO2.Lamp00"));
+                Click(tree.Parent, "idPaste");
+                Select(tree, Row(tree, "RIO.RIO1.Input01"));
+                tree.SelectedCellIndex = (int)MediaMappingView2.ColNum.MasterComment;
+                Click(tree.Parent, "idCopy");
+                Select(tree, Row(tree, "RIO.RIO1.Out01"));
+                tree.SelectedCellIndex = (int)MediaMappingView2.ColNum.MasterComment;
+                Click(tree.Parent, "idPaste");
+                Select(tree, Row(tree, "RIO.RIO1.Input02"));
+                tree.SelectedCellIndex = (int)MediaMappingView2.ColNum.MasterComment;
+                object[] args = { null, false };
+                typeof(MediaMappingView2).GetMethod("GetMarkedComments", Members).Invoke(tree.Parent, args);
+                TreeListView.Node dest = Row(tree, "RIO.RIO1.Input04");
+                Rectangle bounds = dest.SubItems[(int)MediaMappingView2.ColNum.MasterComment].Bounds;
+                Point drop = tree.PointToScreen(new Point(bounds.X + 5, bounds.Y + 5));
+                typeof(MediaMappingView2).GetMethod("OnDragDrop", Members, null, new[] { typeof(object), typeof(DragEventArgs) }, null).Invoke(tree.Parent, new object[] { tree,
+                    new DragEventArgs((IDataObject)args[0], 0, drop.X, drop.Y, DragDropEffects.All, DragDropEffects.Copy) });
+            });
+            Assert.Contains("Name0=\nDesc0=\n", sNet);
+            Assert.Contains("Name4=RIO.RIO1.Input04\nDesc4=Input 2\n", sNet);
+            Assert.Contains("Name1=RIO.RIO1.Out01\nDesc1=Input 1\n", sNet);
+            Assert.Contains("Name0=RIO.RIO1.Input00\nDesc0=Input 0\n", sNet);
+        }
     }
 }
