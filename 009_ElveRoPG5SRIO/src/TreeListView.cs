@@ -268,7 +268,7 @@ namespace ElveRo.PG5.SRIO
 			if (_updateCount > 0)
 				return;
 			if (!NoButtonColumn && (Columns.Count == 0 || Columns[0].Name != "Button"))
-				Columns.Insert(0, new ColumnHeader { Name = "Button", Width = Indent });
+				Columns.Insert(0, new ColumnHeader { Name = "Button", Text = "", Width = Indent });
 			List<Node> selected = new List<Node>();
 			foreach (ListViewItem item in SelectedItems)
 				selected.Add((Node)item);

@@ -70,22 +70,33 @@ namespace Suite.Tests.SRIO17
             return (string)Field(mainForm, "sLastStatusBarMessage");
         }
 
-        /// <summary>Answers the next dialog of type T (fill, then OK) once it shows.</summary>
-        static void Answer<T>(Action<T> fill) where T : Form
+        /// <summary>Answers the next dialog of type T (fill, then the button) once it shows.</summary>
+        static void Answer<T>(Action<T> fill, string sButton = "OK") where T : Form
         {
             Timer timer = new Timer { Interval = 20 };
             timer.Tick += (s, e) =>
             {
                 foreach (Form form in Application.OpenForms)
-                    if (form is T && form.Visible)
+                    if (form is T && !(form is MainForm) && form.Visible)
                     {
                         timer.Dispose();
                         fill((T)form);
-                        ((Button)Field(form, "buttonOK")).PerformClick();
+                        FindButton(form.Controls, sButton).PerformClick();
                         return;
                     }
             };
             timer.Start();
+        }
+
+        static Button FindButton(Control.ControlCollection controls, string sText)
+        {
+            foreach (Control control in controls)
+            {
+                Button button = control as Button ?? FindButton(control.Controls, sText);
+                if (button != null && button.Text == sText)
+                    return button;
+            }
+            return null;
         }
 
         /// <summary>Opens S-RIO on the sample network with the media mapping expanded, runs the job, saves; gives the saved network file.</summary>
@@ -205,6 +216,45 @@ namespace Suite.Tests.SRIO17
             Assert.Contains("Name4=RIO.RIO1.Input04\nDesc4=Input 2\n", sNet);
             Assert.Contains("Name1=RIO.RIO1.Out01\nDesc1=Input 1\n", sNet);
             Assert.Contains("Name0=RIO.RIO1.Input00\nDesc0=Input 0\n", sNet);
+        }
+
+        [Fact]
+        public void DeletesSymbolsAndDataTransferArrays()
+        {
+            string sNet = WithMediaMapping((mainForm, tree) =>
+            {
+                Select(tree, Row(tree, "RIO.RIO1.Input05"), Row(tree, "RIO.RIO1.Input06"));
+                tree.SelectedCellIndex = (int)MediaMappingView2.ColNum.MasterSymbol;
+                Click(tree.Parent, "idDelete");
+                Select(tree, Row(tree, "RIO1"));
+                Answer<DataTransferForm>(form => ((TextBox)Field(form, "textName")).Text = "Counters");
+                Click(tree.Parent, "idNewDataTransferArray");
+                Select(tree, Row(tree, "Data Transfer Array: Counters"));
+                Answer<Form>(form => { });
+                Click(tree.Parent, "idDelete");
+                Assert.DoesNotContain("Data Transfer Array", Dump(tree));
+            });
+            Assert.Contains("Name5=\nDesc5=\n", sNet);
+            Assert.Contains("Name6=\nDesc6=\n", sNet);
+            Assert.Contains("Name7=RIO.RIO1.Input07\n", sNet);
+            Assert.Contains("NumberOfDataTransfers=0\n", sNet);
+        }
+
+        [Fact]
+        public void ExpandShowRIOsShowModulesAndColumns()
+        {
+            WithMediaMapping((mainForm, tree) =>
+            {
+                Click(tree.Parent, "idShowRIOs");
+                Assert.Equal("0:|Ether-S-IO Network|\n1:|Master: Master|\n1:|RIO1, PCD3.T665, Hall inputs|\n1:|RIO2, PCD3.T665, Hall lamps|\n", Dump(tree));
+                Click(tree.Parent, "idShowModules");
+                Assert.Equal(8, tree.Items.Count);
+                Click(tree.Parent, "idExpandAll");
+                Assert.Equal(48, tree.Items.Count);
+                Answer<ColumnsForm>(form => ((CheckedListBox)Field(form, "listColumns")).SetItemChecked(3, false));
+                Click(tree.Parent, "idColumns");
+                Assert.Equal(0, tree.Columns[(int)MediaMappingView2.ColNum.MasterComment].Width);
+            });
         }
     }
 }
