@@ -5,7 +5,8 @@ namespace ElveRo.PG5.SRIO
 {
 	/// <summary>
 	/// The Find and Replace window of the media mapping: the find window with the new text, and
-	/// Replace (the current match, then on to the next) and Replace All; Selection only can be
+	/// Replace (the current match, then on to the next) and Replace All (from the start of the list
+	/// or of the selection); Selection only can be
 	/// chosen while editable rows are selected.
 	/// </summary>
 	public class FindReplaceForm : FindForm2
@@ -40,7 +41,7 @@ namespace ElveRo.PG5.SRIO
 			if (textFind.Text.Length == 0)
 				return;
 			FindOption options = GetOptions() | FindOption.FindAndReplace;
-			bool bFound = bAll ? DoReplaceAllHandler(bStart, textFind.Text, textReplace.Text, options)
+			bool bFound = bAll ? DoReplaceAllHandler(true, textFind.Text, textReplace.Text, options)
 				: DoReplaceNextHandler(bStart, textFind.Text, textReplace.Text, options);
 			if (!bFound)
 				MessageBox.Show(this, string.Format("'{0}' not found.", textFind.Text), Text, MessageBoxButtons.OK, MessageBoxIcon.Information);

@@ -256,5 +256,35 @@ namespace Suite.Tests.SRIO17
                 Assert.Equal(0, tree.Columns[(int)MediaMappingView2.ColNum.MasterComment].Width);
             });
         }
+
+        [Fact]
+        public void FindAndFindReplace()
+        {
+            string sNet = WithMediaMapping((mainForm, tree) =>
+            {
+                MediaMappingView2 view = (MediaMappingView2)tree.Parent;
+                Assert.True(view.DoCommand("idFind"));
+                FindForm2 find = (FindForm2)Field(view, "findForm");
+                ((TextBox)Field(find, "textFind")).Text = "Lamp0";
+                FindButton(find.Controls, "&Find Next").PerformClick();
+                Assert.Equal("RIO.RIO2.Lamp00", tree.FocusedNode.Text);
+                FindButton(find.Controls, "&Find Next").PerformClick();
+                Assert.Equal("RIO.RIO2.Lamp01", tree.FocusedNode.Text);
+                find.Close();
+
+                Assert.True(view.DoCommand("idFindAndReplace"));
+                FindReplaceForm replace = (FindReplaceForm)Field(view, "findReplaceForm");
+                ((TextBox)Field(replace, "textFind")).Text = "Lamp0";
+                ((TextBox)Field(replace, "textReplace")).Text = "Light";
+                FindButton(replace.Controls, "&Replace").PerformClick();
+                FindButton(replace.Controls, "&Replace").PerformClick();
+                FindButton(replace.Controls, "Replace &All").PerformClick();
+                replace.Close();
+                Assert.Equal("Find and Replace: 6 item(s) replaced", Field(mainForm, "sLastStatusBarMessage"));
+            });
+            Assert.Contains("Name0=RIO.RIO2.Light0\n", sNet);
+            Assert.Contains("Name1=RIO.RIO2.Light1\n", sNet);
+            Assert.Contains("Name7=RIO.RIO2.Light7\n", sNet);
+        }
     }
 }
