@@ -75,7 +75,6 @@ namespace Suite.Tests.SRIO
                 messaging.Dispose();
                 program.GetField("MainForm").SetValue(null, null);
                 program.GetField("PG5Messaging").SetValue(null, null);
-                program.GetField("sMasterPath").SetValue(null, null);
             }
         }
 
