@@ -11,7 +11,7 @@ namespace Suite.Tests.GalraRo13
 {
     /// <summary>
     /// Issue 13, the paths that tests/GalraRo/ProjectTests leaves out: a client property and how it
-    /// is read, a property reset to "---", a device made from a preset, the ports in hex or decimal.
+    /// is read, a property reset to "---", a device made from a preset, a kept object renamed in the merge, the ports in hex or decimal.
     /// </summary>
     public class JobTests
     {
@@ -99,6 +99,35 @@ namespace Suite.Tests.GalraRo13
                 Menu(w, "mi_Save_Click");
                 Assert.Equal("object-name = Hall\ndescription = Test plant\nlocation = Basement\nmax-apdu-length-accepted = 1476", Section(sPrj, "DEV 300"));
                 Assert.DoesNotContain("[DEV 100]", File.ReadAllText(sPrj));
+            }
+        }
+
+        [Fact]
+        public void AKeptObjectWhoseNameClashesInTheMergeIsRenamedAndADuplicateNameRefused()
+        {
+            string sPrj = NewProject();
+            Environment.SetEnvironmentVariable("GALRARO_CONTROLLER", Path.Combine(Programs.Bin, "data", "GalraRo13", "controller.bnt"));
+            using (Window w = new Window(f => DialogResult.None, sPrj))
+            using (Editor e = new Editor())
+            {
+                Window.Set(w.Config, "sUpload", "\"" + Path.Combine(Programs.Bin, "upload.sh") + "\" {0}");
+                Window.Set(w.Config, "sDisassembler", "\"" + Path.Combine(Programs.Bin, "disasm.sh") + "\" {0} {1}");
+                e.Edit = f =>
+                {
+                    if (f.GetType().Name == "UploadMergeDecideProgress")
+                        Editor.Click(f, "Yes");
+                    else if (f is UploadMergeInstName)
+                    {
+                        Editor.Find<TextBox>(f, c => true).Text = "Temp_Room";
+                        Editor.Click(f, "OK");
+                        Editor.Find<TextBox>(f, c => true).Text = "Valve_Old";
+                    }
+                };
+                Menu(w, "mi_UplMerge_Click");
+                Assert.Equal(new[] { "The name 'Temp_Room' is already used." }, e.Messages);
+                Menu(w, "mi_Save_Click");
+                Assert.Equal("object-name = Valve_Old\npresent-value = 0 || W\ndescription = Heating valve", Section(sPrj, "AO 1"));
+                Assert.Equal("object-name = Valve\ndescription = New valve", Section(sPrj, "AO 2"));
             }
         }
 
