@@ -674,6 +674,9 @@ namespace ElveRo.PG5.SRIO
 				return true;
 			Control editControl = _editControl;
 			Node.Cell cell = _editCell;
+			// While the cell validates (and the view, taking the change, focuses the tree) the
+			// editor counts as closed, so its Leave does not take the change a second time.
+			_editControl = null;
 			if (bAcceptChanges)
 			{
 				object data = editControl.Text;
@@ -681,6 +684,7 @@ namespace ElveRo.PG5.SRIO
 				string sError = cell.ValidateMethod == null ? null : cell.ValidateMethod(ref data, cell.OwnerNode.Tag, cell.Index, bModified);
 				if (sError != null)
 				{
+					_editControl = editControl;
 					if (StatusBarMessageMethod != null)
 						StatusBarMessageMethod(sError, true);
 					return false;
@@ -688,7 +692,6 @@ namespace ElveRo.PG5.SRIO
 				if (bModified && cell.ValidateMethod == null)
 					cell.Text = data.ToString();
 			}
-			_editControl = null;
 			_editCell = null;
 			Controls.Remove(editControl);
 			editControl.Dispose();

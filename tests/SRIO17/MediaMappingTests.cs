@@ -130,6 +130,7 @@ namespace Suite.Tests.SRIO17
                 Edit(mainForm, tree, Row(tree, "S.RIO.RIO1.Slot1.AnalogueOutput"), MediaMappingView2.ColNum.MasterAdds, "3000");
                 Edit(mainForm, tree, Row(tree, "RIO.RIO1.Out01"), MediaMappingView2.ColNum.MasterSymbol, "Hall.Fan");
                 Edit(mainForm, tree, Row(tree, "Hall.Fan"), MediaMappingView2.ColNum.MasterComment, "Fan speed");
+                Assert.Equal(3, ((MainForm)mainForm).UndoRedoManager.UndoStackCount);
                 Assert.Equal("Error: Invalid symbol name", Edit(mainForm, tree, Row(tree, "RIO.RIO1.Out03"), MediaMappingView2.ColNum.MasterSymbol, "3Fan"));
                 tree.EndEditing(false);
                 Assert.True(((MainForm)mainForm).UndoRedoManager.Undo());
