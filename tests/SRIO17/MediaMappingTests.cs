@@ -264,7 +264,9 @@ namespace Suite.Tests.SRIO17
             string sNet = WithMediaMapping((mainForm, tree) =>
             {
                 MediaMappingView2 view = (MediaMappingView2)tree.Parent;
-                Assert.True(view.DoCommand("idFind"));
+                tree.Focus();
+                object findItem = Field(mainForm, "barItem19");
+                findItem.GetType().GetMethod("PerformClick").Invoke(findItem, null);
                 FindForm2 find = (FindForm2)Field(view, "findForm");
                 ((TextBox)Field(find, "textFind")).Text = "Lamp0";
                 FindButton(find.Controls, "&Find Next").PerformClick();
