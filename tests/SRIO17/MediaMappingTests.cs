@@ -128,9 +128,11 @@ namespace Suite.Tests.SRIO17
             string sNet = WithMediaMapping((mainForm, tree) =>
             {
                 Edit(mainForm, tree, Row(tree, "S.RIO.RIO1.Slot1.AnalogueOutput"), MediaMappingView2.ColNum.MasterAdds, "3000");
+                Edit(mainForm, tree, Row(tree, "S.RIO.DiagFlagBase"), MediaMappingView2.ColNum.MasterAdds, "4000");
+                Assert.Equal("4009", Row(tree, "S.RIO.RIO1.Diagnostic").Cells[(int)MediaMappingView2.ColNum.MasterAdds].Text);
                 Edit(mainForm, tree, Row(tree, "RIO.RIO1.Out01"), MediaMappingView2.ColNum.MasterSymbol, "Hall.Fan");
                 Edit(mainForm, tree, Row(tree, "Hall.Fan"), MediaMappingView2.ColNum.MasterComment, "Fan speed");
-                Assert.Equal(3, ((MainForm)mainForm).UndoRedoManager.UndoStackCount);
+                Assert.Equal(4, ((MainForm)mainForm).UndoRedoManager.UndoStackCount);
                 Assert.Equal("Error: Invalid symbol name", Edit(mainForm, tree, Row(tree, "RIO.RIO1.Out03"), MediaMappingView2.ColNum.MasterSymbol, "3Fan"));
                 tree.EndEditing(false);
                 Assert.True(((MainForm)mainForm).UndoRedoManager.Undo());
@@ -138,6 +140,7 @@ namespace Suite.Tests.SRIO17
                 Assert.Equal("3001", Row(tree, "Hall.Fan").Cells[(int)MediaMappingView2.ColNum.MasterAdds].Text);
             });
             Assert.Contains("BaseAdds=3000\n", sNet);
+            Assert.Contains("DiagFlagAdds=4000\n", sNet);
             Assert.Contains("Name1=Hall.Fan\nDesc1=Fan speed\nTags1=S_RIO\nAdds1=3001\n", sNet);
             Assert.Contains("Name3=RIO.RIO1.Out03\n", sNet);
         }
