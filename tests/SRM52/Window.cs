@@ -19,10 +19,12 @@ namespace Suite.Tests.SRM52
         public Func<Form, DialogResult> Answer = f => DialogResult.No;
         public List<string> Messages = new List<string>();
         readonly List<Form> dialogs = new List<Form>();
+        readonly List<Form> before;
         readonly Timer timer = new Timer();
 
         public Window(params string[] args)
         {
+            before = new List<Form>(Cast(Application.OpenForms));
             timer.Interval = 50;
             timer.Tick += (s, e) => AnswerDialogs();
             timer.Start();
@@ -136,7 +138,10 @@ namespace Suite.Tests.SRM52
             }
             timer.Stop();
             timer.Dispose();
-            // the dialogs that the editor showed and left to the garbage collector
+            // the dialogs and tool windows that the editor showed and left to the garbage collector
+            foreach (Form f in new List<Form>(Cast(Application.OpenForms)))
+                if (!before.Contains(f) && !dialogs.Contains(f))
+                    dialogs.Add(f);
             foreach (Form f in dialogs)
                 if (!f.IsDisposed)
                     f.Dispose();
