@@ -131,8 +131,12 @@ namespace Suite.Tests.SRM52
         {
             if (!Form.IsDisposed)
             {
+                dialogs.AddRange(Form.OwnedForms);
                 foreach (Form f in Form.MdiChildren)
+                {
+                    dialogs.AddRange(f.OwnedForms);
                     ((IEditor)f).SkipSave = true;
+                }
                 Form.Close();
                 Pump();
             }
