@@ -60,7 +60,7 @@ namespace Suite.Tests.SRM52Find
                 Assert.Equal(GridRangeInfo.Row(Window.Row(grid, "Lamp")), grid.Model.Selections.Ranges[0]);
                 ToolStripStatusLabel status = Window.Get<ToolStripStatusLabel>(w.Form, "statusPane");
                 Commands.Run(symbols, "findNextToolStripMenuItem");
-                Assert.Equal("@ENDOFFILEREACHED", status.Text);
+                Assert.Equal("The end of the symbols was reached.", status.Text);
                 Assert.Equal(Color.Red, status.ForeColor);
             }
         }
