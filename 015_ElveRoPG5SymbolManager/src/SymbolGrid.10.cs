@@ -666,8 +666,7 @@ namespace ElveRo.PG5.SymbolManager
 			if(dr != null)
 			{
 				// In local mode, scope 2 symbols allow only Name, ScopeID, Type and Comment, while
-				// other symbols lock only Source and Address. Outside local mode, such symbols are
-				// read-only.
+				// other symbols lock only Source and Address. Outside local mode they are editable.
 				if(m_Symbols.FLocal)
 				{
 					if((int) dr["ScopeID"] == 2)
@@ -695,7 +694,7 @@ namespace ElveRo.PG5.SymbolManager
 			{
 				return true;
 			}
-			return true;
+			return false;
 		}
 
 		/// <summary>

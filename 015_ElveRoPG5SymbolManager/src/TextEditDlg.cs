@@ -6,7 +6,7 @@ using ElveRo.PG5.SymbolDB;
 namespace ElveRo.PG5.SymbolManager
 {
 	/// <summary>
-	/// Edits the text of a TEXT symbol (its init value); OK writes it back to the symbol.
+	/// Edits the text of a TEXT symbol (its init value); OK writes it back to the symbol and defines it.
 	/// </summary>
 	public class TextEditDlg : SimpleDialog
 	{
@@ -42,6 +42,9 @@ namespace ElveRo.PG5.SymbolManager
 				string sText = string.Format("\"{0}\"", txtText.Text);
 				if (dr["InitValue"].ToString() != sText)
 					dr["InitValue"] = sText;
+				// a text without a definition ("-1") is written only once it has one; "0" takes the text's length
+				if (dr["Size"].ToString() == "-1")
+					dr["Size"] = "0";
 			}
 			if (CloseEvent != null)
 				CloseEvent(m_ID, this);

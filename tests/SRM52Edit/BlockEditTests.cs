@@ -1,0 +1,75 @@
+extern alias SRM52;
+using System.Data;
+using System.IO;
+using System.Windows.Forms;
+using SRM52::ElveRo.PG5.SymbolManager;
+using Suite.Tests.SRM52;
+using Xunit;
+
+namespace Suite.Tests.SRM52Edit
+{
+    /// <summary>Issue 7: the element editor and the text editor of the Value cell's button.</summary>
+    public class BlockEditTests
+    {
+        /// <summary>Clicks the button of a symbol's Value cell.</summary>
+        static void ClickButton(Window w, string sName)
+        {
+            DataBoundSortGrid grid = Window.Grid(w.Document("blocks.sy5"));
+            SymbolGrid view = Window.Get<GridControl>(w.Document("blocks.sy5").Editor, "gridCtrl").GetActiveGrid();
+            int row = Window.Row(grid, sName), col = grid.Model.NameToColIndex("Expression");
+            grid.CurrentCell.MoveTo(row, col);
+            typeof(SymbolGrid).GetMethod("GridCellButtonClicked", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                .Invoke(view, new object[] { grid, new Syncfusion.Windows.Forms.Grid.GridCellButtonClickedEventArgs(row, col, 0) });
+            Window.Pump();
+        }
+
+        static string NewFile()
+        {
+            string sFile = Path.Combine(Programs.NewFolder(), "blocks.sy5");
+            File.Copy(Path.Combine(Programs.Bin, "data", "SRM52Edit", "blocks.sy5"), sFile);
+            return sFile;
+        }
+
+        [Fact]
+        public void OkOfTheElementEditorWritesTheSizeAndTheElementsIntoTheFile()
+        {
+            string sFile = NewFile();
+            using (Window w = new Window(sFile))
+            {
+                w.Answer = f =>
+                {
+                    if (!(f is DBEditDlg))
+                        return DialogResult.Cancel;
+                    Window.Get<CheckBox>(f, "cbDefinition").Checked = true;
+                    Window.Get<TextBox>(f, "txSize").Text = "4";
+                    Window.Get<DBSet>(f, "m_dbs").DBTable.Rows.Add(null, "0", "Speed", "12", null, "first speed");
+                    Window.Get<Button>(f, "btOK").PerformClick();
+                    return f.DialogResult;
+                };
+                ClickButton(w, "Table");
+                Assert.True(w.Form.SaveFile(w.Document("blocks.sy5")));
+            }
+            Assert.Contains("DB\tTable\t[4]\t12;first speed", File.ReadAllText(sFile));
+        }
+
+        [Fact]
+        public void OkOfTheTextEditorWritesTheTextIntoTheFile()
+        {
+            string sFile = NewFile();
+            using (Window w = new Window(sFile))
+            {
+                w.Answer = f =>
+                {
+                    if (!(f is TextEditDlg))
+                        return DialogResult.Cancel;
+                    Window.Get<TextBox>(f, "txtText").Text = "tank empty";
+                    Window.Get<Button>(f, "btnOK").PerformClick();
+                    return f.DialogResult;
+                };
+                ClickButton(w, "Note");
+                Assert.True(w.Form.SaveFile(w.Document("blocks.sy5")));
+            }
+            Assert.Contains("\"tank empty\"", File.ReadAllText(sFile));
+        }
+    }
+}
