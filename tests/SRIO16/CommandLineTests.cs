@@ -46,6 +46,11 @@ namespace Suite.Tests.SRIO16
                 Assert.Equal(1, Send(messaging, "msgAnyChangedFiles", IntPtr.Zero, IntPtr.Zero));
                 Assert.Equal(2, Send(messaging, "msgIsFileEdited", IntPtr.Zero, Name(messaging, "GlobalAddAtom", NetworkFile(sDir))));
                 net.GetType().GetField("IsModified").SetValue(net, false);
+
+                // /sym= selects the symbol in the media mapping.
+                Assert.Equal(0x3030, Send(messaging, "msgCommandLine", Name(messaging, "GlobalAddMolecule", "/device=" + sMaster + "\n/sym=S.RIO.RIO1.Slot1.AnalogueOutput"), IntPtr.Zero));
+                ElveRo.PG5.SRIO.TreeListView tree = FindControl<ElveRo.PG5.SRIO.TreeListView>(mainForm.Controls, "treeListView1");
+                Assert.Equal("S.RIO.RIO1.Slot1.AnalogueOutput", ((ElveRo.PG5.SRIO.TreeListView.Node)tree.SelectedItems[0]).Cells[1].Text);
             });
         }
     }
