@@ -1,0 +1,35 @@
+extern alias SRM52;
+using System;
+using System.IO;
+using System.Windows.Forms;
+using SRM52::ElveRo.PG5.SymbolManager;
+using Suite.Tests.SRM52;
+using Suite.Tests.SRM52Find;
+using Xunit;
+
+namespace Suite.Tests.SRM52More
+{
+    /// <summary>Issue 8, job 9: macros (Ctrl+M).</summary>
+    public class SymbolCommandTests
+    {
+        [Fact]
+        public void MacroClearsTheComments()
+        {
+            string sDir = Commands.NewFolder();
+            using (Window w = new Window(Path.Combine(sDir, "plant.sy5")))
+            {
+                SymbolGrid symbols = Commands.Symbols(w, "plant.sy5");
+                w.Answer = f =>
+                {
+                    Window.Get<TextBox>(f, "txtFilter").Text = "";
+                    Window.Get<Button>(f, "btnStart").PerformClick();
+                    return DialogResult.Cancel;
+                };
+                Commands.Run(symbols, "macrosToolStripMenuItem");
+                Assert.Equal("", Commands.Field(w, "plant.sy5", "Level", "Comment"));
+                Assert.Equal("", Commands.Field(w, "plant.sy5", "Lamp", "Comment"));
+                Assert.Equal("", Commands.Field(w, "plant.sy5", "Alarm", "Comment"));
+            }
+        }
+    }
+}
