@@ -60,5 +60,28 @@ namespace Suite.Tests.SRM52Edit
                 Assert.Equal(2, grid.Model.Cols.FrozenCount);
             }
         }
+
+        [Fact]
+        public void TypingInTheTypeCellOffersTheTypesAndEnterTakesTheChosenOne()
+        {
+            using (Window w = new Window(Path.Combine(Window.NewFolder(), "a.sy5")))
+            {
+                var grid = Window.Grid(w.Document("a.sy5"));
+                grid.CurrentCell.MoveTo(Window.Row(grid, "Alarm"), grid.Model.NameToColIndex("Type"));
+                Window.Send(grid, 0x102, (System.IntPtr)'t', System.IntPtr.Zero); // WM_CHAR
+                Control box = grid.CurrentCell.Renderer.Control;
+                ListBox list = Window.Get<ListBox>(View(w), "lb");
+                Assert.True(list.Visible);
+                Assert.StartsWith("T", list.SelectedItem.ToString());
+                Window.Send(box, 0x100, (System.IntPtr)(int)Keys.Down, System.IntPtr.Zero); // WM_KEYDOWN
+                string sChoice = list.SelectedItem.ToString();
+                Assert.StartsWith("T", sChoice);
+                Window.Send(box, 0x100, (System.IntPtr)(int)Keys.Enter, System.IntPtr.Zero);
+                Assert.False(list.Visible);
+                grid.CurrentCell.EndEdit();
+                Window.Pump();
+                Assert.Equal(sChoice, grid[Window.Row(grid, "Alarm"), grid.Model.NameToColIndex("Type")].Text);
+            }
+        }
     }
 }

@@ -44,7 +44,7 @@ namespace Syncfusion.Windows.Forms.Grid
             EditBox = new GridTextBoxControl(this);
             ComboBox = new ComboBox { Visible = false, DropDownStyle = ComboBoxStyle.DropDownList };
             ComboBox.SelectionChangeCommitted += (s, e) => CurrentCell.EndEdit();
-            ComboBox.KeyDown += (s, e) => { if (e.KeyCode == Keys.Escape) CurrentCell.CancelEdit(); };
+            ComboBox.KeyDown += (s, e) => { RaiseCurrentCellKeyDown(e); if (!e.Handled && e.KeyCode == Keys.Escape) CurrentCell.CancelEdit(); };
             foreach (Control c in new Control[] { EditBox, ComboBox })
             {
                 c.GotFocus += (s, e) => { if (CurrentCellControlGotFocus != null) CurrentCellControlGotFocus(this, new ControlEventArgs((Control)s)); };
@@ -362,7 +362,9 @@ namespace Syncfusion.Windows.Forms.Grid
             base.OnKeyPress(e);
             if (e.Handled || char.IsControl(e.KeyChar) || CurrentCell.IsEditing) return;
             RaiseCurrentCellKeyPress(e);
-            if (e.Handled || GetViewStyleInfo(CurrentCell.RowIndex, CurrentCell.ColIndex).CellType == "ComboBox") return;
+            if (e.Handled) return;
+            // a key typed on a drop-down cell starts its editing, with the list closed
+            if (GetViewStyleInfo(CurrentCell.RowIndex, CurrentCell.ColIndex).CellType == "ComboBox") { CurrentCell.BeginEdit(); return; }
             if (CurrentCell.BeginEdit())
             {
                 EditBox.Text = e.KeyChar.ToString();
