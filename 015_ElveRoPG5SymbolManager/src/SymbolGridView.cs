@@ -423,5 +423,23 @@ namespace ElveRo.PG5.SymbolManager
                 e.ColIndex = GridModelDataBinder.FirstFieldColIndex;
         }
         #endregion
+
+        /// <summary>
+        /// The shortcut keys of the grid's menu (Ctrl+D, Ctrl+R, Ctrl+W, ...) while the grid has the
+        /// focus: Mono gives the keys of a context menu's first level to no control.
+        /// </summary>
+        protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
+        {
+            foreach (ToolStripItem oItem in mnuSymbols.Items)
+            {
+                ToolStripMenuItem oMenuItem = oItem as ToolStripMenuItem;
+                if (oMenuItem != null && oMenuItem.ShortcutKeys == keyData && oMenuItem.Enabled && oMenuItem.Available)
+                {
+                    oMenuItem.PerformClick();
+                    return true;
+                }
+            }
+            return base.ProcessCmdKey(ref msg, keyData);
+        }
     }
 }

@@ -137,6 +137,10 @@ namespace ElveRo.PG5.SRM52
 				doc.Dispose();
 				return null;
 			}
+			// The symbols belong to the device of the command line: go to definition, the
+			// cross-reference and the watch window name it.
+			if (m_sDevicePath != null)
+				doc.DataBase.GetDataSet().m_sProject = m_sDevicePath;
 			return doc;
 		}
 
