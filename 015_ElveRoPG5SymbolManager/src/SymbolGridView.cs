@@ -44,6 +44,7 @@ namespace ElveRo.PG5.SymbolManager
             {
                 languageManager = m_Symbols.m_languageManager;
                 ConnectSymbolEvents(true);
+                InitOptions();
             }
             ReadOnly = m_Symbols == null || m_Symbols.ReadOnly;
         }
