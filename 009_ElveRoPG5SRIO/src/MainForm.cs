@@ -2753,12 +2753,12 @@ namespace ElveRo.PG5.SRIO
         }
 
         /// <summary>
-        /// Station IDs are saved only when a first station ID above zero was requested, and
-        /// TransferIDs only when a first transfer ID above zero was requested. Both go into one
-        /// list, station IDs first. Only base symbols of regular modules are included; data
-        /// transfer modules are not. Example: three stations and five base symbols with both values
-        /// above zero give 8 entries, the first three being station IDs. As with master addresses,
-        /// a redo reuses the first snapshot.
+        /// The manager ID and the station IDs are saved only when a first station ID above zero was
+        /// requested, and TransferIDs only when a first transfer ID above zero was requested. All go
+        /// into one list, the manager ID first. Only base symbols of regular modules are included;
+        /// data transfer modules are not. Example: three stations and five base symbols with both
+        /// values above zero give 9 entries, the first four being the manager's and the stations'
+        /// IDs. As with master addresses, a redo reuses the first snapshot.
         /// </summary>
         private bool DoRenumberIDs(object a)
         {
@@ -2773,6 +2773,7 @@ namespace ElveRo.PG5.SRIO
                 List<int> l = new List<int>();
                 if (m_iFirst > 0)
                 {
+                    l.Add(Program.Network.MasterID);
                     foreach (Network.Station stn in Program.Network.Stations)
                     {
                         l.Add(stn.StationID);
@@ -2836,6 +2837,7 @@ namespace ElveRo.PG5.SRIO
                 int n = 0;
                 if (m_iFirst > 0)
                 {
+                    Program.Network.MasterID = l[n++];
                     foreach (Network.Station stn in Program.Network.Stations)
                     {
                         stn.StationID = l[n];

@@ -13,7 +13,7 @@ namespace Suite.Tests.SRIO17
     {
         const BindingFlags Members = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
 
-        static object Field(object o, string sName)
+        internal static object Field(object o, string sName)
         {
             for (Type t = o.GetType(); t != null; t = t.BaseType)
             {
@@ -24,12 +24,12 @@ namespace Suite.Tests.SRIO17
             throw new MissingFieldException(sName);
         }
 
-        static void Click(Control owner, string sItem)
+        internal static void Click(Control owner, string sItem)
         {
             ((ToolStripItem)Field(owner, sItem)).PerformClick();
         }
 
-        static string Dump(TreeListView tree)
+        internal static string Dump(TreeListView tree)
         {
             string s = "";
             foreach (TreeListView.Node node in tree.Items)
@@ -43,7 +43,7 @@ namespace Suite.Tests.SRIO17
         }
 
         /// <summary>The first row whose first cell (the manager symbol or caption) starts with the text.</summary>
-        static TreeListView.Node Row(TreeListView tree, string sText)
+        internal static TreeListView.Node Row(TreeListView tree, string sText)
         {
             foreach (TreeListView.Node node in tree.Items)
                 if (node.Cells[1].Text.StartsWith(sText))
@@ -51,7 +51,7 @@ namespace Suite.Tests.SRIO17
             throw new Exception(sText + " not shown:\n" + Dump(tree));
         }
 
-        static void Select(TreeListView tree, params TreeListView.Node[] nodes)
+        internal static void Select(TreeListView tree, params TreeListView.Node[] nodes)
         {
             tree.ClearSelectedNodes();
             foreach (TreeListView.Node node in nodes)
@@ -71,7 +71,7 @@ namespace Suite.Tests.SRIO17
         }
 
         /// <summary>Answers the next dialog of type T (fill, then the button) once it shows.</summary>
-        static void Answer<T>(Action<T> fill, string sButton = "OK") where T : Form
+        internal static void Answer<T>(Action<T> fill, string sButton = "OK") where T : Form
         {
             Timer timer = new Timer { Interval = 20 };
             timer.Tick += (s, e) =>
@@ -88,7 +88,7 @@ namespace Suite.Tests.SRIO17
             timer.Start();
         }
 
-        static Button FindButton(Control.ControlCollection controls, string sText)
+        internal static Button FindButton(Control.ControlCollection controls, string sText)
         {
             foreach (Control control in controls)
             {
@@ -100,7 +100,7 @@ namespace Suite.Tests.SRIO17
         }
 
         /// <summary>Opens S-RIO on the sample network with the media mapping expanded, runs the job, saves; gives the saved network file.</summary>
-        static string WithMediaMapping(Action<Form, TreeListView> job)
+        internal static string WithMediaMapping(Action<Form, TreeListView> job)
         {
             string sDir;
             string sMaster = CopyProject(out sDir);
