@@ -13,6 +13,7 @@ namespace ElveRo.PG5.SRIO
 		{
 			Text = "About S-RIO";
 			buttonCancel.Visible = false;
+			CancelButton = buttonOK;
 			AddField("RIO Network Configurator", (Control)null);
 			AddField("Version " + Assembly.GetExecutingAssembly().GetName().Version, (Control)null);
 			LinkLabel link = AddField("", new LinkLabel());

@@ -46,6 +46,7 @@ namespace ElveRo.PG5.SRIO
 			{
 				if (!(control is CheckBox))
 					control.Width = 200;
+				control.Anchor = AnchorStyles.Left;
 				fields.Controls.Add(control);
 			}
 			else
