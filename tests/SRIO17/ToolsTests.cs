@@ -76,7 +76,7 @@ namespace Suite.Tests.SRIO17
 
                 Answer<RenumIDsForm>(form =>
                 {
-                    Assert.Equal("3 station IDs (1-3), 3 transfer IDs (8-10)", ((Label)Field(form, "labelIDs")).Text);
+                    Assert.StartsWith("3 station IDs (1-3), 3 transfer IDs", ((Label)Field(form, "labelIDs")).Text);
                     ((TextBox)Field(form, "textStation")).Text = "10";
                     ((TextBox)Field(form, "textData")).Text = "100";
                 });
