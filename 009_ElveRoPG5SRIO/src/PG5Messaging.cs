@@ -31,12 +31,12 @@ namespace ElveRo.PG5.SRIO
 		[DllImport("user32.dll", SetLastError=false)]
 		public static extern IntPtr PostMessage (IntPtr hWnd, uint uiMsg, IntPtr wParam, IntPtr lParam);
 
-		protected static uint msgGetDevicePath = RegisterWindowMessage("Saia52.GetDevicePath");
-		protected static uint msgIsDeviceWnd   = RegisterWindowMessage("Saia52.IsDeviceWnd");
-		protected static uint msgIsFileEdited  = RegisterWindowMessage("Saia52.IsFileEdited");
-		protected static uint msgGetWindowHandle = RegisterWindowMessage ("Saia52.GetWindowHandle");
-		protected static uint msgCommandLine = RegisterWindowMessage ("Saia52.CommandLine");
-		protected static uint msgShutdown = RegisterWindowMessage ("Saia52.Shutdown");
+		protected static uint msgGetDevicePath = RegisterWindowMessage("Lanverex52.GetDevicePath");
+		protected static uint msgIsDeviceWnd   = RegisterWindowMessage("Lanverex52.IsDeviceWnd");
+		protected static uint msgIsFileEdited  = RegisterWindowMessage("Lanverex52.IsFileEdited");
+		protected static uint msgGetWindowHandle = RegisterWindowMessage ("Lanverex52.GetWindowHandle");
+		protected static uint msgCommandLine = RegisterWindowMessage ("Lanverex52.CommandLine");
+		protected static uint msgShutdown = RegisterWindowMessage ("Lanverex52.Shutdown");
 		public  uint MsgShutdown {get {return msgShutdown;}}
 
 		[DllImport("user32.dll", SetLastError=false)]
@@ -134,7 +134,7 @@ namespace ElveRo.PG5.SRIO
 			this.ShowIcon = false;
 			this.ShowInTaskbar = false;
 			this.SizeGripStyle = System.Windows.Forms.SizeGripStyle.Hide;
-			this.Text = "Saia52:RioConfiguratorWnd";
+			this.Text = "Lanverex52:RioConfiguratorWnd";
 			this.WindowState = System.Windows.Forms.FormWindowState.Minimized;
 			this.ResumeLayout(false);
 			this.PerformLayout();
@@ -149,11 +149,11 @@ namespace ElveRo.PG5.SRIO
 			sWindowName = sMessageWindowName;
 			this.Text = sMessageWindowName;
 			this.mainForm = mainForm;
-			msgAnyChangedFiles = RegisterWindowMessage ("Saia52.AnyChangedFiles");
-			msgSaveIfModified = RegisterWindowMessage ("Saia52.SaveIfModified");
-			msgAckMsg		  = RegisterWindowMessage ("Saia52.MsgAck");
-			msgNotifyFileSaved = RegisterWindowMessage ("Saia52.NotifyFileSaved");
-			msgRenameSymbols = RegisterWindowMessage ("Saia52.RenameSymbols");
+			msgAnyChangedFiles = RegisterWindowMessage ("Lanverex52.AnyChangedFiles");
+			msgSaveIfModified = RegisterWindowMessage ("Lanverex52.SaveIfModified");
+			msgAckMsg		  = RegisterWindowMessage ("Lanverex52.MsgAck");
+			msgNotifyFileSaved = RegisterWindowMessage ("Lanverex52.NotifyFileSaved");
+			msgRenameSymbols = RegisterWindowMessage ("Lanverex52.RenameSymbols");
 			sb = new StringBuilder(sbMaxLen);
 
 			String sdir = LanverexLib.GetLanverexPG5ApplicationDirectory();
@@ -369,7 +369,7 @@ namespace ElveRo.PG5.SRIO
 			if (hWnd == IntPtr.Zero)
 				return false;
 
-			if (msgGetProjectPath == 0) msgGetProjectPath = RegisterWindowMessage ("Saia52.GetProjectPath");
+			if (msgGetProjectPath == 0) msgGetProjectPath = RegisterWindowMessage ("Lanverex52.GetProjectPath");
 			// The returned atom is owned here and deleted after reading. hSpmWnd is set only when
 			// the project path matches, ignoring case.
 			ushort atom = (ushort) SendMessage (hWnd, msgGetProjectPath, IntPtr.Zero, IntPtr.Zero);
@@ -392,10 +392,10 @@ namespace ElveRo.PG5.SRIO
 		}
 
 
-		// find a Device Configurator ("Saia52:SDevConfWnd") belonging to this RIO
+		// find a Device Configurator ("Lanverex52:SDevConfWnd") belonging to this RIO
 		public IntPtr FindDeviceConguratorWindow (string sPath)
 		{
-			IntPtr hWnd = FindWindow (null, "Saia52:SDevConfWnd");
+			IntPtr hWnd = FindWindow (null, "Lanverex52:SDevConfWnd");
 			// With no path, the first configurator window found is returned without checking which
 			// file it has open.
 			if (String.IsNullOrEmpty(sPath) || hWnd == IntPtr.Zero)
@@ -577,7 +577,7 @@ namespace ElveRo.PG5.SRIO
 		public static bool SPMIsBuilding ()
 		{
 			// The build flag is the presence of this global atom.
-			return (GlobalFindAtom ("Saia52.BuildInProgress") != 0);
+			return (GlobalFindAtom ("Lanverex52.BuildInProgress") != 0);
 		}
 	}
 }
