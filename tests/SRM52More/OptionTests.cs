@@ -40,6 +40,9 @@ namespace Suite.Tests.SRM52More
                 Commands.Run(symbols, "newToolStripMenuItem");
                 Assert.Equal("3001", Commands.Field(w, "plant.sy5", "Level1", "Expression"));
 
+                // the watcher takes a change only 100 ms after the one it took last (the dialog's)
+                for (int i = 0; i < 10; i++)
+                    Window.Pump();
                 File.WriteAllText(SEOptions.SEOptionFile, sOptions.Replace("<CreateSymbol>true", "<CreateSymbol>false"));
                 for (int i = 0; i < 100 && w.Document("plant.sy5").DataBase.Options.InsertCreateSymbol; i++)
                     Window.Pump();
