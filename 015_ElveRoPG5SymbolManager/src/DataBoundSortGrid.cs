@@ -160,7 +160,8 @@ namespace ElveRo.PG5.SymbolManager
 		protected override void OnDragDrop(DragEventArgs e)
 		{
 			base.OnDragDrop(e);
-			RowsMovedHandler handler = m_bInRowMove && (e.KeyState & 8) == 0 ? RowsMoved : RowsAdded;
+			// the symbol grid's own data (symbols, groups) is moved or copied, plain text adds symbols
+			RowsMovedHandler handler = e.Data.GetDataPresent("CF_PG5_INTERNAL") || e.Data.GetDataPresent("CF_PG5_GRINTERNAL") ? RowsMoved : RowsAdded;
 			if (handler != null)
 				handler(e);
 		}

@@ -241,10 +241,16 @@ namespace Syncfusion.Windows.Forms.Grid
             return false;
         }
 
+        /// <summary>The grid selects and moves the current cell first; its MouseDown event follows.</summary>
         protected override void OnMouseDown(MouseEventArgs e)
         {
-            base.OnMouseDown(e);
             Focus();
+            MouseDownInCells(e);
+            base.OnMouseDown(e);
+        }
+
+        void MouseDownInCells(MouseEventArgs e)
+        {
             if (Dispatch(c => c.MouseDown(e))) return;
             int row, col;
             if (!PointToRowCol(e.Location, out row, out col)) return;
