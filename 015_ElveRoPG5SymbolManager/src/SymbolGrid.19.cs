@@ -185,12 +185,12 @@ namespace ElveRo.PG5.SymbolManager
         internal System.Windows.Forms.ToolStripSeparator toolStripMenuItem8;
         /// <summary>
         /// The key value RButton|MButton|Space is 2|4|0x20 = 0x26, which is Keys.Up, so the
-        /// shortcut is Ctrl+Up. The item is invisible and has no Click handler as shown.
+        /// shortcut is Ctrl+Up. The item is invisible; its shortcut moves the selected symbols up.
         /// </summary>
         internal System.Windows.Forms.ToolStripMenuItem moveUpToolStripMenuItem;
         /// <summary>
         /// Back|Space is 8|0x20 = 0x28, which is Keys.Down, so the shortcut is Ctrl+Down. Like Move
-        /// Up, it has no Click handler as shown.
+        /// Up, it is invisible and its shortcut moves the selected symbols down.
         /// </summary>
         internal System.Windows.Forms.ToolStripMenuItem moveDownToolStripMenuItem;
         /// <summary>
@@ -474,6 +474,7 @@ namespace ElveRo.PG5.SymbolManager
             this.moveUpToolStripMenuItem.Size = new System.Drawing.Size(203, 22);
             this.moveUpToolStripMenuItem.Text = "Move Up";
             this.moveUpToolStripMenuItem.Visible = false;
+            this.moveUpToolStripMenuItem.Click += new System.EventHandler(this.mOveUpToolStripMenuItem_Click);
             // 
             // moveDownToolStripMenuItem
             // 
@@ -483,6 +484,7 @@ namespace ElveRo.PG5.SymbolManager
             this.moveDownToolStripMenuItem.Size = new System.Drawing.Size(203, 22);
             this.moveDownToolStripMenuItem.Text = "Move Down";
             this.moveDownToolStripMenuItem.Visible = false;
+            this.moveDownToolStripMenuItem.Click += new System.EventHandler(this.moveDownToolStripMenuItem_Click);
             // 
             // renumberToolStripMenuItem
             // 
