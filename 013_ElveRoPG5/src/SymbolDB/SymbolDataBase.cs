@@ -46,10 +46,9 @@ namespace ElveRo.PG5.SymbolDB
             m_ds.m_LocalNames.Clear();
         }
 
-        /// <summary>Switches the editing events and indexing off while loading, and on again.</summary>
+        /// <summary>Holds the update of the views back while many rows change (loading, a drop), and asks for it again; the editing events (undo, group names) stay on.</summary>
         public void EnableUpdate(bool bEnable)
         {
-            m_ds.SetInited(bEnable);
             m_ds.SetUpdate(bEnable);
         }
 
