@@ -64,7 +64,7 @@ namespace Suite.Tests.SRM52Edit
         }
 
         [Fact]
-        public void ARowDraggedByItsHeaderOntoAGroupMovesIntoTheGroup()
+        public void ARowDraggedByItsHeaderOntoAGroupMovesIntoTheGroupAndUndoBringsItBack()
         {
             string sFile = Path.Combine(Window.NewFolder(), "a.sy5");
             using (Window w = new Window(sFile))
@@ -74,8 +74,12 @@ namespace Suite.Tests.SRM52Edit
                 Drag(grid, RowHeader(grid, "Level"), new Point(tank.Left + 10, tank.Top + tank.Height / 2));
                 Assert.Equal(-1, Window.Row(grid, "Level"));
                 Assert.True(w.Form.SaveFile(w.Document("a.sy5")));
+                Assert.Contains("Tank.Level\tEQU\tR\t3000", File.ReadAllText(sFile));
+                SymbolGrid view = Window.Get<GridControl>(w.Document("a.sy5").Editor, "gridCtrl").GetActiveGrid();
+                Window.Get<ToolStripItem>(view, "undoToolStripMenuItem").PerformClick();
+                Window.Pump();
+                Assert.True(Window.Row(grid, "Level") > 0);
             }
-            Assert.Contains("Tank.Level\tEQU\tR\t3000", File.ReadAllText(sFile));
         }
 
         [Fact]
