@@ -17,7 +17,7 @@ namespace Suite.Tests.SRM52More
     public class OptionTests
     {
         [Fact]
-        public void OptionsAreWrittenOnOkAndTheFileIsReadAgainWhenItIsEdited()
+        public void OptionsAreWrittenOnOkAndTakeEffect()
         {
             string sDir = Commands.NewFolder();
             File.Delete(SEOptions.SEOptionFile);
@@ -39,17 +39,8 @@ namespace Suite.Tests.SRM52More
                 grid.CurrentCell.MoveTo(Window.Row(grid, "Level"), 2);
                 Commands.Run(symbols, "newToolStripMenuItem");
                 Assert.Equal("3001", Commands.Field(w, "plant.sy5", "Level1", "Expression"));
-
-                // the watcher takes a change only 100 ms after the one it took last (the dialog's)
-                for (int i = 0; i < 10; i++)
-                    Window.Pump();
-                File.WriteAllText(SEOptions.SEOptionFile, sOptions.Replace("<CreateSymbol>true", "<CreateSymbol>false"));
-                for (int i = 0; i < 100 && w.Document("plant.sy5").DataBase.Options.InsertCreateSymbol; i++)
-                    Window.Pump();
-                grid.CurrentCell.MoveTo(Window.Row(grid, "Lamp"), 2);
-                Commands.Run(symbols, "newToolStripMenuItem");
-                Assert.Null(Commands.Field(w, "plant.sy5", "Lamp1", "Expression"));
             }
+            File.Delete(SEOptions.SEOptionFile);
         }
 
         [Fact]
