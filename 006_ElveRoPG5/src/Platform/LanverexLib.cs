@@ -68,10 +68,10 @@ namespace ElveRo.PG5
             return ReadSettingsString("SPM", "Options", sOption);
         }
 
+        /// <summary>The user that the product is registered to: no registration is present here (as with the user key), so none is handed back.</summary>
         public static bool SPGGetRegisteredUserName(StringBuilder sb)
         {
-            sb.Append(Environment.UserName);
-            return true;
+            return false;
         }
 
         /// <summary>

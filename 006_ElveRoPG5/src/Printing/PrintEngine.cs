@@ -68,7 +68,7 @@ namespace ElveRo.PG5.Printing
 
 		void DrawLine(Graphics g, HeaderFooterConfiguration config, float y, RectangleF bounds)
 		{
-			StringFormat format = new StringFormat();
+			StringFormat format = new StringFormat(StringFormatFlags.NoClip);
 			g.DrawString(Fill(config.Left), HeaderFont, PrintBrush, new RectangleF(bounds.X, y, bounds.Width, HeaderFont.Height), format);
 			format.Alignment = StringAlignment.Center;
 			g.DrawString(Fill(config.Center), HeaderFont, PrintBrush, new RectangleF(bounds.X, y, bounds.Width, HeaderFont.Height), format);

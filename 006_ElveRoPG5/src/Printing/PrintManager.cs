@@ -1,3 +1,4 @@
+using System.Drawing.Printing;
 using System.Windows.Forms;
 using ElveRo.PG5.HelpManagement;
 
@@ -18,16 +19,22 @@ namespace ElveRo.PG5.Printing
 		{
 		}
 
+		/// <summary>Puts the program's document into the body of the print engine.</summary>
+		public virtual void SetupBodyText()
+		{
+		}
+
 		public virtual void ShowPrintPreview(Form parentForm)
 		{
 			PrintPreview(parentForm, new PrintPreviewFormSettings());
 		}
 
-		/// <summary>Builds the body (through ShowPrintPreview's set-up) and sends it to the printer chosen in the print dialog.</summary>
+		/// <summary>Builds the body and sends it to the printer chosen in the print dialog.</summary>
 		public virtual void Print()
 		{
 			if (!printEngine.PrinterInstalled(true))
 				return;
+			SetupBodyText();
 			PrintDialog dlg = new PrintDialog();
 			dlg.Document = printEngine.Document;
 			dlg.UseEXDialog = true;
@@ -38,6 +45,8 @@ namespace ElveRo.PG5.Printing
 		/// <summary>Shows the pages in a print preview window placed as the settings say, and keeps its place in them.</summary>
 		protected void PrintPreview(Form parentForm, PrintPreviewFormSettings settings)
 		{
+			// Mono's preview leaves its own print controller on the document: the next preview or print would go to it.
+			PrintController printController = printEngine.Document.PrintController;
 			using (PrintPreviewDialog dlg = new PrintPreviewDialog())
 			{
 				dlg.Document = printEngine.Document;
@@ -50,6 +59,7 @@ namespace ElveRo.PG5.Printing
 				if (!settings.Maximized)
 					settings.Bounds = dlg.Bounds;
 			}
+			printEngine.Document.PrintController = printController;
 		}
 	}
 }

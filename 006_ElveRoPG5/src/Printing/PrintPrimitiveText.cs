@@ -5,6 +5,8 @@ namespace ElveRo.PG5.Printing
 	/// <summary>Text in one font, split between pages at the lines that fit.</summary>
 	public class PrintPrimitiveText : IPrintPrimitive
 	{
+		// Unclipped, as the tabbed text: a printer's graphics under Mono place text in points, outside a clip in hundredths of an inch.
+		static readonly StringFormat format = new StringFormat(StringFormatFlags.LineLimit | StringFormatFlags.NoClip);
 		readonly string sText;
 		readonly Font font;
 		string sRest;
@@ -24,7 +26,7 @@ namespace ElveRo.PG5.Printing
 		public float CalculateHeight(PrintEngine engine, Graphics graphics, RectangleF elementBounds, out DrawWithinBounds elementWithinBounds)
 		{
 			int charsFitted, linesFilled;
-			SizeF size = graphics.MeasureString(sRest.Length == 0 ? " " : sRest, font, elementBounds.Size, StringFormat.GenericDefault, out charsFitted, out linesFilled);
+			SizeF size = graphics.MeasureString(sRest.Length == 0 ? " " : sRest, font, elementBounds.Size, format, out charsFitted, out linesFilled);
 			if (sRest.Length == 0 || charsFitted >= sRest.Length)
 			{
 				elementWithinBounds = DrawWithinBounds.Within;
@@ -44,7 +46,7 @@ namespace ElveRo.PG5.Printing
 
 		public void Draw(PrintEngine engine, float fYPos, Graphics graphics, RectangleF elementBounds)
 		{
-			graphics.DrawString(sPrint, font, engine.PrintBrush, elementBounds, StringFormat.GenericDefault);
+			graphics.DrawString(sPrint, font, engine.PrintBrush, elementBounds, format);
 		}
 	}
 }

@@ -162,7 +162,7 @@ namespace ElveRo.PG5.SRIO.Printing
         /// <summary>
         /// Gets the desired info from the project and adds it to the body of the print document in printEngine
         /// </summary>
-        public void SetupBodyText()
+        public override void SetupBodyText()
         {
             // One builder is shared by every section, and each line resets its length instead of
             // allocating a new builder.
