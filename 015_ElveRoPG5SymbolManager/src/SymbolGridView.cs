@@ -45,6 +45,8 @@ namespace ElveRo.PG5.SymbolManager
                 languageManager = m_Symbols.m_languageManager;
                 ConnectSymbolEvents(true);
                 InitOptions();
+                // the watcher of the options file ends with the grid
+                components.Add(m_fileWatcher);
             }
             ReadOnly = m_Symbols == null || m_Symbols.ReadOnly;
         }
