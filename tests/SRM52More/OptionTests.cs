@@ -29,7 +29,7 @@ namespace Suite.Tests.SRM52More
                 w.Answer = f =>
                 {
                     object bag = Window.Get<PropertyGrid>(f, "propGrid").SelectedObject;
-                    TypeDescriptor.GetProperties(bag)["@onItem1"].SetValue(bag, "@onItem202");
+                    TypeDescriptor.GetProperties(bag)["Insert Symbol"].SetValue(bag, "Copy Of Line");
                     Window.Get<Button>(f, "btOK").PerformClick();
                     return f.DialogResult;
                 };
