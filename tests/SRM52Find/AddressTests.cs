@@ -33,9 +33,9 @@ namespace Suite.Tests.SRM52Find
                 {
                     object bag = ((ResourceForm)f).Properties;
                     PropertyDescriptorCollection properties = TypeDescriptor.GetProperties(bag);
-                    properties["@Mode"].SetValue(bag, "@StartFrom");
-                    properties["@R"].SetValue(bag, "500");
-                    properties["@O"].SetValue(bag, "60");
+                    properties["Mode"].SetValue(bag, "Start from");
+                    properties["Registers"].SetValue(bag, "500");
+                    properties["Outputs"].SetValue(bag, "60");
                     Window.Get<Button>(f, "btOK").PerformClick();
                     return f.DialogResult;
                 };

@@ -24,7 +24,7 @@ namespace Suite.Tests.SRM52Find
                 grid.CurrentCell.MoveTo(Window.Row(grid, "Pump_On"), 2);
                 w.Answer = f => DialogResult.Yes;
                 Commands.Run(symbols, "SymbolsToGlobalsy5mnu");
-                Assert.Contains("@MOVESYMBOLS", w.Messages);
+                Assert.Contains("Move the selected symbols to the global symbols?", w.Messages);
                 Assert.Contains("Pump_On\tPEQU\tF\t200", File.ReadAllText(Path.Combine(sDir, "Global.sy5")).Replace("  ", "\t"));
                 Assert.Equal("2", Commands.Field(w, "plant.sy5", "Pump_On", "ScopeID"));
                 Assert.Equal("", Commands.Field(w, "plant.sy5", "Pump_On", "Expression"));
