@@ -3969,7 +3969,7 @@ namespace ElveRo.PG5.SRIO
 			}
 			if(sDefaultRouter != null)
 			{
-				Utils.WritePrivateProfileString("IPModule", "IPAddress", sDefaultRouter, sHWPath);
+				Utils.WritePrivateProfileString("IPModule", "IPDefaultRouter", sDefaultRouter, sHWPath);
 			}
 			// Flush cache with NULLs
 			Utils.WritePrivateProfileString(null, null, null, sHWPath);

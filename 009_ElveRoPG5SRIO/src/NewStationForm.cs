@@ -50,7 +50,7 @@ namespace ElveRo.PG5.SRIO
 			uint adds;
 			if (!Utils.StrToIPAdds(textAddress.Text, out adds))
 				return Refuse(string.Format("'{0}' is not a valid IP address.", textAddress.Text));
-			if (m_bNew && string.Compare(sName, m_stn.StationName, true) != 0)
+			if (string.Compare(sName, m_stn.StationName) != 0)
 				m_stn.FilePath = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(System.IO.Path.GetDirectoryName(m_stn.FilePath)), System.IO.Path.Combine(sName, sName + ".lanverex5pc"));
 			m_stn.StationName = sName;
 			m_stn.Address = Utils.IPAddsToStr(adds);

@@ -95,8 +95,8 @@ namespace ElveRo.PG5.SRIO
 		}
 
 		/// <summary>
-		/// The name with the number n in place of its trailing digits, as wide as they were
-		/// ("RIO_00", 3 gives "RIO_03"); n = 0 leaves the name as it is.
+		/// The name with its trailing number raised by n, as wide as it was ("RIO_00", 3 gives
+		/// "RIO_03"; "RIO3", 1 gives "RIO4"); n = 0 leaves the name as it is.
 		/// </summary>
 		public static string CreateStationName(string sName, int n)
 		{
@@ -106,7 +106,8 @@ namespace ElveRo.PG5.SRIO
 			while (end > 0 && char.IsDigit(sName[end - 1]))
 				end--;
 			int digits = sName.Length - end;
-			return sName.Substring(0, end) + n.ToString(new string('0', Math.Max(digits, 1)));
+			int number = digits > 0 ? int.Parse(sName.Substring(end)) : 0;
+			return sName.Substring(0, end) + (number + n).ToString(new string('0', Math.Max(digits, 1)));
 		}
 
 		/// <summary>The name with its trailing number one up ("Array" gives "Array1", "Array9" gives "Array10").</summary>

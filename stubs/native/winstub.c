@@ -1,11 +1,17 @@
 /* Stand-in for the Windows DLLs (user32, kernel32, shell32) and the platform's native DLLs
-   under Mono. It answers as a desktop where no other program of the suite is running. */
+   under Mono. It answers as a desktop where no other program of the suite is running, but for
+   the project manager's stand-in (below) when LANVEREX_SPM_PROJECT is set. */
 #include <stdint.h>
+#include <stdlib.h>
+#include <string.h>
 #include <time.h>
 
-/* user32: no window of another program is found */
-intptr_t FindWindow(const void *cls, const void *title) { return 0; }
-intptr_t SendMessage(intptr_t hwnd, unsigned msg, intptr_t wParam, void *lParam) { return 0; }
+/* user32: no window of another program is found, but the project manager's (below) */
+#define SPM_WINDOW ((intptr_t)0x53504D)
+static const char *spm_project(void) { return getenv("LANVEREX_SPM_PROJECT"); }
+intptr_t FindWindow(const char *cls, const void *title) { return cls && spm_project() && !strcmp(cls, "Lanverex52:SpmWClass") ? SPM_WINDOW : 0; }
+intptr_t spm_message(unsigned msg, void *lParam);
+intptr_t SendMessage(intptr_t hwnd, unsigned msg, intptr_t wParam, void *lParam) { return hwnd == SPM_WINDOW ? spm_message(msg, lParam) : 0; }
 intptr_t PostMessage(intptr_t hwnd, unsigned msg, intptr_t wParam, intptr_t lParam) { return 0; }
 int EnumWindows(void *callback, intptr_t lParam) { return 1; }
 int GetWindowText(intptr_t hwnd, char *text, int max) { if (max > 0) text[0] = 0; return 0; }
@@ -262,7 +268,7 @@ int ReplyMessage(intptr_t result) { return 0; }
 int InSendMessage(void) { return 0; }
 int ShowWindow(intptr_t hwnd, int cmd) { return 0; }
 int SetForegroundWindow(intptr_t hwnd) { return 0; }
-int IsWindow(intptr_t hwnd) { return 0; }
+int IsWindow(intptr_t hwnd) { return hwnd == SPM_WINDOW && spm_project(); }
 unsigned short GlobalFindAtom(const char *name)
 {
     int i;
@@ -354,4 +360,125 @@ int WritePrivateProfileString(const char *section, const char *key, const char *
     if (!found && key && value) fprintf(f, "[%s]\n%s=%s\n", section, key, value);
     fclose(f);
     return 1;
+}
+
+/* The project manager (SPM), a host program that is not rebuilt: a plain stand-in in the process,
+   whose window FindWindow finds only while LANVEREX_SPM_PROJECT names the project file
+   (<project>/<project>.lanverex5pj) that it has open. It answers the project's path (an atom),
+   "Lock" and "Unlock" with the count of locks held, and the device changes that S-RIO sends:
+   fields ended by U+007F (action, manager, device or its path, name, address, description and
+   four flags). A device is <project>/<name>/<name>.lanverex5pc with its files <name>.*: New
+   copies the project's "Default RIO Configuration" files and takes the PcdType of its .5hw, Copy
+   copies the device's files, Modify renames its folder and files, Delete deletes the folder and
+   Remove leaves it; each writes the description. It answers 1 when done, 0 when refused. */
+#include <dirent.h>
+#include <sys/stat.h>
+#include <unistd.h>
+typedef struct { int dwData; int cbData; const char *lpData; } COPYDATA;
+static int spm_locks;
+
+static void unix_path(char *s) { for (; *s; s++) if (*s == '\\') *s = '/'; }
+
+static int copy_file(const char *src, const char *dst)
+{
+    FILE *in = fopen(src, "rb"), *out = in ? fopen(dst, "wb") : 0;
+    char buf[4096];
+    size_t n;
+    if (!out) { if (in) fclose(in); return 0; }
+    while ((n = fread(buf, 1, sizeof buf, in)) > 0) fwrite(buf, 1, n, out);
+    fclose(in);
+    fclose(out);
+    return 1;
+}
+
+/* copies (or moves) the files <from>/<old>.* to <to>/<name>.*; gives their count */
+static int spm_files(const char *from, const char *old, const char *to, const char *name, int move)
+{
+    DIR *d = opendir(from);
+    struct dirent *e;
+    size_t len = strlen(old);
+    int n = 0;
+    if (!d) return 0;
+    while ((e = readdir(d))) {
+        char src[1024], dst[1024];
+        if (strncasecmp(e->d_name, old, len) || e->d_name[len] != '.') continue;
+        snprintf(src, sizeof src, "%s/%s", from, e->d_name);
+        snprintf(dst, sizeof dst, "%s/%s%s", to, name, e->d_name + len);
+        n += move ? !rename(src, dst) : copy_file(src, dst);
+    }
+    closedir(d);
+    return n;
+}
+
+static void remove_tree(const char *dir)
+{
+    DIR *d = opendir(dir);
+    struct dirent *e;
+    if (!d) return;
+    while ((e = readdir(d))) {
+        char p[1024];
+        if (!strcmp(e->d_name, ".") || !strcmp(e->d_name, "..")) continue;
+        snprintf(p, sizeof p, "%s/%s", dir, e->d_name);
+        if (remove(p)) remove_tree(p);
+    }
+    closedir(d);
+    rmdir(dir);
+}
+
+static intptr_t spm_device(char *text)
+{
+    char *f[10], *p = text, *q, project[1024], from[1024], old[256], to[1024], device[1024], type[16], description[1024];
+    int n;
+    for (n = 0; n < 10 && (f[n] = p) && (p = strchr(p, 0x7F)); n++) *p++ = 0;
+    if (n < 10) return 0;
+    snprintf(project, sizeof project, "%s", spm_project());
+    unix_path(project);
+    if ((p = strrchr(project, '/'))) *p = 0; else strcpy(project, ".");
+    unix_path(f[2]);
+    if ((p = strrchr(f[2], '/'))) {
+        snprintf(from, sizeof from, "%.*s", (int)(p - f[2]), f[2]);
+        snprintf(old, sizeof old, "%s", p + 1);
+        if ((p = strrchr(old, '.'))) *p = 0;
+    } else {
+        snprintf(from, sizeof from, "%s/%s", project, f[2]);
+        snprintf(old, sizeof old, "%s", f[2]);
+    }
+    snprintf(to, sizeof to, "%s/%s", project, f[3]);
+    snprintf(device, sizeof device, "%s/%s.lanverex5pc", to, f[3]);
+    if (!strcmp(f[0], "Delete")) remove_tree(from);
+    if (!strcmp(f[0], "Delete") || !strcmp(f[0], "Remove")) return 1;
+    if (!strcmp(f[0], "New")) {
+        if (mkdir(to, 0777) || !spm_files(project, "Default RIO Configuration", to, f[3], 0)) return 0;
+        snprintf(from, sizeof from, "%s/%s.5hw", to, f[3]);
+        GetPrivateProfileString("Pcd", "PcdType", "0", type, sizeof type, from);
+        WritePrivateProfileString("Device", "PcdType", type, device);
+    }
+    else if (!strcmp(f[0], "Copy")) {
+        if (mkdir(to, 0777) || !spm_files(from, old, to, f[3], 0)) return 0;
+    }
+    else if (strcmp(f[0], "Modify")) return 0;
+    else if (strcmp(from, to) && (rename(from, to) || !spm_files(to, old, to, f[3], 1))) return 0;
+    if (access(device, F_OK)) return 0;
+    /* a line break of the description is kept as the two characters \n */
+    for (p = f[5], q = description; *p && q < description + sizeof description - 3; p++)
+        if (*p == '\n') { *q++ = '\\'; *q++ = 'n'; } else if (*p != '\r') *q++ = *p;
+    *q = 0;
+    WritePrivateProfileString("Device", "Description", description, device);
+    return 1;
+}
+
+intptr_t spm_message(unsigned msg, void *lParam)
+{
+    const COPYDATA *cd = lParam;
+    char *text;
+    intptr_t result = 0;
+    if (!spm_project()) return 0;
+    if (msg == RegisterWindowMessage("Lanverex52.GetProjectPath")) return GlobalAddAtom(spm_project());
+    if (msg != 0x4A || !cd || !cd->lpData || (cd->dwData != 0x5352494F && cd->dwData != 0x53424D4F)) return 0;
+    if (!strcmp(cd->lpData, "Lock")) return ++spm_locks;
+    if (!strcmp(cd->lpData, "Unlock")) return spm_locks > 0 ? --spm_locks : 0;
+    text = strdup(cd->lpData);
+    result = spm_device(text);
+    free(text);
+    return result;
 }

@@ -12,7 +12,7 @@ namespace Suite.Tests.SRIO17
     public class ToolsTests
     {
         /// <summary>Clicks an item of the main window's menus.</summary>
-        static void Menu(Form mainForm, string sItem)
+        internal static void Menu(Form mainForm, string sItem)
         {
             object item = Field(mainForm, sItem);
             item.GetType().GetMethod("PerformClick").Invoke(item, null);
@@ -29,7 +29,7 @@ namespace Suite.Tests.SRIO17
         }
 
         /// <summary>The text of the next message box, answered with OK once it shows (then disposed).</summary>
-        static Func<string> AnswerMessage()
+        internal static Func<string> AnswerMessage()
         {
             Form box = null;
             Timer timer = new Timer { Interval = 20 };
@@ -146,18 +146,15 @@ namespace Suite.Tests.SRIO17
         }
 
         [Fact]
-        public void IPAddressesAndDefaultConfigurationNeedTheirHosts()
+        public void TheIPDialogRefusesAnAddressAndTheDefaultConfigurationNeedsItsHost()
         {
             string sDir;
-            WithMainWindow(CopyProject(out sDir), (mainForm, program) =>
+            string sMaster = CopyProject(out sDir);
+            File.Delete(Path.Combine(sDir, "Proj", "Default RIO Configuration.5hw"));
+            WithMainWindow(sMaster, (mainForm, program) =>
             {
-                ListView network = FindControl<ListView>(mainForm.Controls, "listView1");
-                network.Items[0].Selected = network.Items[1].Selected = true;
-                Func<string> message = AnswerMessage();
-                Menu(mainForm, "idRenumberIPAddresses");
-                Assert.Equal("Cannot execute command.\nThe project is not open in Project Manager.", message());
-
                 // The dialog refuses an address that is not one and keeps open.
+                Func<string> message;
                 RenumIPAddsForm2 dialog = new RenumIPAddsForm2 { m_sIPAddress = "192.168.10.11" };
                 Answer<RenumIPAddsForm2>(form =>
                 {
