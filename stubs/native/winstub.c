@@ -281,6 +281,8 @@ unsigned short GlobalFindAtom(const char *name)
    as on Windows). Reads give the value or the default; a write replaces or adds the key (a NULL
    value deletes it, a NULL key the section, a NULL section only flushes, which is nothing here). */
 #define INI_LINES 4096
+static void unix_path(char *s) { for (; *s; s++) if (*s == '\\') *s = '/'; }
+
 static int ini_load(const char *file, char **lines, char *path)
 {
     char buf[1024];
@@ -288,7 +290,7 @@ static int ini_load(const char *file, char **lines, char *path)
     FILE *f;
     strncpy(path, file, 1023);
     path[1023] = 0;
-    for (char *p = path; *p; p++) if (*p == '\\') *p = '/';
+    unix_path(path);
     if (!(f = fopen(path, "r"))) return 0;
     while (n < INI_LINES && fgets(buf, sizeof buf, f)) {
         buf[strcspn(buf, "\r\n")] = 0;
@@ -376,8 +378,6 @@ int WritePrivateProfileString(const char *section, const char *key, const char *
 #include <unistd.h>
 typedef struct { int dwData; int cbData; const char *lpData; } COPYDATA;
 static int spm_locks;
-
-static void unix_path(char *s) { for (; *s; s++) if (*s == '\\') *s = '/'; }
 
 static int copy_file(const char *src, const char *dst)
 {
