@@ -391,7 +391,7 @@ namespace ElveRo.PG5.Importer
             }
             else
             {
-				id = pDataSet.AddSymbolI((itemtype != ItemType.EXT_BYTE_SYMBOL_DEF ? name : ""), sType, sym.sExpression, "", sCmt, (int)ns, iBlockID, false,sModule,0,-1);
+				id = pDataSet.AddSymbolI((itemtype != ItemType.EXT_BYTE_SYMBOL_DEF ? name : ""), sType, sym.sExpression, "", sCmt ?? "", (int)ns, iBlockID, false,sModule,0,-1);
 			}
 
 			DataRow r = pDataSet.SymbolTable.FindByID (id);

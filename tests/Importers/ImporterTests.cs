@@ -44,6 +44,16 @@ namespace Suite.Tests.Importers
         }
 
         [Fact]
+        public void RxpKeepsTheSy5SymbolsWithoutComment()
+        {
+            string sDir = Programs.NewFolder();
+            File.WriteAllText(Path.Combine(sDir, "boiler.sy5"), "Starts\tEQU\tC\t10\nLamp\tEQU\tO\t32\t;lamp\n");
+            string sRxp = "SYMBOL;MEDIA;ADDRESS;COMMENT;SCOPE;TAGS\nStarts;C;10;;0;\nLamp;O;32;lamp;0;";
+            Assert.Equal(sRxp, Convert(sDir, "boiler.sy5", "a.rxp", 1));
+            Assert.Equal(sRxp, Convert(sDir, "a.rxp", "b.rxp", 1));
+        }
+
+        [Fact]
         public void RxpReadsTheOldFiveColumnForm()
         {
             Assert.Equal("SYMBOL;MEDIA;ADDRESS;COMMENT;SCOPE;TAGS\nValve;O;33;Valve open;1;\nLevel;R;200;Tank level;0;",
