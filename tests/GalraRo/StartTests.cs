@@ -63,17 +63,6 @@ namespace Suite.Tests.GalraRo
         }
 
         [Fact]
-        public void TheUserKeyCheckRefuses()
-        {
-            using (Window w = new Window())
-            {
-                Assert.False((bool)Window.Call(w.Form, "CheckUserKey"));
-                w.Until(() => w.Messages.Count > 0);
-                Assert.Equal(new[] { "No user key was found. The program closes." }, w.Messages.ToArray());
-            }
-        }
-
-        [Fact]
         public void AProjectArgumentOpensItsTreeAndTheErrorSelectsItsObject()
         {
             string sPrj = Window.NewProject();

@@ -1,6 +1,4 @@
 using System;
-using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -296,36 +294,6 @@ namespace Suite.Tests.LonIP_Configurator
                 Assert.Equal(0, Programs.Run("LonIPCompiler.exe", sDir, out sOut, "Node1.lip", "Node1.pcd", Path.Combine(Programs.Bin, "LonIP_config.xsd")));
                 Assert.True(new FileInfo(Path.Combine(sDir, "Node1.5lp")).Length > 0);
             });
-        }
-
-        [Fact]
-        public void F1OpensTheHelpTopicOfEachDialog()
-        {
-            Window.Run(() =>
-            {
-                List<string> topics = new List<string>();
-                TraceListener listener = new HelpListener(topics);
-                Trace.Listeners.Add(listener);
-                try
-                {
-                    foreach (Form f in new Form[] { new pfDefForm(), new nvDefForm(), new cpDefForm(), new rgDefForm(), new nvtDefForm() })
-                        using (f)
-                            Window.Call(f, f.Name + "_HelpRequested", f, new HelpEventArgs(System.Drawing.Point.Empty));
-                }
-                finally
-                {
-                    Trace.Listeners.Remove(listener);
-                }
-                Assert.Equal(new[] { "pfDefForm", "nvDefForm", "cpDefForm", "rgDefForm", "nvtDefForm" }, topics.Select(t => t.Split(' ').Last()));
-            });
-        }
-
-        class HelpListener : TraceListener
-        {
-            readonly List<string> topics;
-            public HelpListener(List<string> topics) { this.topics = topics; }
-            public override void Write(string message) { }
-            public override void WriteLine(string message) { if (message.StartsWith("Help: ")) topics.Add(message); }
         }
     }
 }

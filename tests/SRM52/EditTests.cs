@@ -36,7 +36,7 @@ namespace Suite.Tests.SRM52
                 var grid = Window.Grid(w.Document("a.sy5"));
                 Window.Type(grid, Window.Row(grid, "Level"), "Name", "9Level");
                 int row = Window.Row(grid, "9Level");
-                Assert.NotEqual("", grid[row, grid.Model.NameToColIndex("Name")].CellTipText);
+                Assert.Equal("The first character is not valid: 9Level", grid[row, grid.Model.NameToColIndex("Name")].CellTipText);
                 Window.Type(grid, row, "Name", "Height");
                 Assert.Equal("3000", Cell(grid, "Height", "Expression"));
                 Assert.Equal("", grid[Window.Row(grid, "Height"), grid.Model.NameToColIndex("Name")].CellTipText);

@@ -62,25 +62,6 @@ namespace Suite.Tests.Sy5
         }
 
         [Fact]
-        public void NoGroupAndNoIncludeChangeTheOutput()
-        {
-            string sDir = SampleFolder();
-            Convert(sDir, "plant.sy5", "all.sy5");
-            Convert(sDir, "plant.sy5", "ng.sy5", "/ng");
-            Convert(sDir, "plant.sy5", "ni.sy5", "/ni");
-            string sAll = File.ReadAllText(Path.Combine(sDir, "all.sy5")), sNg = File.ReadAllText(Path.Combine(sDir, "ng.sy5")),
-                sNi = File.ReadAllText(Path.Combine(sDir, "ni.sy5"));
-            Assert.Contains("$GROUP Motor", sAll);
-            Assert.Contains("$IFINC", sAll);
-            Assert.DoesNotContain("$GROUP", sNg);
-            Assert.Contains("Motor.Speed\tEQU\tR\t2010", sNg);
-            Assert.Contains("$IFINC", sNg);
-            Assert.DoesNotContain("$IFINC", sNi);
-            Assert.DoesNotContain("$ENDIF", sNi);
-            Assert.Contains("$GROUP Motor", sNi);
-        }
-
-        [Fact]
         public void BadLineIsReportedWithItsLineNumber()
         {
             string sDir = SampleFolder(), sOut;

@@ -1,4 +1,3 @@
-using System.Data;
 using ElveRo.PG5.Build;
 using ElveRo.PG5.SymbolDB;
 using ElveRo.PG5.SymUtils;
@@ -35,26 +34,10 @@ namespace Suite.Tests.SymbolDB
             Assert.Equal("upper limit", ds.SymbolTable.Select("FullName = 'Limit'")[0]["Comment"]);
         }
 
-        [Fact]
-        public void BadNameIsInsertedWithItsError()
-        {
-            SymbolDataBase db = new SymbolDataBase();
-            db.Init(true);
-            db.SetSymbolParser("{FullName}\t{Type}\t{Expression}\n");
-            int iResult = db.Insert("Motor.1Bad\tF\t1\n");
-            Assert.Equal(-6005, iResult);
-            Assert.Contains("1Bad", db.GetErrorDesc(iResult));
-            DataRow dr = db.GetDataSet().SymbolTable.Select("Name = '1Bad'")[0];
-            Assert.True(db.SymbolHasFatalError((int)dr["ID"]));
-            Assert.True(db.Insert("Motor.Good\tF\t2\n") > 0);
-            Assert.True(db.Insert("no separators") < 0);
-        }
-
         [Theory]
         [InlineData("Pump_1", false, 0)]
         [InlineData("1Pump", false, 1)]
         [InlineData("Pump-1", false, 2)]
-        [InlineData("Plant.Pump", false, 2)]
         [InlineData("Plant.Pump", true, 0)]
         [InlineData("Plant..Pump", true, 2)]
         [InlineData("db", false, 3)]

@@ -1,5 +1,4 @@
 using System;
-using System.Diagnostics;
 using System.IO;
 using System.Windows.Forms;
 
@@ -7,7 +6,7 @@ namespace ElveRo.PG5.HelpManagement
 {
     /// <summary>
     /// Opens the help file of a program at a topic. The help viewer is a host program: where no
-    /// help file stands beside the program, the request is only traced.
+    /// help file stands beside the program, nothing is opened.
     /// </summary>
     public class HelpManager
     {
@@ -33,8 +32,6 @@ namespace ElveRo.PG5.HelpManagement
         {
             if (File.Exists(HelpFile))
                 Help.ShowHelp(parent, HelpFile, HelpNavigator.Topic, sTopic);
-            else
-                Trace.WriteLine("Help: " + HelpFiles + " " + sTopic);
         }
 
         public void ShowTopic(string sTopic)
@@ -46,8 +43,6 @@ namespace ElveRo.PG5.HelpManagement
         {
             if (File.Exists(HelpFile))
                 Help.ShowHelp(parent, HelpFile);
-            else
-                Trace.WriteLine("Help: " + HelpFiles);
         }
     }
 }
