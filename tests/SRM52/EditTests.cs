@@ -44,6 +44,19 @@ namespace Suite.Tests.SRM52
         }
 
         [Fact]
+        public void ANameTypedThatAnotherSymbolHasIsMarked()
+        {
+            string sDir = Window.NewFolder();
+            using (Window w = new Window(Path.Combine(sDir, "a.sy5")))
+            {
+                var grid = Window.Grid(w.Document("a.sy5"));
+                int row = Window.Row(grid, "Alarm");
+                Window.Type(grid, row, "Name", "Level");
+                Assert.Equal("The name already exists: Level", grid[row, grid.Model.NameToColIndex("Name")].CellTipText);
+            }
+        }
+
+        [Fact]
         public void InsertDeleteUndoAndRedo()
         {
             string sDir = Window.NewFolder();

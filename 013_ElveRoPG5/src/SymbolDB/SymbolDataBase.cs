@@ -161,7 +161,6 @@ namespace ElveRo.PG5.SymbolDB
                         ds.AddSymbolToTagGroupI((int)dr["ID"], iTag);
                 }
                 values["ID"] = dr["ID"];
-                ds.m_LocalNames[dr["FullName"]] = (ds.m_LocalNames[dr["FullName"]] == null ? 0 : (int)ds.m_LocalNames[dr["FullName"]]) + 1;
                 if (bCheck && !ds.CheckSymbolName(dr, true))
                 {
                     DataRow[] errors = ds.SymbolErrorTable.Select(string.Format("SymbolID = {0}", dr["ID"]));

@@ -171,6 +171,30 @@ namespace ElveRo.PG5.SymbolDB {
             protected override DataRow NewRowFromBuilder(DataRowBuilder builder) { return new SymbolTableRow(builder); }
             protected override Type GetRowType() { return typeof(SymbolTableRow); }
             public SymbolTableRow FindByID(int ID) { return ((SymbolTableRow)(this.Rows.Find(new object[] { ID }))); }
+            // the name that each symbol counts for in the number of symbols of each FullName, which the
+            // fast name check reads: a symbol counts while it is neither deleted nor hidden, for the
+            // FullName that it has after each change (FullName is an expression of Name and group)
+            System.Collections.Hashtable m_Counted = new System.Collections.Hashtable();
+            protected override void OnRowChanged(DataRowChangeEventArgs e) {
+                if (e.Action == DataRowAction.Add || e.Action == DataRowAction.Change) CountName(e.Row, (int)e.Row["Deleted"] == 0 && (int)e.Row["Hidden"] == 0);
+                base.OnRowChanged(e);
+            }
+            protected override void OnRowDeleting(DataRowChangeEventArgs e) {
+                CountName(e.Row, false);
+                base.OnRowDeleting(e);
+            }
+            protected override void OnTableCleared(DataTableClearEventArgs e) {
+                m_Counted.Clear();
+                base.OnTableCleared(e);
+            }
+            void CountName(DataRow row, bool bCount) {
+                System.Collections.Hashtable names = ((Symbols)this.DataSet).m_LocalNames;
+                string s = (string)m_Counted[row];
+                if (s != null) names[s] = (names[s] == null ? 0 : (int)names[s]) - 1;
+                s = bCount && row["FullName"].ToString().Length > 0 ? row["FullName"].ToString() : null;
+                m_Counted[row] = s;
+                if (s != null) names[s] = (names[s] == null ? 0 : (int)names[s]) + 1;
+            }
         }
 
         public partial class TagTableDataTable : DataTable, System.Collections.IEnumerable {
