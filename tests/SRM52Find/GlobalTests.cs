@@ -68,26 +68,15 @@ namespace Suite.Tests.SRM52Find
         }
 
         [Fact]
-        public void DeleteUnusedDeletesTheSymbolsLeftChecked()
+        public void DeleteUnusedOffersNoSymbolWithoutTheCrossReferences()
         {
             string sDir = Commands.NewFolder();
             using (Window w = new Window(Path.Combine(sDir, "plant.sy5")))
             {
-                SymbolGrid symbols = Commands.Symbols(w, "plant.sy5");
-                var grid = Window.Grid(w.Document("plant.sy5"));
-                w.Answer = f =>
-                {
-                    CheckedListBox list = Window.Get<CheckedListBox>(f, "lbSymbols");
-                    for (int i = 0; i < list.Items.Count; i++)
-                        list.SetItemChecked(i, list.Items[i].ToString().StartsWith("Alarm ") || list.Items[i].ToString().StartsWith("Lamp "));
-                    return DialogResult.OK;
-                };
-                Commands.Run(symbols, "deleteUnusedSymbolsToolStripMenuItem");
-                Assert.Equal("1", Commands.Field(w, "plant.sy5", "Alarm", "Deleted"));
-                Assert.Equal("1", Commands.Field(w, "plant.sy5", "Lamp", "Deleted"));
-                Assert.Equal("0", Commands.Field(w, "plant.sy5", "Level", "Deleted"));
-                Assert.Equal(-1, Window.Row(grid, "Alarm"));
-                Commands.Run(symbols, "undoToolStripMenuItem");
+                bool bOffered = false;
+                w.Answer = f => { bOffered = true; return DialogResult.OK; };
+                Commands.Run(Commands.Symbols(w, "plant.sy5"), "deleteUnusedSymbolsToolStripMenuItem");
+                Assert.False(bOffered);
                 Assert.Equal("0", Commands.Field(w, "plant.sy5", "Alarm", "Deleted"));
             }
         }

@@ -119,9 +119,12 @@ namespace ElveRo.PG5.SymbolDB
             }
         }
 
-        /// <summary>The symbols that no cross reference uses.</summary>
+        /// <summary>The symbols that no cross reference uses; null when no cross references were collected
+        /// (only the assembler's cross reference of a built project, a host program, gives them).</summary>
         public List<int> GetDeleteUnusedSymbols()
         {
+            if (m_ds.XRefTable.Rows.Count == 0)
+                return null;
             List<int> unused = new List<int>();
             foreach (DataRow dr in m_ds.SymbolTable.Select("Deleted = 0 AND Hidden = 0"))
             {
