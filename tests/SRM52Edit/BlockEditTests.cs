@@ -53,6 +53,26 @@ namespace Suite.Tests.SRM52Edit
         }
 
         [Fact]
+        public void TheElementEditorsColumnHeadersShowTheirTextsNotTheirKeys()
+        {
+            using (Window w = new Window(NewFile()))
+            {
+                string sHeaders = null;
+                w.Answer = f =>
+                {
+                    var grid = Window.Get<Syncfusion.Windows.Forms.Grid.GridDataBoundGrid>(f, "gridDB");
+                    sHeaders = "";
+                    for (int c = 1; c <= grid.Model.ColCount; c++)
+                        sHeaders += grid[0, c].Text + ";";
+                    return DialogResult.Cancel;
+                };
+                ClickButton(w, "Table");
+                Assert.Contains("Index;", sHeaders);
+                Assert.DoesNotContain("@", sHeaders);
+            }
+        }
+
+        [Fact]
         public void OkOfTheTextEditorWritesTheTextIntoTheFile()
         {
             string sFile = NewFile();
