@@ -298,6 +298,7 @@ namespace ElveRo.PG5.SRIO
                 DialogResult r = dlg.ShowDialog(this);
                 if (r == DialogResult.Cancel)
                     return false;
+                Program.Network.GlobalSymbolRenameDone();
 
                 // Update modules in Project Manager
                 this.Update();
@@ -772,6 +773,8 @@ namespace ElveRo.PG5.SRIO
                 }
                 this.Cursor = Cursors.WaitCursor;
                 bool b = Program.Network.Write(null);
+                if (b)
+                    Program.Network.GlobalSymbolRenameDone();
                 this.Cursor = Cursors.Default;
                 Program.PG5Messaging.SPMNotifyFileSaved(Program.sMasterPath, Program.Network.FilePath);
                 return b;

@@ -41,6 +41,14 @@ namespace Suite.Tests.SRIO17
             throw new Exception(sName + " not shown");
         }
 
+        static string Listed(Form form)
+        {
+            string s = "";
+            foreach (ListViewItem item in ((ListView)Field(form, "listSymbols")).Items)
+                s += item.SubItems[0].Text + ">" + item.SubItems[1].Text + "\n";
+            return s;
+        }
+
         static void Focus(ListView network, string sName)
         {
             network.SelectedItems.Clear();
@@ -94,6 +102,29 @@ namespace Suite.Tests.SRIO17
             string sNet = File.ReadAllText(Path.Combine(sProj, "Master", "RIO Network.saiario")).Replace("\r", "");
             Assert.Contains("Path=../Pump1/Pump1.lanverex5pc\nAdds=192.168.10.40\n", sNet);
             Assert.DoesNotContain("RIO3", sNet);
+        }
+
+        [Fact]
+        public void RenamesListedAndAcceptedAtASaveAreNotListedAgain()
+        {
+            string sSaved = null, sClosed = null;
+            WithProjectManager((main, view, network) =>
+            {
+                Focus(network, "RIO2");
+                Answer<NewStationForm>(form => ((TextBox)Field(form, "textName")).Text = "Valve1");
+                Click(view, "idRIOProperties");
+                Answer<RenameGlobalSymbolsForm2>(form => { }, "Cancel");
+                Assert.False(main.DoSave(true));
+                Answer<RenameGlobalSymbolsForm2>(form => sSaved = Listed(form));
+                Assert.True(main.DoSave(true));
+                Focus(network, "RIO1");
+                Answer<NewStationForm>(form => ((TextBox)Field(form, "textName")).Text = "Pump1");
+                Click(view, "idRIOProperties");
+                Answer<RenameGlobalSymbolsForm2>(form => sClosed = Listed(form));
+            });
+            Assert.Contains("Valve1", sSaved);
+            Assert.Contains("Pump1", sClosed);
+            Assert.DoesNotContain("Valve1", sClosed);
         }
 
         [Fact]
