@@ -2481,9 +2481,10 @@ namespace ElveRo.PG5.SRIO
                 bNetworkModified = true;
             }
 
-            Program.Network.ReadDeviceConfiguratorFile(stn, true, ref bNetworkModified);
+            bool bDeviceChanged = false;
+            Program.Network.ReadDeviceConfiguratorFile(stn, true, ref bDeviceChanged);
 
-            if (bNetworkModified)
+            if (bNetworkModified || bDeviceChanged)
             {
                 // Update the network file so the master device file gets regenerated.
                 Program.Network.ForceRebuild(stn.FilePath);

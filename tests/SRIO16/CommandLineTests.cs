@@ -39,6 +39,7 @@ namespace Suite.Tests.SRIO16
 
                 ListView network = FindControl<ListView>(mainForm.Controls, "listView1");
                 Assert.Equal("192.168.10.21", network.Items[0].SubItems[2].Text);
+                Assert.Contains("Adds=192.168.10.21", File.ReadAllText(NetworkFile(sDir)));
                 Assert.Equal(0, Send(messaging, "msgAnyChangedFiles", IntPtr.Zero, IntPtr.Zero));
                 Assert.Equal(1, Send(messaging, "msgIsFileEdited", IntPtr.Zero, Name(messaging, "GlobalAddAtom", NetworkFile(sDir))));
                 object net = program.GetField("Network").GetValue(null);
