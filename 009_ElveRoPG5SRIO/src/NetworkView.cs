@@ -443,6 +443,11 @@ namespace ElveRo.PG5.SRIO
                         e.Handled = true;
                         return;
 
+                    case Keys.G: // Goto Media Mapping: Mono hands a context menu's shortcut keys to no control.
+                        OnMediaMapping(sender, e);
+                        e.Handled = true;
+                        return;
+
                     case Keys.A:
                         OnSelectAll(sender, e);
                         e.Handled = true;

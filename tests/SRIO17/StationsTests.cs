@@ -1,4 +1,5 @@
 using System;
+using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
 using ElveRo.PG5.SRIO;
@@ -12,6 +13,8 @@ namespace Suite.Tests.SRIO17
     /// <summary>The station commands, with the project manager's stand-in serving the project.</summary>
     public class StationsTests
     {
+        const System.Reflection.BindingFlags Members = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
+
         /// <summary>Opens S-RIO on a copy of the sample project, open in the project manager; gives the project folder.</summary>
         static string WithProjectManager(Action<MainForm, NetworkView, ListView> job)
         {
@@ -39,6 +42,14 @@ namespace Suite.Tests.SRIO17
                 if (item.SubItems[1].Text == sName)
                     return item;
             throw new Exception(sName + " not shown");
+        }
+
+        /// <summary>A key pressed in the control, as the message loop hands it on: to the shortcut keys, else to the control's KeyDown.</summary>
+        static void Key(Control control, Keys keys)
+        {
+            object[] args = { Message.Create(control.Handle, 0x100, (IntPtr)(int)(keys & Keys.KeyCode), IntPtr.Zero), keys };
+            if (!(bool)typeof(Control).GetMethod("ProcessCmdKey", Members).Invoke(control, args))
+                typeof(Control).GetMethod("OnKeyDown", Members).Invoke(control, new object[] { new KeyEventArgs(keys) });
         }
 
         static string Listed(Form form)
@@ -144,9 +155,17 @@ namespace Suite.Tests.SRIO17
                 typeof(MainForm).GetMethod("ImportRIO", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(main, new object[] { Path.Combine(sOther, "Ext1.lanverex5pc") });
                 Assert.Equal("Hall lamps", Item(network, "Ext1").SubItems[4].Text);
 
+                // Ctrl+G on a collapsed station expands it, and its [+] still works.
+                TreeListView tree = FindControl<TreeListView>(main.Controls, "treeListView1");
+                Row(tree, "RIO2").Expanded = false;
                 Focus(network, "RIO2");
-                Click(view, "idMediaMapping");
-                Assert.True(Row(FindControl<TreeListView>(main.Controls, "treeListView1"), "RIO2").Selected);
+                Key(network, Keys.Control | Keys.G);
+                TreeListView.Node rio2 = Row(tree, "RIO2");
+                Assert.True(rio2.Selected && rio2.Expanded);
+                Assert.Same(rio2, ((TreeListView.Node)tree.Items[rio2.Index + 1]).ParentNode);
+                Rectangle box = rio2.SubItems[1].Bounds;
+                typeof(TreeListView).GetMethod("OnMouseDown", Members).Invoke(tree, new object[] { new MouseEventArgs(MouseButtons.Left, 1, box.X + rio2.Level * 16 + 5, box.Y + 5, 0) });
+                Assert.False(rio2.Expanded);
 
                 // The device configurator is a host; a device without its file is not offered to it.
                 File.Delete(Path.ChangeExtension(((Network.Station)Item(network, "RIO2").Tag).FilePath, ".saiadev"));
