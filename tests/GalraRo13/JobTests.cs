@@ -132,6 +132,20 @@ namespace Suite.Tests.GalraRo13
         }
 
         [Fact]
+        public void SortByTypePutsTheServerFirstAndTheObjectsOfATypeByTheirNumbers()
+        {
+            string sPrj = NewProject();
+            File.WriteAllText(sPrj, File.ReadAllText(sPrj).Replace("[AI 1]", "[AI 15]"));
+            using (Window w = new Window(f => DialogResult.None, sPrj))
+            {
+                Menu(w, "mi_SortByType_Click");
+                TreeView tv = Window.Get<TreeView>(w.Form, "tv_Device");
+                Assert.Equal(new[] { "[DEV 100] Plant", "[CDEV 200] Client:Boiler" }, tv.Nodes.Cast<TreeNode>().Select(n => n.Text));
+                Assert.Equal(new[] { "[AI 2] Temp_Outside", "[AI 15] Temp_Room", "[AO 1] Valve", "[SC 1] Heating_Times" }, tv.Nodes[0].Nodes.Cast<TreeNode>().Select(n => n.Text));
+            }
+        }
+
+        [Fact]
         public void ThePortsAreShownInHexOrInDecimalAsTheGeneralSettingsSay()
         {
             using (Window w = new Window(f => DialogResult.None, NewProject()))
