@@ -30,7 +30,7 @@ namespace GalraRo
 		{
 			get 
 			{
-				return false;
+				return string.Compare(_ini["MainConfig"]["Mode"], "simple", StringComparison.OrdinalIgnoreCase) == 0;
 			}
 			// Stored as "simple" or "expert" under MainConfig/Mode.
 			set

@@ -182,6 +182,9 @@ namespace Suite.Tests.GalraRo
                 e.Edit = f => Editor.Find<CheckBox>(f, c => c.Text == "Simple mode").Checked = true;
                 Menu(w, "mi_General_Click");
                 Assert.Contains("Mode = simple", File.ReadAllText(Path.Combine(ElveRo.PG5.LanverexLib.GetLanverexPG5LocalDirectory(), "GalraRo.ini")));
+                Assert.False(Window.Get<MenuItem>(w.Form, "mi_Datalink").Enabled);
+                e.Edit = f => Editor.Find<CheckBox>(f, c => c.Text == "Simple mode").Checked = false;   // back to expert mode for the tests that follow
+                Menu(w, "mi_General_Click");
 
                 e.Edit = f =>
                 {
