@@ -120,7 +120,7 @@ namespace DrataVan
                 return null;
             string s = dlg.GetPropertyString() ?? "";
             string[] inner = ParseBrackets(s.Trim());
-            return s.Trim().StartsWith("(") && inner[1] == null ? (inner[0] ?? "") : s.Trim();
+            return s.Trim().StartsWith("(") && inner[1] == null && !(dlg is frmBACnetTimeValueList) ? (inner[0] ?? "") : s.Trim();
         }
 
         private void bu_Add_Click(object sender, EventArgs e)
