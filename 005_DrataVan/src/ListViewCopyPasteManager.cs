@@ -61,8 +61,8 @@ namespace DrataVan
 
         private void list_KeyDown(object sender, KeyEventArgs e)
         {
-            if (!e.Control || list.FindForm() is DatatypeBaseForm)
-                return;     // the form's menu has these shortcut keys
+            if (!e.Control)
+                return;
             if (e.KeyCode == Keys.C) DoCopy();
             else if (e.KeyCode == Keys.X) DoCut();
             else if (e.KeyCode == Keys.V) DoPaste();
