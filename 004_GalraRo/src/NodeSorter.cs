@@ -5,9 +5,9 @@ using System.Windows.Forms;
 namespace GalraRo
 {
     /// <summary>
-    /// Orders the device tree: server devices before client devices, then by the nodes' texts,
-    /// which lead with the name or with the address as the main window's sort order wants
-    /// (BuildNodeName); by type, the devices or objects of one type by their numbers.
+    /// Orders the device tree by the nodes' texts, which lead with the name or with the address
+    /// as the main window's sort order wants (BuildNodeName); by type, server devices before
+    /// client devices, and the devices or objects of one type by their numbers.
     /// </summary>
     internal class NodeSorter : IComparer
     {
@@ -22,7 +22,7 @@ namespace GalraRo
         {
             PCD3Device devX = ((TreeNode)x).Tag as PCD3Device, devY = ((TreeNode)y).Tag as PCD3Device;
             PCD3Object objX = ((TreeNode)x).Tag as PCD3Object, objY = ((TreeNode)y).Tag as PCD3Object;
-            if (devX != null && devY != null && devX.IsServer() != devY.IsServer())
+            if (!main.SortByName && devX != null && devY != null && devX.IsServer() != devY.IsServer())
                 return devX.IsServer() ? -1 : 1;
             if (!main.SortByName && devX != null && devY != null && devX.sShortcut == devY.sShortcut)
                 return devX.nID.CompareTo(devY.nID);
