@@ -429,14 +429,18 @@ namespace ElveRo.PG5.SymbolManager
 
         /// <summary>
         /// The shortcut keys of the grid's menu (Ctrl+D, Ctrl+R, Ctrl+W, ...) while the grid has the
-        /// focus: Mono gives the keys of a context menu's first level to no control.
+        /// focus: Mono gives the keys of a context menu's first level to no control. As in Windows Forms,
+        /// a hidden item's shortcut runs too (the menu hides Undo, Redo and Align Addresses in a normal file).
+        /// Undo and Redo are enabled by the undo steps of now, not of the menu's last opening.
         /// </summary>
         protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
         {
+            undoToolStripMenuItem.Enabled = CanUndo();
+            redoToolStripMenuItem.Enabled = CanRedo();
             foreach (ToolStripItem oItem in mnuSymbols.Items)
             {
                 ToolStripMenuItem oMenuItem = oItem as ToolStripMenuItem;
-                if (oMenuItem != null && oMenuItem.ShortcutKeys == keyData && oMenuItem.Enabled && oMenuItem.Available)
+                if (oMenuItem != null && oMenuItem.ShortcutKeys == keyData && oMenuItem.Enabled)
                 {
                     oMenuItem.PerformClick();
                     return true;

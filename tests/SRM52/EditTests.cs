@@ -80,6 +80,30 @@ namespace Suite.Tests.SRM52
         }
     
         [Fact]
+        public void CtrlZCtrlYAndCtrlURunAfterTheGridMenuHidItsItems()
+        {
+            string sFile = Path.Combine(Window.NewFolder(), "a.sy5");
+            using (Window w = new Window(sFile))
+            {
+                var grid = Window.Grid(w.Document("a.sy5"));
+                ContextMenuStrip menu = Window.Get<ContextMenuStrip>(View(w, "a.sy5"), "mnuSymbols");
+                menu.Show(grid, 10, 10);
+                menu.Close();
+                Window.Type(grid, Window.Row(grid, "Level"), "Comment", "changed");
+                Suite.Tests.SRM52Nav.NavigationTests.Key(grid, Keys.Control | Keys.Z);
+                Assert.Equal("tank level", Cell(grid, "Level", "Comment"));
+                Suite.Tests.SRM52Nav.NavigationTests.Key(grid, Keys.Control | Keys.Y);
+                Assert.Equal("changed", Cell(grid, "Level", "Comment"));
+                Form asked = null;
+                w.Answer = f => { asked = f; return DialogResult.Cancel; };
+                Suite.Tests.SRM52Nav.NavigationTests.Key(grid, Keys.Control | Keys.U);
+                Assert.IsType<ResourceForm>(asked);
+                Assert.True(w.Form.SaveFile(w.Document("a.sy5")));
+            }
+            Assert.Contains("Level\tEQU\tR\t3000\t;changed", File.ReadAllText(sFile));
+        }
+
+        [Fact]
         public void ANewGroupAndASymbolTypedIntoItsNewRow()
         {
             string sDir = Window.NewFolder();

@@ -15,7 +15,7 @@ namespace Suite.Tests.SRM52Nav
     public class NavigationTests
     {
         /// <summary>A shortcut key pressed in the grid, as the message loop hands it on.</summary>
-        static void Key(DataBoundSortGrid grid, Keys keys)
+        internal static void Key(DataBoundSortGrid grid, Keys keys)
         {
             object[] args = { Message.Create(grid.Handle, 0x100, (IntPtr)(int)(keys & Keys.KeyCode), IntPtr.Zero), keys };
             typeof(Control).GetMethod("ProcessCmdKey", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(grid, args);
