@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Suite.Tests.SRM52Find
 {
-    /// <summary>Issue 8, job 6: import symbols through a plug-in (ImportForm), export the selection or the whole file.</summary>
+    /// <summary>Issue 8, job 6: import symbols through a plug-in (ImportForm), export the selection or the whole file; issue 22, job 2: an updated symbol in a collapsed group.</summary>
     public class ImportTests
     {
         [Fact]
@@ -19,17 +19,19 @@ namespace Suite.Tests.SRM52Find
             using (Window w = new Window(Path.Combine(sDir, "plant.sy5")))
             {
                 SymbolGrid symbols = Commands.Symbols(w, "plant.sy5");
-                string sAsked = null;
+                string sAsked = "";
                 w.Answer = f =>
                 {
                     if (!(f is ImportForm))
                         return Commands.ChooseFile(f, Path.Combine(sDir, "more.txt"));
-                    sAsked = Window.Get<Label>(f, "lblExisting").Text + " / " + Window.Get<Label>(f, "lblNew").Text;
+                    sAsked += Window.Get<Label>(f, "lblExisting").Text + " / " + Window.Get<Label>(f, "lblNew").Text + "; ";
                     Window.Get<RadioButton>(f, "rbUpdate").Checked = true;
                     return DialogResult.Yes;
                 };
                 Commands.Run(symbols, "importToolStripMenuItem");
-                Assert.Equal("Existing: Level R 3000 / New: Level R 3005", sAsked);
+                Assert.Equal("Existing: Level R 3000 / New: Level R 3005; Existing: Tank.Temp R 3010 / New: Tank.Temp R 3020; ", sAsked);
+                // the updated symbol of the collapsed group has no row to select
+                Assert.Equal("3020", Commands.Field(w, "plant.sy5", "Temp", "Expression"));
                 Assert.Equal("3005", Commands.Field(w, "plant.sy5", "Level", "Expression"));
                 Assert.Equal("new level", Commands.Field(w, "plant.sy5", "Level", "Comment"));
                 Assert.Equal("60", Commands.Field(w, "plant.sy5", "Valve", "Expression"));

@@ -1,7 +1,7 @@
 // Stand-in for the Syncfusion Windows Forms grid (not served: paid licence), over plain Windows Forms.
 namespace Syncfusion.Windows.Forms.Grid
 {
-    /// <summary>The selected ranges of a grid; changes go through the model's SelectionChanging and SelectionChanged events.</summary>
+    /// <summary>The selected ranges of a grid; changes go through the model's SelectionChanging and SelectionChanged events (a range added by code has no click range).</summary>
     public class GridModelSelections
     {
         GridModel m_Model;
@@ -11,7 +11,7 @@ namespace Syncfusion.Windows.Forms.Grid
         public void Add(GridRangeInfo range)
         {
             if (range == null || range.IsEmpty) return;
-            GridSelectionChangingEventArgs e = new GridSelectionChangingEventArgs(range, range, GridSelectionReason.SetCurrentCell);
+            GridSelectionChangingEventArgs e = new GridSelectionChangingEventArgs(range, GridRangeInfo.Empty, GridSelectionReason.SelectRange);
             m_Model.RaiseSelectionChanging(e);
             if (e.Cancel) return;
             Ranges.Add(range);
