@@ -236,7 +236,8 @@ namespace ElveRo.PG5.SymbolManager
         }
 
         /// <summary>
-        /// Whether a symbol passes a filter written as for the converter ("Type=R OR Tag=tag1").
+        /// Whether a symbol passes a filter written as for the converter ("Type=R OR Tag=tag1"); a
+        /// filter that is not a whole expression yet (typed so far) passes none.
         /// </summary>
         private bool CheckSymbol(Symbols.SymbolTableRow p_row, string p_sFilter)
         {
@@ -245,7 +246,14 @@ namespace ElveRo.PG5.SymbolManager
             string sFilter = new SymbolHelpers(m_DB).ResolveFilter(p_sFilter);
             if (sFilter == null || sFilter.Length == 0)
                 return true;
-            return m_Symbols.SymbolTable.Select(string.Format("ID = {0} AND ({1})", p_row.ID, sFilter)).Length > 0;
+            try
+            {
+                return m_Symbols.SymbolTable.Select(string.Format("ID = {0} AND ({1})", p_row.ID, sFilter)).Length > 0;
+            }
+            catch (InvalidExpressionException)
+            {
+                return false;
+            }
         }
 
         /// <summary>

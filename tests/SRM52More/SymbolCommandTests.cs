@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Suite.Tests.SRM52More
 {
-    /// <summary>Issue 8, job 9: macros (Ctrl+M).</summary>
+    /// <summary>Issue 8, job 9: macros (Ctrl+M); issue 22, job 3: the filter typed key by key.</summary>
     public class SymbolCommandTests
     {
         [Fact]
@@ -29,6 +29,30 @@ namespace Suite.Tests.SRM52More
                 Assert.Equal("", Commands.Field(w, "plant.sy5", "Level", "Comment"));
                 Assert.Equal("", Commands.Field(w, "plant.sy5", "Lamp", "Comment"));
                 Assert.Equal("", Commands.Field(w, "plant.sy5", "Alarm", "Comment"));
+            }
+        }
+
+        [Fact]
+        public void AFilterTypedKeyByKeyIsCountedAndSelectsTheSymbolsOfTheMacro()
+        {
+            string sDir = Commands.NewFolder();
+            using (Window w = new Window(Path.Combine(sDir, "plant.sy5")))
+            {
+                SymbolGrid symbols = Commands.Symbols(w, "plant.sy5");
+                string sCount = null;
+                w.Answer = f =>
+                {
+                    TextBox filter = Window.Get<TextBox>(f, "txtFilter");
+                    foreach (char c in "Name = 'Level'")
+                        Window.Send(filter, 0x102, (IntPtr)c, IntPtr.Zero); // WM_CHAR
+                    sCount = Window.Get<Label>(f, "lblCount").Text;
+                    Window.Get<Button>(f, "btnStart").PerformClick();
+                    return DialogResult.Cancel;
+                };
+                Commands.Run(symbols, "macrosToolStripMenuItem");
+                Assert.Equal("1 symbols", sCount);
+                Assert.Equal("", Commands.Field(w, "plant.sy5", "Level", "Comment"));
+                Assert.Equal("alarm lamp", Commands.Field(w, "plant.sy5", "Alarm", "Comment"));
             }
         }
     }
