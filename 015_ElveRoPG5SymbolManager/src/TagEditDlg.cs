@@ -7,8 +7,9 @@ using ElveRo.PG5.SymbolDB;
 namespace ElveRo.PG5.SymbolManager
 {
 	/// <summary>
-	/// Chooses the tags of a symbol from the tags of the file; a tag typed in the box is added to
-	/// the list. OK writes the checked tags, comma separated, to the symbol.
+	/// Chooses the tags of a symbol from the tags of the file, or types a new one in the box. OK (or
+	/// Enter, the dialog's accept key) writes the checked tags and the one typed in the box, comma
+	/// separated, to the symbol. The root row is no symbol: it shows the file's tags.
 	/// </summary>
 	public class TagEditDlg : SimpleDialog
 	{
@@ -25,7 +26,6 @@ namespace ElveRo.PG5.SymbolManager
 			lbTags.CheckOnClick = true;
 			txtNew = new TextBox();
 			txtNew.Dock = DockStyle.Top;
-			txtNew.KeyDown += new KeyEventHandler(txtNew_KeyDown);
 			SetBody(lbTags);
 			Controls.Add(txtNew);
 		}
@@ -34,29 +34,22 @@ namespace ElveRo.PG5.SymbolManager
 		{
 			m_Symbols = p_ds;
 			m_ID = p_id;
-			List<string> tags = new List<string>(p_ds.SymbolTable.FindByID(p_id)["Tags"].ToString().Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries));
+			DataRow drSymbol = p_ds.SymbolTable.FindByID(p_id);
+			List<string> tags = new List<string>((drSymbol == null ? "" : drSymbol["Tags"].ToString()).Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries));
 			foreach (DataRow dr in p_ds.TagTable.Select("", "Name ASC"))
 				lbTags.Items.Add(dr["Name"].ToString(), tags.Contains(dr["Name"].ToString()));
 			foreach (string sTag in tags)
 				if (!lbTags.Items.Contains(sTag))
 					lbTags.Items.Add(sTag, true);
-			lbTags.Enabled = txtNew.Enabled = btnOK.Enabled = !p_bReadOnly;
-		}
-
-		private void txtNew_KeyDown(object sender, KeyEventArgs e)
-		{
-			if (e.KeyCode == Keys.Enter && txtNew.Text.Trim().Length > 0)
-			{
-				lbTags.Items.Add(txtNew.Text.Trim(), true);
-				txtNew.Clear();
-				e.SuppressKeyPress = true;
-			}
+			lbTags.Enabled = txtNew.Enabled = btnOK.Enabled = !p_bReadOnly && drSymbol != null;
 		}
 
 		protected override void OnFormClosed(FormClosedEventArgs e)
 		{
 			if (DialogResult == DialogResult.OK)
 			{
+				if (txtNew.Text.Trim().Length > 0)
+					lbTags.Items.Add(txtNew.Text.Trim(), true);
 				List<string> tags = new List<string>();
 				foreach (object o in lbTags.CheckedItems)
 					tags.Add(o.ToString());

@@ -174,24 +174,36 @@ namespace Suite.Tests.SRM52
         }
     
         [Fact]
-        public void TheTagsButtonOpensTheTagEditorWhoseTagsTheSymbolTakes()
+        public void TheTagsButtonBesideTheEditBoxOpensTheTagEditorWhoseTypedTagTheSymbolTakes()
         {
             string sDir = Window.NewFolder();
             string sFile = Path.Combine(sDir, "a.sy5");
             using (Window w = new Window(sFile))
             {
+                string sAsked = "";
                 w.Answer = f =>
                 {
                     if (!(f is TagEditDlg))
                         return DialogResult.Cancel;
-                    Window.Get<CheckedListBox>(f, "lbTags").Items.Add("alarm", true);
-                    return DialogResult.OK;
+                    sAsked += f.Text.Trim() + (Window.Get<Button>(f, "btnOK").Enabled ? "; " : " (read-only); ");
+                    Window.Get<TextBox>(f, "txtNew").Text = "alarm";
+                    return Window.Get<Button>(f, "btnOK").Enabled ? DialogResult.OK : DialogResult.Cancel;
                 };
                 var grid = Window.Grid(w.Document("a.sy5"));
-                int row = Window.Row(grid, "Alarm"), col = grid.Model.NameToColIndex("Tags");
-                typeof(SymbolGrid).GetMethod("GridCellButtonClicked", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
-                    .Invoke(View(w, "a.sy5"), new object[] { grid, new Syncfusion.Windows.Forms.Grid.GridCellButtonClickedEventArgs(row, col, 0) });
-                Window.Pump();
+                int col = grid.Model.NameToColIndex("Tags");
+                // a click on the cell starts editing it; a click on its button opens the tag editor
+                foreach (int row in new[] { 1, Window.Row(grid, "Alarm") })
+                {
+                    grid.CurrentCell.MoveTo(row, col);
+                    grid.CurrentCell.BeginEdit();
+                    System.Drawing.Rectangle rc = grid.CellRectangle(row, col);
+                    System.Drawing.Point button = new System.Drawing.Point(rc.Right - 8, rc.Y + rc.Height / 2);
+                    Assert.Null(grid.GetChildAtPoint(button));
+                    typeof(Control).GetMethod("OnMouseDown", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                        .Invoke(grid, new object[] { new MouseEventArgs(MouseButtons.Left, 1, button.X, button.Y, 0) });
+                    Window.Pump();
+                }
+                Assert.Equal("Tag Edit : ROOT (read-only); Tag Edit : Alarm O 40; ", sAsked);
                 Assert.Equal("alarm", Cell(grid, "Alarm", "Tags"));
                 Assert.True(w.Form.SaveFile(w.Document("a.sy5")));
             }

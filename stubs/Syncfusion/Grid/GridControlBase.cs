@@ -418,6 +418,8 @@ namespace Syncfusion.Windows.Forms.Grid
             }
             else control.Text = style.Text;
             control.Font = Font;
+            // a text cell's button stays beside the edit box, to be clicked while editing
+            if (control == EditBox && style.ShowButtons == GridShowButtons.Show && style.CellType == "EllipsisText") rc.Width -= ButtonRectangle(rc).Width + 1;
             control.Bounds = new Rectangle(rc.X + 1, rc.Y + 1, Math.Max(20, rc.Width - 2), rc.Height - 2);
             control.Visible = true;
             control.Focus();
