@@ -113,6 +113,39 @@ namespace Suite.Tests.LonIP_Configurator
         }
 
         [Fact]
+        public void NetSettingsRefuseAnAddressThatIsNotOneAndKeepTheFile()
+        {
+            Window.Run(() =>
+            {
+                string sDir = Window.NewProject();
+                string sFile = Path.Combine(sDir, "LonIP_NetSettings.txt"), sBefore = File.ReadAllText(sFile);
+                using (Window w = new Window(Args(sDir)))
+                {
+                    foreach (string sAddress in new[] { "10.0.0.300", "1700" })
+                    {
+                        int iStep = 0;
+                        w.Answer = f =>
+                        {
+                            if (!(f is NetSettings))
+                                return DialogResult.OK;
+                            if (iStep == 0)
+                            {
+                                // clicked from the message loop, so that the timer answers the message box
+                                iStep = 1;
+                                Window.Get<TextBox>(f, "textCSIP").Text = sAddress;
+                                f.BeginInvoke((Action)(() => { iStep = 2; Window.Get<Button>(f, "OK_button").PerformClick(); }));
+                            }
+                            return iStep == 2 ? DialogResult.Cancel : DialogResult.None;
+                        };
+                        w.Send(w.Form, MainDialogue.WM_SYSCOMMAND, (IntPtr)MainDialogue.IDM_EDITSETTINGS, IntPtr.Zero);
+                    }
+                    Assert.Equal(new[] { "CSIP is not valid.", "CSIP is not valid." }, w.Messages);
+                    Assert.Equal(sBefore, File.ReadAllText(sFile));
+                }
+            });
+        }
+
+        [Fact]
         public void ProjectManagerRequestsAreAnsweredAndShutdownCloses()
         {
             Window.Run(() =>

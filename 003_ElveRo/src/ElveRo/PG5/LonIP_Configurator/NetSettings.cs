@@ -40,13 +40,28 @@ namespace ElveRo.PG5.LonIP_Configurator
 			ShowSettings();
 		}
 
+		/// <summary>
+		/// An address is four numbers: a single number (such as a port) would parse as one too.
+		/// </summary>
+		private bool Refused(TextBox text, bool bParsed)
+		{
+			if (!bParsed || (text == textCSIP || text == textNATIP) && text.Text.Trim().Split('.').Length != 4)
+			{
+				MessageBox.Show(text.Name.Substring(4) + " is not valid.", "Error", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+				return true;
+			}
+			return false;
+		}
+
 		private void OK_button_Click(object sender, EventArgs e)
 		{
-			IPAddress.TryParse(textCSIP.Text.Trim(), out settings.ipServer);
-			int.TryParse(textCSPORT.Text.Trim(), out settings.portServer);
-			int.TryParse(textCCPORT.Text.Trim(), out settings.portClient);
-			IPAddress.TryParse(textNATIP.Text.Trim(), out settings.ipNAT);
-			int.TryParse(textNATPORT.Text.Trim(), out settings.portNAT);
+			// A value that does not parse is refused before the file is rewritten.
+			if (Refused(textCSIP, IPAddress.TryParse(textCSIP.Text.Trim(), out settings.ipServer))
+				|| Refused(textCSPORT, int.TryParse(textCSPORT.Text.Trim(), out settings.portServer))
+				|| Refused(textCCPORT, int.TryParse(textCCPORT.Text.Trim(), out settings.portClient))
+				|| Refused(textNATIP, IPAddress.TryParse(textNATIP.Text.Trim(), out settings.ipNAT))
+				|| Refused(textNATPORT, int.TryParse(textNATPORT.Text.Trim(), out settings.portNAT)))
+				return;
 			if (settings.SaveSettings())
 				DialogResult = DialogResult.OK;
 		}
