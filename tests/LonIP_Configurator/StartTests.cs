@@ -88,6 +88,7 @@ namespace Suite.Tests.LonIP_Configurator
                     w.Send(w.Form, MainDialogue.WM_SYSCOMMAND, (IntPtr)MainDialogue.IDM_EDITHIDEINPUT, IntPtr.Zero);
                     Assert.Equal(550, w.Form.Width);
                     Assert.Equal(0, pnlRight.Left);
+                    Assert.Same(pnlRight, w.Form.GetChildAtPoint(new System.Drawing.Point(100, 200)));
                     w.Send(w.Form, MainDialogue.WM_SYSCOMMAND, (IntPtr)MainDialogue.IDM_EDITHIDETARGET, IntPtr.Zero);
                     Assert.Equal(530, w.Form.Width);
                     Assert.Equal(250, pnlRight.Left);

@@ -348,6 +348,7 @@ namespace ElveRo.PG5.LonIP_Configurator
 			this.ClientSize = new System.Drawing.Size(784, 557);
 			this.Controls.AddRange(new System.Windows.Forms.Control[] { this.LabelInputSel, this.lInput, this.OpenFrmButton, this.label10, this.txFilter,
 				this.btNext, this.treeViewInXML, this.FormCpyButton, this.pnlRight });
+			this.pnlRight.BringToFront(); // over the source controls when Hide Input moves it to the left
 			this.MinimumSize = new System.Drawing.Size(800, 350);
 			this.MaximumSize = new System.Drawing.Size(800, 1000);
 			this.Name = "MainDialogue";
