@@ -40,6 +40,7 @@ namespace Suite.Tests.LonIP_Configurator
             Window.Run(() =>
             {
                 string sDir = Window.NewProject();
+                File.Copy(Path.Combine(sDir, "Node1.lip"), Path.Combine(sDir, "__LonIP_config.lip")); // as Generate leaves it
                 string sInitDir = null;
                 Func<Form, DialogResult> answer = f =>
                 {

@@ -400,12 +400,13 @@ namespace ElveRo.PG5.LonIP_Configurator
 						}
 					}
 					string[] sFiles = Directory.GetFiles(gPG5ProjFilepath, "*.lip");
+					Array.Sort(sFiles, StringComparer.OrdinalIgnoreCase);
 					if (sFiles.Length == 0)
 						MessageBox.Show(languageManager.GetMessage("@LIPFILEMISSING"), sAppTitle, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 					else
 					{
-						// When several .lip files exist, the first one returned is used, and the
-						// order is whatever GetFiles gives.
+						// When several .lip files exist, the first one by name is used, as Windows
+						// lists them.
 						sLipFile = sFiles[0];
 					}
 				}
