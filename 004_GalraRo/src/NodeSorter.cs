@@ -22,10 +22,13 @@ namespace GalraRo
         {
             PCD3Device devX = ((TreeNode)x).Tag as PCD3Device, devY = ((TreeNode)y).Tag as PCD3Device;
             PCD3Object objX = ((TreeNode)x).Tag as PCD3Object, objY = ((TreeNode)y).Tag as PCD3Object;
-            if (!main.SortByName && devX != null && devY != null && devX.IsServer() != devY.IsServer())
-                return devX.IsServer() ? -1 : 1;
-            if (!main.SortByName && devX != null && devY != null && devX.sShortcut == devY.sShortcut)
-                return devX.nID.CompareTo(devY.nID);
+            if (!main.SortByName && devX != null && devY != null)
+            {
+                if (devX.IsServer() != devY.IsServer())
+                    return devX.IsServer() ? -1 : 1;
+                if (devX.sShortcut == devY.sShortcut)
+                    return devX.nID.CompareTo(devY.nID);
+            }
             if (!main.SortByName && objX != null && objY != null && objX.ObjTypeShortCut == objY.ObjTypeShortCut)
                 return objX.nID.CompareTo(objY.nID);
             return string.Compare(((TreeNode)x).Text, ((TreeNode)y).Text, StringComparison.OrdinalIgnoreCase);
