@@ -80,7 +80,7 @@ namespace Suite.Tests.SRM52
         }
     
         [Fact]
-        public void CtrlZCtrlYAndCtrlURunAfterTheGridMenuHidItsItems()
+        public void CtrlZCtrlYCtrlUAndTheMainMenusCtrlSRunAfterTheGridMenuHidItsItems()
         {
             string sFile = Path.Combine(Window.NewFolder(), "a.sy5");
             using (Window w = new Window(sFile))
@@ -98,7 +98,7 @@ namespace Suite.Tests.SRM52
                 w.Answer = f => { asked = f; return DialogResult.Cancel; };
                 Suite.Tests.SRM52Nav.NavigationTests.Key(grid, Keys.Control | Keys.U);
                 Assert.IsType<ResourceForm>(asked);
-                Assert.True(w.Form.SaveFile(w.Document("a.sy5")));
+                Suite.Tests.SRM52Nav.NavigationTests.Key(grid, Keys.Control | Keys.S);
             }
             Assert.Contains("Level\tEQU\tR\t3000\t;changed", File.ReadAllText(sFile));
         }

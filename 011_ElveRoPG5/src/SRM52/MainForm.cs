@@ -62,14 +62,14 @@ namespace ElveRo.PG5.SRM52
 			mruListItem.Text = "Recent &files";
 
 			mnuFile = new ToolStripMenuItem("&File");
-			ToolStripMenuItem mnuOpen = new ToolStripMenuItem(openBarItem.Text, null, delegate { openBarItem.PerformClick(); }, Keys.Control | Keys.O);
+			ToolStripMenuItem mnuOpen = new ToolStripMenuItem(openBarItem.Text, null, delegate { openBarItem.PerformClick(); }) { ShortcutKeys = Keys.Control | Keys.O };
 			mnuRecent = new ToolStripMenuItem(mruListItem.Text);
 			mnuRecent.DropDownItems.Add(new ToolStripMenuItem());
 			mnuRecent.DropDownOpening += delegate { mruListItem.FillMenu(mnuRecent, 0); };
 			mnuFile.DropDownItems.AddRange(new ToolStripItem[] {
 				mnuOpen,
-				new ToolStripMenuItem("&Save", null, delegate { SaveActive(); }, Keys.Control | Keys.S),
-				new ToolStripMenuItem("&Close", null, delegate { if (ActiveMdiChild != null) ActiveMdiChild.Close(); }, Keys.Control | Keys.F4),
+				new ToolStripMenuItem("&Save", null, delegate { SaveActive(); }) { ShortcutKeys = Keys.Control | Keys.S },
+				new ToolStripMenuItem("&Close", null, delegate { if (ActiveMdiChild != null) ActiveMdiChild.Close(); }) { ShortcutKeys = Keys.Control | Keys.F4 },
 				new ToolStripSeparator(), mnuRecent, new ToolStripSeparator(),
 				new ToolStripMenuItem("E&xit", null, delegate { Close(); }) });
 
