@@ -430,8 +430,8 @@ namespace ElveRo.PG5.SymbolManager
         /// </summary>
         private void gdbSyms_CurrentCellActivating(object sender, GridCurrentCellActivatingEventArgs e)
         {
-            if (e.ColIndex < GridModelDataBinder.FirstFieldColIndex)
-                e.ColIndex = GridModelDataBinder.FirstFieldColIndex;
+            if (e.ColIndex < gdbSyms.Binder.FirstFieldColIndex)
+                e.ColIndex = gdbSyms.Binder.FirstFieldColIndex;
         }
         #endregion
 

@@ -90,7 +90,7 @@ namespace Suite.Tests.SRM52
         }
 
         /// <summary>Types a text into a cell as the user does: move there, edit, Enter.</summary>
-        public static void Type(DataBoundSortGrid grid, int row, string sColumn, string sText)
+        public static void Type(Syncfusion.Windows.Forms.Grid.GridDataBoundGrid grid, int row, string sColumn, string sText)
         {
             grid.CurrentCell.MoveTo(row, grid.Model.NameToColIndex(sColumn));
             grid.CurrentCell.BeginEdit();

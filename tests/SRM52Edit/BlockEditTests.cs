@@ -40,20 +40,24 @@ namespace Suite.Tests.SRM52Edit
                 {
                     if (!(f is DBEditDlg))
                         return DialogResult.Cancel;
-                    Window.Get<CheckBox>(f, "cbDefinition").Checked = true;
+                    Window.Get<CheckBox>(f, "cbDefinition").CheckState = CheckState.Checked;
                     Window.Get<TextBox>(f, "txSize").Text = "4";
-                    Window.Get<DBSet>(f, "m_dbs").DBTable.Rows.Add(null, "0", "Speed", "12", null, "first speed");
+                    Window.Get<Button>(f, "btCreate").PerformClick();
+                    var grid = Window.Get<Syncfusion.Windows.Forms.Grid.GridDataBoundGrid>(f, "gridDB");
+                    Window.Type(grid, 1, "Value", "12");
+                    Window.Type(grid, 1, "Comment", "first speed");
                     Window.Get<Button>(f, "btOK").PerformClick();
                     return f.DialogResult;
                 };
                 ClickButton(w, "Table");
                 Assert.True(w.Form.SaveFile(w.Document("blocks.sy5")));
             }
-            Assert.Contains("DB\tTable\t[4]\t12;first speed", File.ReadAllText(sFile));
+            Assert.Contains("DB\tTable\t[4]\t12,;first speed", File.ReadAllText(sFile));
         }
 
+        /// <summary>The editor lays out Index, Value and Comment as its columns 1 to 3 (the comments green), under their texts.</summary>
         [Fact]
-        public void TheElementEditorsColumnHeadersShowTheirTextsNotTheirKeys()
+        public void TheElementEditorShowsIndexValueAndCommentUnderTheirTexts()
         {
             using (Window w = new Window(NewFile()))
             {
@@ -63,12 +67,11 @@ namespace Suite.Tests.SRM52Edit
                     var grid = Window.Get<Syncfusion.Windows.Forms.Grid.GridDataBoundGrid>(f, "gridDB");
                     sHeaders = "";
                     for (int c = 1; c <= grid.Model.ColCount; c++)
-                        sHeaders += grid[0, c].Text + ";";
+                        sHeaders += grid[0, c].Text + (grid[1, c].TextColor == System.Drawing.Color.Green ? " (green)" : "") + ";";
                     return DialogResult.Cancel;
                 };
                 ClickButton(w, "Table");
-                Assert.Contains("Index;", sHeaders);
-                Assert.DoesNotContain("@", sHeaders);
+                Assert.Equal("Index;Value;Comment (green);", sHeaders);
             }
         }
 

@@ -25,7 +25,7 @@ namespace Syncfusion.Windows.Forms.Grid
         public event GridRowRangeEventHandler RowsDeleting;
 
         public override int GetRowCount() { return Binder.Records.Count; }
-        public override int GetColCount() { return Binder.InternalColumns.Count + GridModelDataBinder.FirstFieldColIndex - 1; }
+        public override int GetColCount() { return Binder.InternalColumns.Count + Binder.FirstFieldColIndex - 1; }
         public override int NameToColIndex(string name) { return Binder.FieldToColIndex(Binder.InternalColumns.IndexOf(name)); }
         protected override int GetRowLevel(int row) { GridBoundRecordState s = Binder.GetRecordStateAtRowIndex(row); return s != null ? s.LevelIndex : 0; }
 

@@ -8,7 +8,8 @@ namespace Syncfusion.Windows.Forms.Grid
     /// <summary>
     /// Binds a grid to a table of a DataSet and, through the relations added as hierarchy levels, to
     /// the child rows of each row: the grid shows each row followed by the child rows of the expanded
-    /// rows. Column 1 is the expand column, the bound columns start at column 2.
+    /// rows. With child levels column 1 is the expand column and the bound columns start at column 2,
+    /// without them they start at column 1.
     /// </summary>
     public class GridModelDataBinder
     {
@@ -21,14 +22,14 @@ namespace Syncfusion.Windows.Forms.Grid
         HashSet<DataRow> m_Expanded = new HashSet<DataRow>();
         int m_Suspend;
         public bool EnableAddNew = true;
-        public const int FirstFieldColIndex = 2;
 
         public GridModelDataBinder(GridDataBoundGrid grid)
         {
             m_Grid = grid;
-            m_Levels.Add(new GridHierarchyLevel(null));
+            m_Levels.Add(new GridHierarchyLevel(null) { Binder = this });
         }
 
+        public int FirstFieldColIndex { get { return m_Levels.Count > 1 ? 2 : 1; } }
         public GridHierarchyLevel RootHierarchyLevel { get { return m_Levels[0]; } }
         public int HierarchyLevelCount { get { return m_Levels.Count; } }
         public GridHierarchyLevel GetHierarchyLevel(int index) { return m_Levels[index]; }
@@ -122,10 +123,6 @@ namespace Syncfusion.Windows.Forms.Grid
         }
         public void LayoutColumns(string[] names)
         {
-            // without columns of its own the root takes the named columns of the data source
-            GridBoundColumnsCollection columns = InternalColumns;
-            if (RootHierarchyLevel.GridBoundColumns.Count == 0)
-                foreach (string n in names) if (columns[n] != null) RootHierarchyLevel.GridBoundColumns.Add(columns[n]);
             RootHierarchyLevel.LayoutColumns(names);
             m_Grid.Invalidate();
         }
