@@ -1,5 +1,7 @@
 extern alias SRM52;
 using System;
+using System.Collections.Generic;
+using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
 using SRM52::ElveRo.PG5.SymbolManager;
@@ -27,6 +29,20 @@ namespace Suite.Tests.SRM52
             return row < 0 ? null : grid[row, grid.Model.NameToColIndex(sColumn)].Text;
         }
 
+        /// <summary>The tip that the grid shows while the pointer of the X server rests on a cell (moved there from the next cell); null when none shows.</summary>
+        static string ShownTip(DataBoundSortGrid grid, int row, string sColumn)
+        {
+            Rectangle rc = grid.CellRectangle(row, grid.Model.NameToColIndex(sColumn));
+            Point p = grid.PointToScreen(new Point(rc.Left + 10, rc.Top + rc.Height / 2));
+            Suite.Tests.SRM52Edit.DragTests.Input(new List<Action<IntPtr>> {
+                d => Suite.Tests.SRM52Edit.DragTests.XTestFakeMotionEvent(d, -1, p.X + rc.Width, p.Y, UIntPtr.Zero),
+                d => Suite.Tests.SRM52Edit.DragTests.XTestFakeMotionEvent(d, -1, p.X, p.Y, UIntPtr.Zero) });
+            for (int i = 0; i < 8; i++)
+                Window.Pump();
+            Control tip = Window.Get<Control>(Window.Get<ToolTip>(grid, "m_CellTip"), "tooltip_window");
+            return tip.Visible ? tip.Text : null;
+        }
+
         [Fact]
         public void AnInvalidNameIsMarkedWithItsMessageOnTheRowAndAValidOneIsTaken()
         {
@@ -36,10 +52,10 @@ namespace Suite.Tests.SRM52
                 var grid = Window.Grid(w.Document("a.sy5"));
                 Window.Type(grid, Window.Row(grid, "Level"), "Name", "9Level");
                 int row = Window.Row(grid, "9Level");
-                Assert.Equal("The first character is not valid: 9Level", grid[row, grid.Model.NameToColIndex("Name")].CellTipText);
+                Assert.Equal("The first character is not valid: 9Level", ShownTip(grid, row, "Name"));
                 Window.Type(grid, row, "Name", "Height");
                 Assert.Equal("3000", Cell(grid, "Height", "Expression"));
-                Assert.Equal("", grid[Window.Row(grid, "Height"), grid.Model.NameToColIndex("Name")].CellTipText);
+                Assert.Null(ShownTip(grid, Window.Row(grid, "Height"), "Name"));
             }
         }
 
@@ -52,7 +68,7 @@ namespace Suite.Tests.SRM52
                 var grid = Window.Grid(w.Document("a.sy5"));
                 int row = Window.Row(grid, "Alarm");
                 Window.Type(grid, row, "Name", "Level");
-                Assert.Equal("The name already exists: Level", grid[row, grid.Model.NameToColIndex("Name")].CellTipText);
+                Assert.Equal("The name already exists: Level", ShownTip(grid, row, "Name"));
             }
         }
 

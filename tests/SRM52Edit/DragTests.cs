@@ -21,11 +21,11 @@ namespace Suite.Tests.SRM52Edit
         [DllImport("libX11.so.6")] static extern IntPtr XOpenDisplay(IntPtr name);
         [DllImport("libX11.so.6")] static extern int XFlush(IntPtr display);
         [DllImport("libX11.so.6")] static extern int XCloseDisplay(IntPtr display);
-        [DllImport("libXtst.so.6")] static extern int XTestFakeMotionEvent(IntPtr display, int screen, int x, int y, UIntPtr delay);
+        [DllImport("libXtst.so.6")] internal static extern int XTestFakeMotionEvent(IntPtr display, int screen, int x, int y, UIntPtr delay);
         [DllImport("libXtst.so.6")] static extern int XTestFakeButtonEvent(IntPtr display, uint button, bool press, UIntPtr delay);
 
         /// <summary>Sends the input steps to the X server, a step every 100 ms, while the window runs.</summary>
-        static void Input(List<Action<IntPtr>> steps)
+        internal static void Input(List<Action<IntPtr>> steps)
         {
             IntPtr display = XOpenDisplay(IntPtr.Zero);
             int step = 0;

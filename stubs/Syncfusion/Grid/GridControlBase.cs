@@ -33,7 +33,9 @@ namespace Syncfusion.Windows.Forms.Grid
         public BorderStyle BorderStyle = BorderStyle.Fixed3D;
         VScrollBar m_VScroll = new VScrollBar();
         int m_TopRow = 1, m_UpdateCount, m_LastMouseRow = -1, m_LastMouseCol = -1;
-        bool m_bFreezePaint;
+        bool m_bFreezePaint, m_bCellTipShown;
+        ToolTip m_CellTip = new ToolTip();
+        Timer m_CellTipTimer = new Timer { Interval = 500 };
 
         protected GridControlBase()
         {
@@ -51,6 +53,7 @@ namespace Syncfusion.Windows.Forms.Grid
                 c.LostFocus += (s, e) => { if (CurrentCellControlLostFocus != null) CurrentCellControlLostFocus(this, new ControlEventArgs((Control)s)); };
                 Controls.Add(c);
             }
+            m_CellTipTimer.Tick += (s, e) => ShowCellTip();
             m_VScroll.Dock = DockStyle.Right;
             m_VScroll.Scroll += (s, e) => TopRowIndex = e.NewValue + 1;
             Controls.Add(m_VScroll);
@@ -304,8 +307,26 @@ namespace Syncfusion.Windows.Forms.Grid
             if (PointToRowCol(e.Location, out row, out col) && (row != m_LastMouseRow || col != m_LastMouseCol))
             {
                 m_LastMouseRow = row; m_LastMouseCol = col;
+                HideCellTip();
                 if (CellMouseHover != null) CellMouseHover(this, new GridCellMouseEventArgs(row, col, e));
             }
+            if (!m_bCellTipShown) { m_CellTipTimer.Stop(); m_CellTipTimer.Start(); }
+        }
+
+        protected override void OnMouseLeave(EventArgs e) { HideCellTip(); base.OnMouseLeave(e); }
+
+        protected override void Dispose(bool disposing) { if (disposing) { m_CellTipTimer.Dispose(); m_CellTip.Dispose(); } base.Dispose(disposing); }
+
+        void HideCellTip() { m_CellTipTimer.Stop(); m_CellTip.Hide(this); m_bCellTipShown = false; }
+
+        /// <summary>Shows the tip text of the cell that the pointer has rested on for half a second.</summary>
+        void ShowCellTip()
+        {
+            m_CellTipTimer.Stop();
+            int row, col;
+            Point p = PointToClient(Cursor.Position);
+            string tip = PointToRowCol(p, out row, out col) ? this[row, col].CellTipText : "";
+            if (!string.IsNullOrEmpty(tip)) { m_CellTip.Show(tip, this, p.X, p.Y + 20); m_bCellTipShown = true; }
         }
 
         protected override void OnMouseUp(MouseEventArgs e) { Dispatch(c => c.MouseUp(e)); base.OnMouseUp(e); }
