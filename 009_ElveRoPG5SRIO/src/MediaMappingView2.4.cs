@@ -907,6 +907,7 @@ namespace ElveRo.PG5.SRIO
             {
                 stnNode.Expanded = true;
                 stnNode.Selected = true;
+                stnNode.Item.Focused = true;
                 stnNode.Item.EnsureVisible();
 
                 treeListView1.Focus();

@@ -44,6 +44,7 @@ namespace ElveRo.PG5.SRIO
 		Node.Cell _editCell;
 		string _sEditStartText;
 		int _updateCount;
+		readonly List<Node> _ensureVisibleNodes = new List<Node>();
 
 		public TreeListView()
 		{
@@ -243,6 +244,15 @@ namespace ElveRo.PG5.SRIO
 			{
 				return ChildNodes.Add(sText);
 			}
+
+			/// <summary>Scrolls the row into view; asked while the tree updates, at its EndUpdate.</summary>
+			public new void EnsureVisible()
+			{
+				if (TreeListView != null && TreeListView._updateCount > 0)
+					TreeListView._ensureVisibleNodes.Add(this);
+				else
+					base.EnsureVisible();
+			}
 		}
 
 		#endregion
@@ -260,9 +270,24 @@ namespace ElveRo.PG5.SRIO
 			if (_updateCount > 0 && --_updateCount == 0)
 				Refill();
 			base.EndUpdate();
+			if (_updateCount > 0)
+				return;
+			// The list view does nothing to EnsureVisible while it updates: the rows asked for are shown now, in turn.
+			foreach (Node node in _ensureVisibleNodes)
+				if (node.ListView == this)
+					base.EnsureVisible(node.Index);
+			_ensureVisibleNodes.Clear();
 		}
 
-		/// <summary>Puts the nodes whose parents are all expanded into the rows, keeping the selection.</summary>
+		public new void EnsureVisible(int index)
+		{
+			if (_updateCount > 0 && index >= 0 && index < Items.Count)
+				_ensureVisibleNodes.Add((Node)Items[index]);
+			else
+				base.EnsureVisible(index);
+		}
+
+		/// <summary>Puts the nodes whose parents are all expanded into the rows, keeping the selection and the scroll position.</summary>
 		internal void Refill()
 		{
 			if (_updateCount > 0)
@@ -273,10 +298,31 @@ namespace ElveRo.PG5.SRIO
 			foreach (ListViewItem item in SelectedItems)
 				selected.Add((Node)item);
 			Node focused = FocusedNode;
-			Items.Clear();
 			List<ListViewItem> rows = new List<ListViewItem>();
 			AddRows(Nodes, rows);
-			Items.AddRange(rows.ToArray());
+			// Only the rows between those that stay at the start and at the end are taken out and put in:
+			// clearing the items would scroll the list back to its top.
+			int start = 0, end = 0;
+			while (start < Items.Count && start < rows.Count && Items[start] == rows[start])
+				start++;
+			while (end < Items.Count - start && end < rows.Count - start && Items[Items.Count - 1 - end] == rows[rows.Count - 1 - end])
+				end++;
+			base.BeginUpdate();
+			for (int i = Items.Count - 1 - end; i >= start; i--)
+				Items.RemoveAt(i);
+			for (int i = start; i < rows.Count - end; i++)
+				Items.Insert(i, rows[i]);
+			base.EndUpdate();
+			// Mono leaves the rows scrolled when they come to fit and its scroll bar goes (the last row then ends above
+			// the bottom, or above the horizontal scroll bar): they are shown from the first (not all fitting, up to the last).
+			int width = 0;
+			foreach (ColumnHeader column in Columns)
+				width += column.Width;
+			if (Items.Count > 0 && Items[Items.Count - 1].Bounds.Bottom < ClientSize.Height - (width > ClientSize.Width ? SystemInformation.HorizontalScrollBarHeight : 0))
+			{
+				base.EnsureVisible(0);
+				base.EnsureVisible(Items.Count - 1);
+			}
 			foreach (Node node in selected)
 				if (node.ListView == this)
 					node.Selected = true;
@@ -507,7 +553,9 @@ namespace ElveRo.PG5.SRIO
 				int x = node.SubItems[1 - ButtonColumnOffset].Bounds.X + node.Level * Indent;
 				if (SelectedCellIndex == 1 && e.X >= x && e.X < x + Indent && node.ChildNodes.Count > 0)
 				{
-					node.Expanded = !node.Expanded;
+					// The list view then selects the row under the pointer: the node opens or closes after that,
+					// so that the rows that it moves do not put another row there.
+					BeginInvoke((MethodInvoker)delegate { node.Expanded = !node.Expanded; });
 					return;
 				}
 			}

@@ -155,19 +155,34 @@ namespace Suite.Tests.SRIO17
                 typeof(MainForm).GetMethod("ImportRIO", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(main, new object[] { Path.Combine(sOther, "Ext1.lanverex5pc") });
                 Assert.Equal("Hall lamps", Item(network, "Ext1").SubItems[4].Text);
 
-                // Ctrl+G on a collapsed station expands it, and its [+] still works.
+                // In a tree that scrolls, Ctrl+G on a collapsed station expands, selects and focuses it in view;
+                // its [-] and [+], clicked as the list view takes a click, keep the view and select no other row.
                 TreeListView tree = FindControl<TreeListView>(main.Controls, "treeListView1");
-                Row(tree, "RIO2").Expanded = false;
-                Focus(network, "RIO2");
+                Row(tree, "Slot 0").Expanded = true;
+                Row(tree, "RIO3").Expanded = false;
+                Focus(network, "RIO3");
                 Key(network, Keys.Control | Keys.G);
-                TreeListView.Node rio2 = Row(tree, "RIO2");
-                Assert.True(rio2.Selected && rio2.Expanded);
-                Assert.Same(rio2, ((TreeListView.Node)tree.Items[rio2.Index + 1]).ParentNode);
-                Rectangle box = rio2.SubItems[1].Bounds;
-                typeof(TreeListView).GetMethod("OnMouseDown", Members).Invoke(tree, new object[] { new MouseEventArgs(MouseButtons.Left, 1, box.X + rio2.Level * 16 + 5, box.Y + 5, 0) });
-                Assert.False(rio2.Expanded);
+                TreeListView.Node rio3 = Row(tree, "RIO3");
+                Assert.True(rio3.Selected && rio3.Focused && rio3.Expanded);
+                Assert.Same(rio3, ((TreeListView.Node)tree.Items[rio3.Index + 1]).ParentNode);
+                Assert.True(tree.Items[0].Bounds.Y < 0 && rio3.Bounds.Y > 0 && rio3.Bounds.Bottom <= tree.ClientSize.Height - SystemInformation.HorizontalScrollBarHeight, Dump(tree));
+                int y = rio3.Bounds.Y;
+                Rectangle box = rio3.SubItems[1].Bounds;
+                Point pt = new Point(box.X + rio3.Level * 16 + 5, box.Y + 5);
+                Control rows = (Control)Field(tree, "item_control");
+                foreach (bool bExpanded in new[] { false, true })
+                {
+                    Cursor.Position = tree.PointToScreen(pt);
+                    typeof(Control).GetMethod("OnMouseDown", Members).Invoke(rows, new object[] { new MouseEventArgs(MouseButtons.Left, 1, pt.X, pt.Y, 0) });
+                    Application.DoEvents();
+                    Assert.Equal(bExpanded, rio3.Expanded);
+                    Assert.Equal(y, rio3.Bounds.Y);
+                    Assert.Equal(1, tree.SelectedItems.Count);
+                    Assert.True(rio3.Selected);
+                }
 
                 // The device configurator is a host; a device without its file is not offered to it.
+                Focus(network, "RIO2");
                 File.Delete(Path.ChangeExtension(((Network.Station)Item(network, "RIO2").Tag).FilePath, ".saiadev"));
                 Func<string> message = AnswerMessage();
                 Click(view, "idDeviceConfigurator");
