@@ -2555,7 +2555,7 @@ namespace LonIP.Compiler
                 // Reads hex bytes from pairs of adjacent letters or digits. Pairs containing 'x'
                 // are skipped, so "0x12 0xAB" writes 12 and AB. A pair that is not hex is warned
                 // about and the scan moves on by one character.
-                for (int i = 0; i < length; i++)
+                for (int i = 0; i + 1 < length; i++)
                 {
                     if (Char.IsLetter(charBuffer[i]) || Char.IsDigit(charBuffer[i]))
                     {
@@ -2689,7 +2689,7 @@ namespace LonIP.Compiler
                 int length = ict.Length;
                 char[] charBuffer = ict.ToCharArray(0, length);
 
-                for (int i = 0; i < length; i++)
+                for (int i = 0; i + 1 < length; i++)
                 {
                     if (Char.IsLetter(charBuffer[i]) || Char.IsDigit(charBuffer[i]))
                     {
@@ -2747,7 +2747,7 @@ namespace LonIP.Compiler
                 int length = ict.Length;
                 char[] charBuffer = ict.ToCharArray(0, length);
 
-                for (int i = 0; i < length; i++)
+                for (int i = 0; i + 1 < length; i++)
                 {
                     if (Char.IsLetter(charBuffer[i]) || Char.IsDigit(charBuffer[i]))
                     {
@@ -2961,7 +2961,7 @@ namespace LonIP.Compiler
                 }
 
             }
-            return (1000000 + iElement);
+            return (1000000 + n);
         } // end of function
 
         /// <summary>

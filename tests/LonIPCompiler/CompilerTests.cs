@@ -99,6 +99,15 @@ namespace Suite.Tests.LonIPCompiler
         }
 
         [Fact]
+        public void ByteStringEndingInASingleDigitCompiles()
+        {
+            string sDir = SampleFolder();
+            string sLip = File.ReadAllText(Path.Combine(sDir, "sample.lip"));
+            File.WriteAllText(Path.Combine(sDir, "sample.lip"), sLip.Replace("<ConfigurationPropertyReadOnlyFile>0x01<", "<ConfigurationPropertyReadOnlyFile>0x1<"));
+            Assert.Equal(0, Compile(sDir, "sample.lip", "sample.pcd"));
+        }
+
+        [Fact]
         public void SectionsFollowEachOtherBigEndianAsTheHeaderPointsThem()
         {
             string sDir = SampleFolder();
