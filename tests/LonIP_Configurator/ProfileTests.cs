@@ -273,6 +273,23 @@ namespace Suite.Tests.LonIP_Configurator
         }
 
         [Fact]
+        public void ACpWithoutAppliesLoads()
+        {
+            Window.Run(() =>
+            {
+                string sDir = Window.NewProject();
+                string sFpt = Resource(sDir, "fpt.xml");
+                File.WriteAllText(sFpt, File.ReadAllText(sFpt).Replace("<applies>nvoTemp</applies>", ""));
+                using (Window w = new Window(Args(sDir)))
+                {
+                    Load(w, sFpt);
+                    Assert.False(MainDialogue.bIsInError);
+                    Assert.StartsWith("nciMaxSendTime", Tree(w, "treeViewInXML").Nodes[0].Nodes[2].Text);
+                }
+            });
+        }
+
+        [Fact]
         public void GeneratedLipCompilesIntoA5lp()
         {
             Window.Run(() =>

@@ -415,7 +415,7 @@ namespace ElveRo.PG5.LonIP_Configurator
                                 xAttrs = nodelistCp[i].ChildNodes[iAttrCnt].Attributes;
 
                                 // Extract the href Attribute, as this leaf on the tree may not be in the current file. 
-                                if (xAttrs[0].Name == "href")
+                                if (xAttrs.Count > 0 && xAttrs[0].Name == "href")
                                 {
                                     selectorHref = xAttrs[0].Value;
                                 }
@@ -438,7 +438,7 @@ namespace ElveRo.PG5.LonIP_Configurator
                         this.treeViewInXML.Nodes[nodeindex].Nodes.Add(sNode);
                         this.treeViewInXML.Nodes[nodeindex].Nodes[this.treeViewInXML.Nodes[nodeindex].Nodes.Count - 1].ImageIndex = System.Convert.ToInt32(eISel.eCfg);		// Set default icon
                         this.treeViewInXML.Nodes[nodeindex].Nodes[this.treeViewInXML.Nodes[nodeindex].Nodes.Count - 1].Tag = 
-                            this.gInFilepath + selectorHref + ";" + sRefXml + ";ap=" + applies.Trim() +";fl=" + restrictions;
+                            this.gInFilepath + selectorHref + ";" + sRefXml + ";ap=" + (applies == null ? null : applies.Trim()) +";fl=" + restrictions;
 
                     } // end of if (bidFound)
                     
