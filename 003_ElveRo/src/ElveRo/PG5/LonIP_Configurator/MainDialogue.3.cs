@@ -153,9 +153,14 @@ namespace ElveRo.PG5.LonIP_Configurator
                                 // then shows the message and sets the error flag, and the node
                                 // stays unchanged.
                                 iProfNo = Convert.ToInt32(nvForm.profNr_textBox.Text.Trim());
-                                // The node text is always rewritten, without a change check, so
-                                // ProfileModified does not react to a text-only change here.
-                                tv.Nodes[eNode.Parent.Index].Nodes[eNode.Index].Text = sNewName + "   ; #" + iProfNo + ", " + nvForm.textBoxType.Text.Trim();
+                                // The node text is rewritten only when it differs, and a change
+                                // marks the profile modified.
+                                sN = sNewName + "   ; #" + iProfNo + ", " + nvForm.textBoxType.Text.Trim();
+                                if (tv.Nodes[eNode.Parent.Index].Nodes[eNode.Index].Text != sN)
+                                {
+                                    tv.Nodes[eNode.Parent.Index].Nodes[eNode.Index].Text = sN;
+                                    ProfileModified = true;
+                                }
 
                                 sPollFlag = "pl=no";
                                 if (nvForm.checkPollFlag.Checked)
@@ -284,9 +289,9 @@ namespace ElveRo.PG5.LonIP_Configurator
                                         arrayList.Add(sNodeText[0]);
                                         if (sNodeText[0].Trim() == sApplication)
                                         {
-                                            // The index is ii+1 from the child position, while
-                                            // list entries are added only for "nv" children.
-                                            index = ii + 1;
+                                            // The index is the position of the entry just added
+                                            // to the list.
+                                            index = arrayList.Count - 1;
                                         }
                                     }
                                 }
