@@ -90,6 +90,8 @@ namespace ElveRo.PG5.LonIP_Configurator
                                                         nvtDiag.sInitialDir = gInFilepath;
                                                         nvtDiag.lblNvName.Text = nodeNameAttr.Text;
                                                         nvtDiag.ShowDialog();   // Show SNVT_xxx selection dialogue
+                                                        if (nvtDiag.DialogResult != DialogResult.OK)
+                                                            continue;
                                                         // Text ends with the 8 characters "SNVT_xxx", so
                                                         // dropping the last 8 leaves the prefix; the type
                                                         // picked in the dialogue is appended next. Example:
@@ -577,6 +579,7 @@ namespace ElveRo.PG5.LonIP_Configurator
                 if (dvTreeView != null)
                 {
                     sMessage = "profile tree generation error";
+                    bIsInError = false;
                     treeViewWork.Nodes.Clear();
                     // The tree is hidden while it is refilled and shown again afterwards.
                     treeViewWork.Visible = false;
