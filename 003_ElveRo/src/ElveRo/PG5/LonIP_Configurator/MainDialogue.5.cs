@@ -263,7 +263,7 @@ namespace ElveRo.PG5.LonIP_Configurator
             int off_set = 0;
             bIsInError = false;
 
-            if (treeViewWork.Nodes.Count == 0)
+            if (treeViewPCD.Nodes.Count == 0)
             {
                 this.setNewNode();
             }
@@ -309,6 +309,7 @@ namespace ElveRo.PG5.LonIP_Configurator
                 for (i = 0; i < treeViewWork.Nodes.Count; i++)
                 {
                     if (bIsInError) break;
+                    tnProfile = null;
 
                     string sTag = Convert.ToString(treeViewWork.Nodes[i].Tag);
                     string[] tags = sTag.Split(';');
