@@ -96,6 +96,8 @@ namespace ElveRo.PG5.LonIP_Configurator
                         return;
 
                     case IDM_EDITSETTINGS:
+                        if (sLipFile == null)
+                            return;
                         NetSettings f2 = new NetSettings();
                         // The network settings file lives next to the .lip file, so this path is
                         // built from sLipFile.
