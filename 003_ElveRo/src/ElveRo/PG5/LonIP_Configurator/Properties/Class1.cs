@@ -386,6 +386,7 @@ namespace LonIP_Configurator
 				    string line;
 				    string sValue;
 				    int iPos;
+				    IPAddress ipParsed;
 
 				    // The reader is disposed at the end of the using block, so the later Close
 				    // call only repeats the disposal.
@@ -407,10 +408,10 @@ namespace LonIP_Configurator
 							    // and text before '=' is never compared exactly.
 							    if (line.StartsWith("CSIP")) 
 							    {
-								    // TryParse always writes its out parameter, so a malformed
-								    // CSIP value sets ipServer to null instead of leaving the
-								    // previous address; the same holds for NATIP below.
-								    IPAddress.TryParse(sValue, out ipServer); 
+								    // TryParse always writes its out parameter, so it writes ipParsed: a
+								    // malformed CSIP or NATIP value leaves the previous address.
+								    if (IPAddress.TryParse(sValue, out ipParsed))
+									    ipServer = ipParsed;
 							    }
 							    else
 								    if (line.StartsWith("CSPORT")) 
@@ -428,7 +429,8 @@ namespace LonIP_Configurator
 									    else
 										    if (line.StartsWith("NATIP")) 
 										    {
-										    IPAddress.TryParse(sValue, out ipNAT); 
+										    if (IPAddress.TryParse(sValue, out ipParsed))
+											    ipNAT = ipParsed;
 										    }
 										    else if (line.StartsWith("NATPORT")) 
 											    {
@@ -480,8 +482,6 @@ namespace LonIP_Configurator
 						writer.WriteLine("#LIP - Configuration");
 						writer.WriteLine("");
 						writer.WriteLine("#IP Address of the Configuration Server (LIP)");
-					// If ipServer is null after a failed parse, this call throws and the save is
-					// reported as failed.
 					writer.WriteLine(string.Format("CSIP = {0}",ipServer.ToString()));
 						writer.WriteLine("#Configuration Port");
 						writer.WriteLine("#(optional, default:1629)");
