@@ -641,11 +641,11 @@ namespace ElveRo.PG5.LonIP_Configurator
 
                     // File.Delete does nothing when the target is missing. The delete is needed
                     // because File.Copy without overwrite throws if the target exists.
-                    if (String.Compare(filename, Path.Combine(profiledir, sFilename), StringComparison.OrdinalIgnoreCase) != 0)
+                    if (String.Compare(Path.Combine(sSubDir, sFilename), Path.Combine(profiledir, sFilename), StringComparison.OrdinalIgnoreCase) != 0)
                     {
                         sErr = @"Error copyying " + sFilename + @" from " + profiledir + @" to " + sSubDir;
-                        File.Delete(filename);
-                        File.Copy(Path.Combine(profiledir, sFilename), filename);
+                        File.Delete(Path.Combine(sSubDir, sFilename));
+                        File.Copy(Path.Combine(profiledir, sFilename), Path.Combine(sSubDir, sFilename));
                     }
                     // Prepares the file name for the next root node.
                     if (tV.Nodes.Count > i + 1)
