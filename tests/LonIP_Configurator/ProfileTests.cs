@@ -290,6 +290,26 @@ namespace Suite.Tests.LonIP_Configurator
         }
 
         [Fact]
+        public void ReloadedNodeKeepsItsCpMemberAndAnEmptyProfileListLeavesIt()
+        {
+            Window.Run(() =>
+            {
+                string sDir = Window.NewProject();
+                using (Window w = new Window(Args(sDir)))
+                {
+                    GenerateSampleNode(w, sDir);
+                    Window.Call(w.Form, "GetLastNode");
+                    TreeView node = Tree(w, "treeViewPCD");
+                    Assert.Equal("nciMaxSendTime;1,SCPTmaxSendTime", node.Nodes[1].Nodes[2].Text);
+
+                    w.Form.treeViewWork.Nodes.Clear();
+                    Click(w, "SetTargetProfile_Click");
+                    Assert.Equal(new[] { "NodeObject", "tempSensor [2]" }, node.Nodes.Cast<TreeNode>().Select(n => n.Text));
+                }
+            });
+        }
+
+        [Fact]
         public void GeneratedLipCompilesIntoA5lp()
         {
             Window.Run(() =>

@@ -853,10 +853,10 @@ namespace ElveRo.PG5.LonIP_Configurator
                         tV.Nodes[iNodeProfInList].Nodes[iIdx].Nodes.Add(sSel + ":" + sSelDescript + "  ;" + sScaleText);
                         tV.Nodes[iNodeProfInList].Nodes[iIdx].Nodes[iNcnt].ImageIndex = iImage;
                         tV.Nodes[iNodeProfInList].Nodes[iIdx].Nodes[iNcnt].Tag = "B=" + iLonScale + ";S=" + iPcdScale;
-                        // This is only set inside the element loop, so an NV with no elements
-                        // (above all the last one) throws off the CP child index below.
-                        iShortIdx = iIdx+1;
                     }
+                    // This is set for every NV, so the CP child index below starts after the
+                    // last NV.
+                    iShortIdx = iIdx+1;
                 }
 
                 sErrorMessage = "error reading CP data";
@@ -871,9 +871,8 @@ namespace ElveRo.PG5.LonIP_Configurator
                         }
                     }
                     xNptr = xNlist[iIdx].SelectSingleNode("member");
-                    // .Value of an element node is null, so the member name comes out empty here,
-                    // unlike the NV pass, which uses InnerXml.
-                    sSelName = xNptr.Value;
+                    // The member name is read with InnerXml, as in the NV pass.
+                    sSelName = xNptr.InnerXml;
                     xNptr = xNlist[iIdx].SelectSingleNode("ref");
                     sSelectors = xNptr.Attributes[0].Value;
                     sSelType = xNptr.InnerXml;
@@ -1094,6 +1093,10 @@ namespace ElveRo.PG5.LonIP_Configurator
                 // description.
                 MessageBox.Show(sErrorMessage, "File backup Error", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                 MainDialogue.bIsInError = true;
+                if (xwXmlFile != null)
+                {
+                    xwXmlFile.Close();
+                }
             }
             return bSuccess;
         }
