@@ -2180,7 +2180,7 @@ namespace ElveRo.PG5.LonIP_Configurator.nsLIPGen
 					// The first tag part is the profile file path. Its fpt elements are searched
 					// for the one whose id equals the profile name, to obtain its key.
 					sHref = sTags[0];
-					fs = new FileStream(sTags[0], FileMode.Open, FileAccess.Read);
+					fs = new FileStream(Path.IsPathRooted(sTags[0]) ? sTags[0] : ProjectDir + @"\LON\" + sTags[0], FileMode.Open, FileAccess.Read);
 					StreamReader sr = new StreamReader(fs);
 					XmlDocument xD = new XmlDocument();
 					xD.XmlResolver = null;
@@ -2478,10 +2478,10 @@ namespace ElveRo.PG5.LonIP_Configurator.nsLIPGen
 				xwNVD.WriteEndElement();
 
 				xwNVD.WriteStartElement("type-id");
-				// This throws when the type was not found, for example for a changeable NV whose
-				// subNode stays null. The outer catch then reports the NvDesc error, and the
+				// This throws when the type was not found. A changeable NV has no type node and
+				// is not checked here. The outer catch then reports the NvDesc error, and the
 				// NvDesc element is left open in the stream.
-				if (subNode == null)
+				if (subNode == null && s_path != "changeable")
 				{
 					errIns = String.Format("XML node(NvDesc): {0} not found", s_type);
 					throw new System.Exception("XML error");
@@ -3006,7 +3006,7 @@ namespace ElveRo.PG5.LonIP_Configurator.nsLIPGen
 					// The new type is added as the last child, so the following proc* call appends
 					// its element-id references to this type. Nothing may be appended to
 					// LonMarkTypes between these two steps.
-					refElement.SetAttribute("lt_index", Convert.ToString(gFirstFreeLmType));
+					refElement.SetAttribute("lmt_idx", Convert.ToString(gFirstFreeLmType));
 					gFirstFreeLmType++;
 					xmlDocRoot.AppendChild(refElement);
 					refNodeList = xNode.SelectNodes("scalar");
