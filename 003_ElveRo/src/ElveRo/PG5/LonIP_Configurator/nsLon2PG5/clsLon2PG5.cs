@@ -264,7 +264,7 @@ namespace ElveRo.PG5.LonIP_Configurator.nsLon2PG5
 													}
 													else
 													{
-														pPName = splits[1];
+														pPName = splits.Length > 1 ? splits[1] : splits[0];
 														for (int k=2; k<splits.Length; k++)
 														{
 															pPName = pPName + "_" + splits[k];
@@ -432,10 +432,10 @@ namespace ElveRo.PG5.LonIP_Configurator.nsLon2PG5
 														break;
 													case "p-name":
 														if (pPic == null) break;
-														// Splits on the letter 'T'. "SCPTdelay" gives
-														// "delay". When the first part is not "SCP", every
-														// part is kept and each 'T' becomes '_'.
-														string[] splits = xDocList2[j].InnerText.Split(new Char [] {'T'});
+														// Splits at the first letter 'T'. "SCPTdelay" gives
+														// "delay". When the first part is not "SCP", that
+														// 'T' becomes '_' and the rest is kept whole.
+														string[] splits = xDocList2[j].InnerText.Split(new Char [] {'T'}, 2);
 														string pPName;
 														if (splits[0] == "SCP")
 														{
