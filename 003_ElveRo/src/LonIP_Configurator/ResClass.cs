@@ -112,9 +112,11 @@ namespace LonIP_Configurator
 			{
 				int iStart = this.sCom.IndexOf("Lu");
 				int iComma = this.sCom.IndexOf(',', iStart);
-				// This needs a comma after "Lu"; if there is none, IndexOf returns -1 and
-				// Substring throws.
-				int.TryParse(this.sCom.Substring(iStart + 2, iComma - (iStart + 2)), out result);
+				// This needs a comma after "Lu"; if there is none, the result stays -1.
+				if (iComma >= 0)
+				{
+					int.TryParse(this.sCom.Substring(iStart + 2, iComma - (iStart + 2)), out result);
+				}
 			}
 			return result;
 		}
