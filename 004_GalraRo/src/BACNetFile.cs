@@ -453,9 +453,8 @@ namespace GalraRo
                                         }
                                         else if (sName.StartsWith("in_passwd"))
                                         {
-                                            // At most two parts; only the first is kept as the
-                                            // password, and a single part adds an entry with no
-                                            // password.
+                                            // At most two parts: password and identification; a
+                                            // single part adds an entry with no password.
                                             string[] passwd = sValue.Split(new char[] { ',', ';' }, 2);
                                             for (int i = 0; i < passwd.GetLength(0); i++)
                                             {
@@ -466,6 +465,7 @@ namespace GalraRo
                                             {
                                                 BACnet_PTP_ListPwd pwd = new BACnet_PTP_ListPwd();
                                                 pwd.sPassword = passwd[0];
+                                                pwd.sIdentification = passwd[1];
                                                 this.pcd3Config.pcd3Datalink.ptp.alPwd.Add(pwd);
                                             }
                                             else if (passwd.GetLength(0) == 1)
@@ -1483,8 +1483,7 @@ namespace GalraRo
                 foreach (BACnet_PTP_ListPwd passwd in pcd3Config.pcd3Datalink.ptp.alPwd)
                 {
                     s++;
-                    // Import keeps only the part before the comma, so sIdentification does not
-                    // survive a round trip.
+                    // Import splits at the comma into password and identification.
                     sw.WriteLine(  "in_passwd{0} = {1},{2}", s, passwd.sPassword, passwd.sIdentification);
                 }
                 sw.WriteLine("cnt_remotes = {0}", pcd3Config.pcd3Datalink.ptp.alRemote.Count);

@@ -208,6 +208,10 @@ namespace Suite.Tests.GalraRo
                 Assert.Contains("[fd]\naddr = 127.0.0.1:0xBAC0", sBnt);
                 Assert.Contains("type = ptp", sBnt);
                 Assert.Contains("in_passwd1 = secret,service", sBnt);
+                e.Edit = f => FileDialog(f, sPrj, "Open");   // read back and saved again, the identification stays
+                Menu(w, "mi_Open_Click");
+                Menu(w, "mi_Save_Click");
+                Assert.Contains("in_passwd1 = secret,service", File.ReadAllText(sPrj));
             }
         }
 
