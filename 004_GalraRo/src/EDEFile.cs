@@ -1046,7 +1046,8 @@ namespace GalraRo
 										messages.Add( string.Format( GalraRo.Strings.PcdStrings.OBJ_DESCR, dev.sType + " " + nId) + " " + dev.sMessage );
 									}
 									dev.sName = sDv[FindColIdx(columns, "object-name")].Trim();
-									dev._clDevDescription = sDv[FindColIdx(columns, "description")].Trim();
+									int nDescPos = FindColIdx(columns, "description");
+									if ( nDescPos > -1 ) dev._clDevDescription = sDv[nDescPos].Trim();
 									this.ValueProps( columns, dev.PropList, states, nVersion, nSubversion, sDv, dev.sShortcut);
 									pcd3Config.AddDevice( dev );
 								}
@@ -1081,6 +1082,8 @@ namespace GalraRo
 						try
 						{
 							int nId = int.Parse( sOb[ FindColIdx(columns, StdFields[ 4 ])].Trim( ) );
+							int nDescPos = FindColIdx(columns, StdFields[ 5 ]);
+							string sDesc = nDescPos > -1 ? sOb[ nDescPos ].Trim( ) : "";
 							try
 							{
 								// An object's device is looked up by device instance. A missing
@@ -1117,7 +1120,7 @@ namespace GalraRo
 										else
 										{
 											obj.Init( cobj.PropList, dev.GblObjPropList, cobj.sShortcut, cobj.sType, sOb[ FindColIdx(columns, StdFields[ 2 ])].Trim( ), nId,
-												sOb[ FindColIdx(columns, StdFields[ 5 ])].Trim( ) );
+												sDesc );
 											bool bNew = true;
 											PCD3Object pobj = null;
 											foreach ( PCD3Object pcd3Object in dev.ObjList )
@@ -1157,7 +1160,7 @@ namespace GalraRo
                                     else
 									{
 										PCD3Object obj = this.GetClObjectFromTemplate(this.GetObjectShortcut( sOb[ FindColIdx(columns, fieldList[ 3 ])].Trim( ) ) + "_" + pcd3Config.sClientObjShortcut
-											, sOb[ FindColIdx(columns, fieldList[ 2 ])].Trim( ), nId, sOb[ FindColIdx(columns, fieldList[ 5 ])].Trim( ) );
+											, sOb[ FindColIdx(columns, fieldList[ 2 ])].Trim( ), nId, sDesc );
 										if ( obj == null )
 										{
 											messages.Add(string.Format(
