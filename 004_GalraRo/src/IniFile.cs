@@ -82,7 +82,7 @@ namespace GalraRo
                                     // are lines without '=' or with an empty key.
                                     if (!String.IsNullOrEmpty(section))
                                     {
-                                        string[] p = s.Split(sepEqual);
+                                        string[] p = s.Split(sepEqual, 2);
                                         if (p != null && p.Length > 1)
                                         {
                                             if (!String.IsNullOrEmpty(p[0]))
