@@ -163,7 +163,7 @@ namespace GalraRo
 						bOk = MergeDatalink(pcd3Conf.pcd3Datalink, oldDatalink);
 						// merge devices
 						if (bOk)
-							MergeDevices(pcd3Conf.DeviceList, oldDeviceList);
+							bOk = MergeDevices(pcd3Conf.DeviceList, oldDeviceList);
 					}
 					catch (Exception e)
 					{
@@ -255,8 +255,8 @@ namespace GalraRo
 					// Ignore aborts the whole merge, and Merge then restores the original lists.
 					if (dlg.ShowDialog(main) == DialogResult.Ignore)
 						return false;
+					newDl.Add(oldServerDev);
 				}
-				newDl.Add(oldServerDev);
 			}
 			else
 			{
