@@ -323,7 +323,7 @@ namespace GalraRo
             // Duplicate device numbers are rejected before anything else, and the dialog stays
             // open. devSelf is passed so the existing-device check can exclude the device being
             // edited.
-            if (pcd3Config.CheckIfDevExist(devSelf, int.Parse(ud_ID.Text)))
+            if (pcd3Config.CheckIfDevExist(devSelf, (int)ud_ID.Value))
             {
                 MessageBox.Show(this, PcdStrings.ERR_DEV_ID_EXIST, sTitle,
                                 MessageBoxButtons.OK, MessageBoxIcon.Error);
@@ -450,8 +450,11 @@ namespace GalraRo
         /// </summary>
         private void rb_Server_CheckedChanged(object sender, EventArgs e)
         {
-            cb_Mask.Enabled = true;
-            LoadCbMask();
+            if (!bEditDev)
+            {
+                cb_Mask.Enabled = true;
+                LoadCbMask();
+            }
             SetCbCharSet();
             SetCbStandard();
         }
