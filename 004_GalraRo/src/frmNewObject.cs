@@ -350,7 +350,18 @@ namespace GalraRo
       if(selectedObj == null)  // select first by default
       {
         int iItemIndex = pcd3Config.GetDefObjIndexFromShortcut("AI");
-        cb_ObjType.SelectedIndex = iItemIndex;
+        if(iItemIndex >= 0 && iItemIndex < pcd3Config.DefObjList.Count)
+        {
+          string sDefShortCut = ((PCD3Object)pcd3Config.DefObjList[iItemIndex]).ObjTypeShortCut;
+          for(int k = 0; k < cb_ObjType.Items.Count; k++)
+          {
+            if(((PCD3Object)cb_ObjType.Items[k]).ObjTypeShortCut == sDefShortCut)
+            {
+              cb_ObjType.SelectedIndex = k;
+              break;
+            }
+          }
+        }
       }
 
       cb_Mask_Update();
