@@ -109,6 +109,7 @@ namespace GalraRo
             this.tb_Pwd.Name = "tb_Pwd";
             this.tb_Pwd.Size = new System.Drawing.Size(176, 20);
             this.tb_Pwd.TabIndex = 22;
+            this.tb_Pwd.UseSystemPasswordChar = true;
             // 
             // tb_Ident
             // 
