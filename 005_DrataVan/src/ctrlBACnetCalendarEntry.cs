@@ -390,7 +390,7 @@ namespace DrataVan
 								}
 								// A number past the list end, such as month 20, makes
 								// SelectedIndex throw an out-of-range exception, which the
-								// FormatException handler does not catch.
+								// handler below reports as a parse error.
 								cbbMonth.SelectedIndex = pos;
 
 								// Scans Week, "Last Week" is not defined in the standard!
@@ -428,8 +428,10 @@ namespace DrataVan
 								cbbDay.SelectedIndex = pos;
 
 							}
-							catch(System.FormatException)
+							catch(System.Exception ex)
 							{
+								if(!(ex is System.FormatException || ex is System.ArgumentOutOfRangeException))
+									throw;
 
 								// Shows error because of invalid argument
 								MessageBox.Show(this.ParentForm, Strings.DtStrings.ERR_PARSE_CAL_ENTRY, Strings.DtStrings.WARNING_HEAD, MessageBoxButtons.OK, MessageBoxIcon.Stop);
