@@ -185,7 +185,7 @@ namespace DrataVan
             }
 
             string[] objs = ScanSequence(DeleteUnusedBrackets(items[0]));
-            if (objs.Length != 2)
+            if (objs == null || objs.Length != 2)
             {
                 MessageBox.Show(
                     ParentForm,
