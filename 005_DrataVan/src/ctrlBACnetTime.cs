@@ -247,22 +247,31 @@ namespace DrataVan
 			}
 			
 			// A non-numeric field such as "?" becomes -1, unspecified.
-			if(IsNumeric(sSt[0]))
-				nudHour.Value = decimal.Parse(sSt[0]);
-			else
-				nudHour.Value = -1;
-			if(IsNumeric(sSt[1]))
-				nudMinute.Value = decimal.Parse(sSt[1]);
-			else
-				nudMinute.Value = -1;
-			if(IsNumeric(sSt[2]))
-				nudSecond.Value = decimal.Parse(sSt[2]);
-			else
-				nudSecond.Value = -1;
-			if(IsNumeric(sSt[3]))
-				nudHundreths.Value = decimal.Parse(sSt[3]);
-			else
-				nudHundreths.Value = -1;
+			try
+			{
+				if(IsNumeric(sSt[0]))
+					nudHour.Value = decimal.Parse(sSt[0]);
+				else
+					nudHour.Value = -1;
+				if(IsNumeric(sSt[1]))
+					nudMinute.Value = decimal.Parse(sSt[1]);
+				else
+					nudMinute.Value = -1;
+				if(IsNumeric(sSt[2]))
+					nudSecond.Value = decimal.Parse(sSt[2]);
+				else
+					nudSecond.Value = -1;
+				if(IsNumeric(sSt[3]))
+					nudHundreths.Value = decimal.Parse(sSt[3]);
+				else
+					nudHundreths.Value = -1;
+			}
+			catch(ArgumentOutOfRangeException)
+			{
+				MessageBox.Show(this.ParentForm, DtStrings.ERR_PARSE_TIME_STRING, 
+					DtStrings.WARNING_HEAD, MessageBoxButtons.OK, MessageBoxIcon.Error);
+				return true; //Fehler
+			}
 
 			return true; //alles ok
 		}
