@@ -154,10 +154,10 @@ namespace DrataVan
 							{
 								// Stored text always uses '.', but Convert.ToDecimal follows the
 								// current culture, so "21.5" becomes "21,5" where the separator is
-								// a comma. Only FormatException is caught here.
+								// a comma. A value that cannot be converted or is out of range gives 0.
 								nudFloatValue.Value = Convert.ToDecimal(strValue.Replace(".", decimalSep));
 							}
-							catch (FormatException)
+							catch (Exception)
 							{
 								nudFloatValue.Value = 0;
 							}
@@ -218,7 +218,7 @@ namespace DrataVan
 					sProperty += ")";
 					break;
 				case BOOLEAN_VALUE:
-					sProperty += cbbValue.SelectedText;
+					sProperty += ((ObjectPropertyType)cbbValue.SelectedItem).name;
 					break;
 				case REAL_VALUE:
 				case TIME_CHANGE:
