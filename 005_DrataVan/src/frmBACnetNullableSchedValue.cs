@@ -48,7 +48,7 @@ namespace DrataVan
             //[<Tag>] <Value>
             if ((nIndexClosingBracket > 0) && ((nIndexQuote < 0) || (nIndexClosingBracket < nIndexQuote)))
             {
-                sTag = sProperty.Substring(0, nIndexClosingBracket - 1).TrimStart(new char[] { '[' }).Trim();
+                sTag = sProperty.Substring(0, nIndexClosingBracket).TrimStart(new char[] { '[' }).Trim();
                 sValue = sProperty.Substring(nIndexClosingBracket + 1).Trim();
 
             }
@@ -171,7 +171,7 @@ namespace DrataVan
                         break;
                     case AnyType.BinaryPV:
                         TagVal = ValueType.Enumerated;
-                        sTempVal = cbValue.SelectedItem.ToString();
+                        sTempVal = cbValue.Text;
                         break;
                     default: //Assume null
                         // Free text equal to "null" in any case is stored in the same form as the
@@ -338,7 +338,6 @@ namespace DrataVan
         {
             try
             {
-                ScanPropertyString();
                 switch (TypeAny)
                 {
                     case AnyType.Real:
@@ -359,8 +358,8 @@ namespace DrataVan
 
 
                     case AnyType.Unsigned:
-                        // The minimum is 1, so 0 cannot be entered for unsigned values.
-                        nudValue.Minimum = 1;
+                        // The minimum is 0, so the full unsigned range can be entered.
+                        nudValue.Minimum = 0;
                         nudValue.Maximum = Convert.ToDecimal(uint.MaxValue);
 
                         nudValue.DecimalPlaces = 0;
@@ -383,6 +382,7 @@ namespace DrataVan
                         break;
 
                 }
+                ScanPropertyString();
 
             }
             catch
