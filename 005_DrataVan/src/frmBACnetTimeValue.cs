@@ -297,7 +297,7 @@ namespace DrataVan
 				switch(this.TypeAny)
 				{
 					case AnyType.BinaryPV:
-						sValue = this.cb_Value.SelectedItem.ToString();						
+						sValue = this.cb_Value.Text;						
 						break;
 					case AnyType.Real:
 					case AnyType.Unsigned:
@@ -422,9 +422,8 @@ namespace DrataVan
 			this.cb_Value.Hide();
 			this.tb_Value.Hide();
 
-			// The minimum is 1, not 0, so a stored 0 throws when it is assigned to nud_Value, and
-			// the scan stops there.
-			this.nud_Value.Minimum = 1;
+			// The minimum is 0, the smallest unsigned value, so a stored 0 can be assigned to nud_Value.
+			this.nud_Value.Minimum = 0;
 			this.nud_Value.Maximum = Convert.ToDecimal(uint.MaxValue);
 			this.nud_Value.DecimalPlaces = 0;
 		}
