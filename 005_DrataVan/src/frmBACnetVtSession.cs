@@ -56,9 +56,9 @@ namespace DrataVan
 					this.nudRemote.Value = 0;
 
 				String s = DeleteUnusedBrackets(res[2]);
-				// The network number and MAC are split on ';' and both are set only when there are
+				// The network number and MAC are split at the first ',' and both are set only when there are
 				// exactly two parts; otherwise they keep their current values.
-				string[] ma = s.Split(';');
+				string[] ma = s.Split(new char[] {','}, 2);
 				if(ma!=null &&ma.Length==2)
 				{
 					// Netzwerknummer
