@@ -534,10 +534,10 @@ namespace DrataVan
                   nudFloatValue.Value = myDecimal;
                 }
               
-                catch(FormatException)
+                catch(Exception)
                 {
-                  // Only a format error is caught; a value outside the editor's range of 0 to
-                  // 4194302 still throws.
+                  // A value that does not parse or lies outside the editor's range of 0 to
+                  // 4194302 resets the editor to 0.
                   nudFloatValue.Value = 0;
                 }
                 dataValue.TextBox.Controls.Add(nudFloatValue);
@@ -549,9 +549,16 @@ namespace DrataVan
               {
                 if(IsNumeric(itm))
                 {
-                  // IsNumeric alone does not bound the value, so int.Parse can still throw on a
-                  // number too large for int.
-                  nudUnsValue.Value = (decimal)int.Parse(itm);
+                  // IsNumeric alone does not bound the value, so a number outside int or below
+                  // the editor's minimum resets the editor to 0.
+                  try
+                  {
+                    nudUnsValue.Value = (decimal)int.Parse(itm);
+                  }
+                  catch(Exception)
+                  {
+                    nudUnsValue.Value = 0;
+                  }
                 }
                 else
                 {
