@@ -211,7 +211,7 @@ namespace DrataVan
             // The upper bound is int.MaxValue because the grid value is later read back with
             // int.Parse.
             nudValue.Maximum = int.MaxValue;
-            nudValue.TextChanged += new EventHandler(nudValueChanged);
+            nudValue.ValueChanged += new EventHandler(nudValueChanged);
 
 		}
 
@@ -316,8 +316,8 @@ namespace DrataVan
                             string item = dataGrid[hitTestGrid.Row, hitTestGrid.Column].ToString();
                             if (IsNumeric(item))
                             {
-                                // Setting Value fires TextChanged, which writes the same number
-                                // back into the current cell.
+                                // Setting Value fires ValueChanged when it differs, which writes
+                                // the number back into the current cell.
                                 nudValue.Value = int.Parse(item);
                             }
                             dataValue.TextBox.Controls.Clear();
