@@ -559,6 +559,7 @@ namespace DrataVan
 						{
 							case DialogResult.Yes:
 								dsData.Tables["myDT"].Rows.Clear();
+								objOld = o;
 								break;
 							case DialogResult.No:
 								objOld = o;
@@ -568,6 +569,8 @@ namespace DrataVan
 								break;
 						}
 					}
+					else
+						objOld = o;
 				}else
 				{
 					objOld = o;
