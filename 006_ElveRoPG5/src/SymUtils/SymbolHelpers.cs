@@ -243,6 +243,8 @@ namespace ElveRo.PG5.SymUtils
                     }
                     jj++;
                 }
+                if (sSelect.Length == 0)
+                    sSelect.Append("0=1");
                 drTags = m_DB.GetDataSet().TagListTable.Select(sSelect.ToString());
                 //now create the symbol select statement
                 sSelect.Length = 0;
@@ -261,6 +263,8 @@ namespace ElveRo.PG5.SymUtils
                 }
                 // A symbol listed under several matching tags is still returned once, because the
                 // rows are selected by ID.
+                if (sSelect.Length == 0)
+                    sSelect.Append("0=1");
                 drTags = m_DB.GetDataSet().SymbolTable.Select(sSelect.ToString());
             }
             else
