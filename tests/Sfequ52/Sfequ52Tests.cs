@@ -40,6 +40,15 @@ namespace Suite.Tests.Sfequ52
         }
 
         [Fact]
+        public void AnExtensionThatOnlyBeginsAPluginsOneFindsNoPlugin()
+        {
+            string sDir = SampleFolder(), sOut;
+            File.WriteAllText(Path.Combine(sDir, "x.sy"), "");
+            Assert.Equal(2, Run(sDir, out sOut, "x.sy"));
+            Assert.Contains("No importer plugin found", sOut);
+        }
+
+        [Fact]
         public void ConvertsTextToTextAndBack()
         {
             string sDir = SampleFolder(), sOut;

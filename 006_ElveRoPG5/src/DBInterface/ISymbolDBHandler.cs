@@ -88,8 +88,8 @@ namespace ElveRo.PG5.DBInterface
     public interface ISymbolDBHandler
     {
         /// <summary>
-        /// A comma-separated list. GetImporterFromFile splits it on commas and looks for a
-        /// lowercase ".ext" inside each entry.
+        /// A comma-separated list. GetImporterFromFile splits it on commas and looks for an entry
+        /// that equals the lowercase ".ext" after a leading "*".
         /// </summary>
         string Extension {get;}//Get extension of the DCC-file which will be handled (including)
         string Description { get;}

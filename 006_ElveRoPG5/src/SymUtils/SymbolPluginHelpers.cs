@@ -81,9 +81,9 @@ namespace ElveRo.PG5.SymUtils
                 string[] extns = ip.Extension.Split(',');
                 foreach (string extn in extns)
                 {
-                    // This is a substring match, not equality. A file without an extension gives
-                    // an empty fext, which IndexOf finds at 0, so the first plugin is returned.
-                    if (extn.IndexOf(fext) != -1)
+                    // The extension must match exactly, ignoring a leading "*". A file without
+                    // an extension gives an empty fext and matches no plugin.
+                    if (fext.Length > 0 && extn.Trim().TrimStart('*') == fext)
                     {
                         return ip;
                     }
