@@ -741,8 +741,11 @@ namespace ElveRo.PG5.SRIO
             {
                 Program.Network.IsModified = true;
             }
-            // Station settings are written before the action runs. Undo restores only the symbol
-            // addresses, not these station fields.
+            // Station settings are written before the action runs. Undo restores the symbol
+            // addresses and these station fields.
+            bool oldAbsAddressing = station.bSlaveUsesAbsAddressing;
+            int oldFirstFlagAdd = station.BaseFlagAdds;
+            int oldFirstRegAdd = station.BaseRegisterAdds;
             station.bSlaveUsesAbsAddressing = raForm.bAbsoluteAddressing;
             station.BaseFlagAdds = raForm.FirstFlagAddress;
             station.BaseRegisterAdds = raForm.FirstRegisterAddress;
@@ -758,6 +761,7 @@ namespace ElveRo.PG5.SRIO
             // The action is added to the undo stack only when the renumber succeeds.
             if (DoRenumberSlaveAddresses(a))
             {
+                a.UndoData = new object[] { a.UndoData, oldAbsAddressing, oldFirstRegAdd, oldFirstFlagAdd };
                 Program.MainForm.UndoRedoManager.AddAction(a, "Renumber RIO Data Transfer Addresses",
                     new UndoRedoManager.UndoHandler(UndoRenumberSlaveAddresses),
                     new UndoRedoManager.RedoHandler(DoRenumberSlaveAddresses));
@@ -803,6 +807,13 @@ namespace ElveRo.PG5.SRIO
 
             // The model is renumbered first, and the tree cells are refreshed afterwards from the
             // model.
+            Network.Station renumStation = Program.Network.FindStationID(stationID);
+            if (renumStation != null)
+            {
+                renumStation.bSlaveUsesAbsAddressing = bAbsAddressing;
+                renumStation.BaseFlagAdds = firstFlagAdd;
+                renumStation.BaseRegisterAdds = firstRegAdd;
+            }
             Program.Network.RenumberSlaveAddresses(stationID, bAbsAddressing, firstRegAdd, firstFlagAdd);
             this.UpdateSlaveAddresses(stationID);
             Program.MainForm.ValidateNetwork();
@@ -814,7 +825,8 @@ namespace ElveRo.PG5.SRIO
         {
             Action a = (Action)oAction;
             int stationID = (int)a.Param3;
-            List<string> oldAddresses = a.UndoData as List<string>;
+            object[] undoData = a.UndoData as object[];
+            List<string> oldAddresses = (undoData != null) ? undoData[0] as List<string> : null;
             Network.Station station = Program.Network.FindStationID(stationID);
 
             // A bad action or a missing station still returns true after reporting the bug.
@@ -845,6 +857,9 @@ namespace ElveRo.PG5.SRIO
             {
                 Program.Bug(e.Message);
             }
+            station.bSlaveUsesAbsAddressing = (bool)undoData[1];
+            station.BaseRegisterAdds = (int)undoData[2];
+            station.BaseFlagAdds = (int)undoData[3];
             // The tree is refreshed even after a partial restore, so the view matches whatever the
             // model now holds.
             UpdateSlaveAddresses(stationID);

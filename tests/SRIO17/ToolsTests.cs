@@ -94,9 +94,15 @@ namespace Suite.Tests.SRIO17
                 Answer<DataTransferForm>(form => ((NumericUpDown)Field(form, "numberOfMedia")).Value = 3);
                 Click(tree.Parent, "idNewDataTransferArray");
                 Select(tree, Row(tree, "RIO1"));
+                Network.Station rio1 = NetworkOf(mainForm).FindStationID(11);
+                int oldBase = rio1.BaseRegisterAdds;
                 Answer<RenumAddsForm2>(form => ((TextBox)Field(form, "textRegister")).Text = "500");
                 Menu(mainForm, "idRenumberSlaveAddresses");
                 Assert.Equal("502", Row(tree, "Data Transfer Array").ChildNodes[3].Cells[(int)MediaMappingView2.ColNum.SlaveAdds].Text);
+                // Undo puts the station's base address back too.
+                Assert.True(main.UndoRedoManager.Undo());
+                Assert.Equal(oldBase, rio1.BaseRegisterAdds);
+                Assert.True(main.UndoRedoManager.Redo());
             });
             Assert.Contains("DiagFlagAdds=3000\n", sNet);
             Assert.Contains("BaseFlagAdds=3000\nBaseRegisterAdds=2000\n", sNet);
