@@ -473,6 +473,8 @@ namespace ElveRo.PG5.SRIO
 			{
 				Program.Bug(); return false;
 			}
+			Program.Network.AssignDataTransferIDs(0);
+			Program.MainForm.ValidateNetwork();
 			return true;
 		}
 
@@ -880,19 +882,24 @@ namespace ElveRo.PG5.SRIO
 			{
 				//this option means find any 'word', meaning that the candidate word must be preceded
 				//and followed by some 'non-word' chqracter. Such as space, tab or punctuation.
+				StringComparison comparison = (findOptions & FindForm2.FindOption.MatchCase) != 0 ?
+					StringComparison.CurrentCulture : StringComparison.CurrentCultureIgnoreCase;
 				char ch;
-				if (ixText > 0)
+				for (; ixText >= 0; ixText = cellText.IndexOf(findText, ixText + 1, comparison))
 				{
-					ch = cellText[ixText - 1];
-					if (Char.IsLetterOrDigit(ch) || ch == '_')
-						return false;
+					if (ixText > 0)
+					{
+						ch = cellText[ixText - 1];
+						if (Char.IsLetterOrDigit(ch) || ch == '_')
+							continue;
+					}
+					int ix = ixText + findText.Length; //index of character just past the found string
+					if (ix >= cellText.Length)
+						return true;//found at the end of the string
+					ch = cellText[ix];
+					if (!Char.IsLetterOrDigit(ch) && ch != '_')
+						return true; //is a word
 				}
-				int ix = ixText + findText.Length; //index of character just past the found string
-				if (ix >= cellText.Length)
-					return true;//found at the end of the string
-				ch = cellText[ix];
-				if (!Char.IsLetterOrDigit(ch) && ch != '_')
-					return true; //is a word
 				return false;
 			}
 			return true;
