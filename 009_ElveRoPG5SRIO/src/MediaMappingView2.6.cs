@@ -741,7 +741,7 @@ namespace ElveRo.PG5.SRIO
 			// Column 0 is the tree column and is never a drop target, so the hover moves to column
 			// 1; indices past the last cell are clamped to it.
 			int colIndex = dropItem.SubItems.IndexOf(info.SubItem);
-			if (colIndex >= node.Cells.Count)
+			if (colIndex < 0 || colIndex >= node.Cells.Count)
 				colIndex = node.Cells.Count - 1;
 			if (colIndex == 0)
 				colIndex = 1;
