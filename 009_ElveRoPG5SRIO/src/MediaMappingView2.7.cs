@@ -524,9 +524,12 @@ namespace ElveRo.PG5.SRIO {
 			// The node is captured before DoDelete so the selection can be restored afterwards.
 			// Deleted Data Transfer Array rows no longer exist, so for those the selection is left
 			// alone.
-			ListViewItem selItem = treeListView1.SelectedItems[0];
-			TreeListView.Node selNode = selItem.Tag as TreeListView.Node;
+			ListViewItem selItem = (treeListView1.SelectedItems.Count > 0 ? treeListView1.SelectedItems[0] : null);
+			TreeListView.Node selNode = (selItem == null ? null : selItem.Tag as TreeListView.Node);
 			DoDelete(true);
+			if (selNode == null) {
+				return;
+			}
 
 			// Restore the selection (data transfer arrays are deleted)
 			TagData tagData = selNode.Tag as TagData;
@@ -918,9 +921,9 @@ namespace ElveRo.PG5.SRIO {
 
 			bool bCanUpdateSource = false;
 			TagData srcTagData = srcRioData.TagList[0];
-			// Source and destination share a group only when station, module and base index all
-			// match. Only then can a move overlap its own target.
-			if (destTagData.StationID == srcTagData.StationID && destTagData.sModuleID == srcTagData.sModuleID && destTagData.BaseIndex == srcTagData.BaseIndex) {
+			// Source and destination share a group only when station, module, base index and
+			// column all match. Only then can a move overlap its own target.
+			if (destTagData.StationID == srcTagData.StationID && destTagData.sModuleID == srcTagData.sModuleID && destTagData.BaseIndex == srcTagData.BaseIndex && column == srcRioData.Column) {
 				bCanUpdateSource = true;
 			}
 
