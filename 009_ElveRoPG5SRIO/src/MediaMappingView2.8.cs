@@ -651,7 +651,7 @@ namespace ElveRo.PG5.SRIO
 			if (bMoveAddress)
 			{
 				TagData tagDataSrc = clipboardData.TagData;
-				bool bMasterColumnSrc = nColumnDst > 6;
+				bool bMasterColumnSrc = clipboardData.Column < 6;
 
 				Program.Network.UpdateBaseAddress(tagDataSrc.StationID, tagDataSrc.sModuleID, bMasterColumnSrc, tagDataSrc.BaseIndex, "");
 				ViewUpdateBaseAddress(tagDataSrc, bMasterColumnSrc);
