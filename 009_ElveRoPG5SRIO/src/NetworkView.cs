@@ -556,13 +556,10 @@ namespace ElveRo.PG5.SRIO
 
             // During a build, every command handled here reports disabled and still returns true.
             // Commands not handled here are left alone.
-            if (PG5Messaging.SPMIsBuilding())
-            {
-                // This locks out most of the network view menu commands during a build.
-                // It does not include Device Configurator or the button commands
-                // so the user can still get to Device Configurator to view COMMREGs.
-                return true;
-            }
+            bool bBuilding = PG5Messaging.SPMIsBuilding();
+            // This locks out most of the network view menu commands during a build.
+            // It does not include Device Configurator or the button commands
+            // so the user can still get to Device Configurator to view COMMREGs.
 
             bool bRW = !Program.Network.IsReadOnly;
             bool bEnabledRW = bRW;
@@ -619,6 +616,7 @@ namespace ElveRo.PG5.SRIO
                     else return false;
                     break;
             }
+            if (bBuilding && sID != "idDeviceConfigurator") bEnabled = false;
             return true;
         }//OnUpdateUI
 
