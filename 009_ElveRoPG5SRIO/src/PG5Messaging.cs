@@ -230,7 +230,7 @@ namespace ElveRo.PG5.SRIO
 					sb.Length = 0;
 					GlobalGetAtomName ((ushort) m.LParam, sb, 260);
 					if (!String.IsNullOrEmpty(Program.sMasterPath))
-						m.Result = (IntPtr)String.Compare (sb.ToString(), Program.sMasterPath);
+						m.Result = (IntPtr)(String.Compare (sb.ToString(), Program.sMasterPath) == 0 ? 1 : 0);
 				}
 				return;
 			}

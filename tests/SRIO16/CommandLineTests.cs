@@ -47,6 +47,9 @@ namespace Suite.Tests.SRIO16
                 Assert.Equal(1, Send(messaging, "msgAnyChangedFiles", IntPtr.Zero, IntPtr.Zero));
                 Assert.Equal(2, Send(messaging, "msgIsFileEdited", IntPtr.Zero, Name(messaging, "GlobalAddAtom", NetworkFile(sDir))));
                 net.GetType().GetField("IsModified").SetValue(net, false);
+                // Only the window of the device asked about answers 1.
+                Assert.Equal(1, Send(messaging, "msgIsDeviceWnd", IntPtr.Zero, Name(messaging, "GlobalAddAtom", sMaster)));
+                Assert.Equal(0, Send(messaging, "msgIsDeviceWnd", IntPtr.Zero, Name(messaging, "GlobalAddAtom", sRIO1)));
 
                 // /sym= selects the symbol in the media mapping.
                 Assert.Equal(0x3030, Send(messaging, "msgCommandLine", Name(messaging, "GlobalAddMolecule", "/device=" + sMaster + "\n/sym=S.RIO.RIO1.Slot1.AnalogueOutput"), IntPtr.Zero));
