@@ -64,7 +64,7 @@ namespace ElveRo.PG5.SRIO.Printing
 					if( stringSize.Height < elementBounds.Size.Height ) {
 						// only part fits, keep the rest as overflow
 						elementWithinBounds = DrawWithinBounds.OverflowLeftSide;
-						sPrintText = sOverflowText.Substring( 0, charsFitted - 1);
+						sPrintText = sOverflowText.Substring( 0, charsFitted );
 						// needs further string processing
 						sOverflowText = sOverflowText.Substring( charsFitted );
 						fHeight = stringSize.Height;
