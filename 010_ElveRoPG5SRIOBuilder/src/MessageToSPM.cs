@@ -51,8 +51,8 @@ namespace ElveRo.PG5.SRIOBuilder
 			}
 			COPYDATASTRUCT_SPM copyData = new COPYDATASTRUCT_SPM();
 			copyData.dwData = 0x5341534D;
-			// Length is in characters including the added null, not in bytes.
-			copyData.cbData = sMessage.Length;
+			// Length is in bytes, including the added null.
+			copyData.cbData = sMessage.Length * Marshal.SystemDefaultCharSize;
 			copyData.lpData = sMessage;
 			// The colour travels in wParam; the values are bit-like so GREEN, RED and BLUE are 1,
 			// 2 and 4.
