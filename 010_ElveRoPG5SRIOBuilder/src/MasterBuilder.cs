@@ -130,12 +130,13 @@ namespace ElveRo.PG5.SRIOBuilder
                 catch (Exception ex)
                 {
                     Trace.WriteLineIf(ConfigurationBuilder.rioBuilderSwitch.TraceError, string.Format("Error : unable to copy the file '{0}' into '{1}' ('{2}').", sFilePathTemp, sFilePathDest, ex.Message));
+                    throw;
                 }
             }
 
             try
             {
-                // The temporary file is removed whether or not the copy happened or succeeded.
+                // The temporary file is removed whether or not the copy happened.
                 File.Delete(sFilePathTemp);
             }
             catch (Exception ex)

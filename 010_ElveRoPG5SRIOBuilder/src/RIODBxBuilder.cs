@@ -84,8 +84,8 @@ namespace ElveRo.PG5.SRIOBuilder
 			// EDBX declaration
 			sw5.Write(sDBX_END_DECLARATION);
 			sw5.Close();
-		    // Copy failures are only traced; the temp file is still deleted below, so a failed
-		    // copy leaves the old file in place.
+		    // Copy failures are traced and then rethrown to the caller; a failed copy leaves the
+		    // old file in place.
 		    if ((bRebuildAll) || (!LanverexLib.FileCompare(sFilePath5, sTempFilePath5)))
 		    {
 		        try
@@ -95,6 +95,7 @@ namespace ElveRo.PG5.SRIOBuilder
 		        catch (Exception e)
 		        {
                     Trace.WriteLineIf(ConfigurationBuilder.rioBuilderSwitch.TraceError, string.Format("Error : unable to copy the file '{0}' into '{1}' ('{2}').", sTempFilePath5, sFilePath5, e.Message));
+                    throw;
                 }
 		    }
             try
