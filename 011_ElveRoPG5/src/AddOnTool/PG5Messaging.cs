@@ -183,6 +183,8 @@ namespace ElveRo.PG5.AddOnTool
             int iLast2 = sPath2.LastIndexOf('.');
             if (iLast1 != iLast2)
                 return false;
+            if (iLast1 < 0)
+                return String.Compare(sPath1, sPath2, StringComparison.OrdinalIgnoreCase) == 0;
             return String.Compare(sPath1, 0, sPath2, 0, iLast1, StringComparison.OrdinalIgnoreCase) == 0;
         }
 

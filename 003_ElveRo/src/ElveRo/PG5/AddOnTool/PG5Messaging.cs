@@ -184,6 +184,8 @@ namespace ElveRo.PG5.AddOnTool
             if (nIndex1 != nIndex2)
                 return false;
 
+            if (nIndex1 < 0)
+                return string.Compare(sPath1, sPath2, StringComparison.OrdinalIgnoreCase) == 0;
             return string.Compare(sPath1, 0, sPath2, 0, nIndex1, StringComparison.OrdinalIgnoreCase) == 0;
         }
 
