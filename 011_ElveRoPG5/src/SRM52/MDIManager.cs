@@ -154,6 +154,14 @@ namespace ElveRo.PG5.SRM52
 					// The form moves from the file-less table to the name table, so IsNewFile
 					// returns false from here on.
 					fileLessForms.Remove(childForm);
+					foreach(string file in formsFromFilename.Keys)
+					{
+						if(childForm == formsFromFilename[file])
+						{
+							formsFromFilename.Remove(file);
+							break;
+						}
+					}
 					formsFromFilename[fileName] = childForm;
 					// Add to MRU.
 					AddMRUEntry(fileName, childForm);
