@@ -34,6 +34,16 @@ namespace Suite.Tests.SymbolDB
             Assert.Equal("upper limit", ds.SymbolTable.Select("FullName = 'Limit'")[0]["Comment"]);
         }
 
+        [Fact]
+        public void ExpressionIsKeptFormatted()
+        {
+            SymbolDataBase db = Load("Speed\tR\t10\t\tspeed\n");
+            Symbols ds = db.GetDataSet();
+            System.Data.DataRow dr = ds.SymbolTable.Select("FullName = 'Speed'")[0];
+            db.SetRowField(ds, ds.SymbolTable, ref dr, "0100", "Expression");
+            Assert.Equal("100", dr["Expression"]);
+        }
+
         [Theory]
         [InlineData("Pump_1", false, 0)]
         [InlineData("1Pump", false, 1)]

@@ -576,6 +576,7 @@ namespace ElveRo.PG5.SymbolDB {
                                                 bRes = this.SetValue(p_dr, p_sColumn, p_sValue);
                                                 this.Modified = true;
                                             }
+                                            return bRes;
                                         }
                                         else {
                                             if ((p_sColumn == "ScopeID")) {
