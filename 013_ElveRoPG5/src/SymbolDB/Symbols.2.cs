@@ -291,6 +291,8 @@ namespace ElveRo.PG5.SymbolDB {
                 // sTable is re-read for each entry because one session may touch both the symbol
                 // table and the group table.
                 foreach (DataRow dr in Datarows) {
+                    // Entries already consumed by an earlier restore in this step are skipped.
+                    if (dr.RowState == DataRowState.Detached) continue;
                     sTable = dr["SourceTable"].ToString();
                     if (sAction.CompareTo(dr["Action"].ToString()) != 0 || SessionID != (int)dr["SessionID"])
                         break;
