@@ -360,7 +360,7 @@ namespace ElveRo.PG5.SymbolDB {
                         int iTempAdr = 0;
                         foreach (DataRow dr in SymbolTable.Rows)
                         {
-                            if (dr != p_dr && p_dr["Type"] == dr["Type"])
+                            if (dr != p_dr && object.Equals(p_dr["Type"], dr["Type"]))
                             {
                                 if (FOverride.ContainsKey((int)dr["ID"]))
                                 {
@@ -930,7 +930,10 @@ namespace ElveRo.PG5.SymbolDB {
                 }
                 else
                 {
-                    m_sGroupReplace.Add(parts[0], parts[0]);
+                    if (!m_sGroupReplace.ContainsKey(parts[0]))
+                    {
+                        m_sGroupReplace.Add(parts[0], parts[0]);
+                    }
                     sFullName = p_Parent == -1 ? p_sName : string.Format("{0}.{1}", drFound["FullName"].ToString(), p_sName);
                     int id = AddGroupI(sFullName, "", -1, false, false, true, false);
                     ResetGroupDeleted(id);
