@@ -393,18 +393,18 @@ namespace ElveRo.PG5.SymbolManager
                         // The shifted col stays in effect for the following lines.
                         if (cols.Length > (4 - col))
                         {
-                            col = 4 - cols.Length;
+                            col = Math.Max(1, 4 - cols.Length);
                         }
                         foreach (string scol in cols)
                         {
                             // Make sure there is a valid data row for the row
                             DataRow dr = GetDataRow(row);
-                            // The DataRow column written is one past the grid column. Trim also
-                            // drops a '\r' left by CRLF line ends, since only '\n' is split on.
-                            if (dr != null)
+                            // The DataRow column written is the one bound to the grid column. Trim
+                            // also drops a '\r' left by CRLF line ends, since only '\n' is split on.
+                            if (dr != null && col + iColCount <= 3)
                             {
                                 // set the value
-                                dr[col + iColCount + 1] = scol.Trim();
+                                dr[gridDB.Binder.InternalColumns[gridDB.Binder.ColIndexToField(col + iColCount)].MappingName] = scol.Trim();
                                 iColCount++;
                             }
                         }
@@ -565,7 +565,7 @@ namespace ElveRo.PG5.SymbolManager
         }
         public void Init(Symbols p_ds, int p_id, bool p_bReadOnly)
         {
-            m_bReadOnly = p_bReadOnly;
+            m_bReadOnly = p_bReadOnly || p_ds.ReadOnly;
             DataRow dr = p_ds.SymbolTable.FindByID(p_id);
             m_SymDataSet = p_ds;
             // A size of "-1" marks the symbol as having no definition, and the size box is then
@@ -740,7 +740,7 @@ namespace ElveRo.PG5.SymbolManager
                                     int i = 0;
                                     if (dr["Index"] != DBNull.Value && int.TryParse(dr["Index"].ToString(), out i))
                                     {
-                                        htValuePreserve.Add(i, item);
+                                        htValuePreserve[i] = item;
                                     }
                                 }
                             }
@@ -856,6 +856,7 @@ namespace ElveRo.PG5.SymbolManager
                 if (dr["Size"].ToString() != "-1")
                 {
                     dr["Size"] = "-1";
+                    m_SymDataSet.Modified = true;
                 }
                 m_bClose = true;
                 if (ar != null)

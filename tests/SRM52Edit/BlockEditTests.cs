@@ -55,6 +55,33 @@ namespace Suite.Tests.SRM52Edit
             Assert.Contains("DB\tTable\t[4]\t12,;first speed", File.ReadAllText(sFile));
         }
 
+        /// <summary>A pasted line with more cells than columns fills Index, Value and Comment and drops the rest.</summary>
+        [Fact]
+        public void PasteOfALongLineFillsTheShownColumns()
+        {
+            string sFile = NewFile();
+            using (Window w = new Window(sFile))
+            {
+                w.Answer = f =>
+                {
+                    if (!(f is DBEditDlg))
+                        return DialogResult.Cancel;
+                    Window.Get<CheckBox>(f, "cbDefinition").CheckState = CheckState.Checked;
+                    Window.Get<TextBox>(f, "txSize").Text = "4";
+                    Window.Get<Button>(f, "btCreate").PerformClick();
+                    var grid = Window.Get<Syncfusion.Windows.Forms.Grid.GridDataBoundGrid>(f, "gridDB");
+                    Clipboard.SetText("0\t12\tfirst speed\tx\ty\tz");
+                    grid.CurrentCell.MoveTo(1, 1);
+                    grid.Model.CutPaste.Paste();
+                    Window.Get<Button>(f, "btOK").PerformClick();
+                    return f.DialogResult;
+                };
+                ClickButton(w, "Table");
+                Assert.True(w.Form.SaveFile(w.Document("blocks.sy5")));
+            }
+            Assert.Contains("DB\tTable\t[4]\t12,;first speed", File.ReadAllText(sFile));
+        }
+
         /// <summary>The editor lays out Index, Value and Comment as its columns 1 to 3 (the comments green), under their texts.</summary>
         [Fact]
         public void TheElementEditorShowsIndexValueAndCommentUnderTheirTexts()
