@@ -238,7 +238,7 @@ namespace ElveRo.PG5.SymbolManager
                             if (sType == "DB" || sType == "TEXT" ||
                                 sType == "DB RAM" || sType == "TEXT RAM")
                             {
-                                if ((int)dr["ScopeID"] != 2)
+                                if (dr["ScopeID"] == DBNull.Value || (int)dr["ScopeID"] != 2)
                                 {
                                     if (m_DB.ImportDB)
                                     {
@@ -791,7 +791,7 @@ namespace ElveRo.PG5.SymbolManager
 				gdbSyms.EndUpdate();
                 gdbSyms.Refresh();
 			}
-			else if(GUIEnabled == 1)
+			else if(GUIEnabled == 1 && !p_bEnabled)
 			{
 				// Save current states
 				GetGrid().FreezePaint = true;
