@@ -841,8 +841,9 @@ namespace ElveRo.PG5.SymbolManager
                 s += string.Format("OR Comment LIKE '*{0}*'", sLike);
             if (m_FindInColumn.IndexOf("Name") > -1)
                 s += string.Format("OR FullName LIKE '*{0}*'", sLike);
-            if (m_FindInColumn.IndexOf("Address") > -1)
-                s += string.Format("OR Address = {0}", sFind);
+            long nAddress;
+            if (m_FindInColumn.IndexOf("Address") > -1 && long.TryParse(sFind, out nAddress))
+                s += string.Format("OR Address = {0}", nAddress);
             if (m_FindInColumn.IndexOf("Tags") > -1)
                 s += string.Format("OR Tags LIKE '*{0}*'", sLike);
             if (s.Length > 0)
