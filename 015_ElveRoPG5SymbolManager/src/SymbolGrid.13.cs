@@ -244,7 +244,7 @@ namespace ElveRo.PG5.SymbolManager
         public void FindPrev(string sTxt)
         {
             int startRow = gdbSyms.Model.RowCount;
-            int startCol = 1;
+            int startCol = gdbSyms.Model.ColCount - 1;
 
             // The current cell is the starting point unless the previous pass reached the end.
             if ((gdbSyms.CurrentCell != null) && !m_bRestart)
@@ -271,9 +271,9 @@ namespace ElveRo.PG5.SymbolManager
             {
                 for (int col = gdbSyms.Model.ColCount - 1; col >= 2; col--)
                 {
-                    // Mirror of FindNext: on the start row only columns left of startCol qualify,
-                    // and every row above it qualifies in full.
-                    if ((startRow > row) || (col < startCol))
+                    // Mirror of FindNext: on the start row only columns left of the current cell
+                    // qualify, and every row above it qualifies in full.
+                    if ((startRow > row) || (col <= startCol))
                     {
                         string colName = GetGrid().Binder.InternalColumns[col - 2].MappingName;
 
@@ -396,7 +396,7 @@ namespace ElveRo.PG5.SymbolManager
             if ((gdbSyms.CurrentCell != null) && !m_bRestart)
             {
                 startRow = gdbSyms.CurrentCell.RowIndex;
-                startCol = gdbSyms.CurrentCell.ColIndex + 1;
+                startCol = gdbSyms.CurrentCell.ColIndex;
             }
             m_bRestart = false;
 
@@ -1051,7 +1051,7 @@ namespace ElveRo.PG5.SymbolManager
 
                         r["Type"] = inRow["Type"];
 
-                        if (inRow["Type"] != System.DBNull.Value)
+                        if ((inRow["Type"] != System.DBNull.Value) && (inRow["Expression"] != System.DBNull.Value))
                         {
                             r["Expression"] = GetNextAddress((string)inRow["Expression"], (string)inRow["Type"]);
                         }
