@@ -159,9 +159,9 @@ namespace ElveRo.PG5.SymbolManager
                     {
                         Point oPt = (Point)o;
                         // The Point is built as (row, col), so X holds the row and Y the column;
-                        // this lookup passes the column index as the row, while SetColumnValue
-                        // receives them in the order (row, col).
-                        DataRow oRow = gdbSyms.GetDataRow(oPt.Y);
+                        // this lookup passes X as the row, and SetColumnValue receives them in
+                        // the order (row, col).
+                        DataRow oRow = gdbSyms.GetDataRow(oPt.X);
                         if (oRow != null && (int)oRow["New"] != 1)
                         {
                             if (oRow["Type"].ToString() != "GROUP")
@@ -693,17 +693,16 @@ namespace ElveRo.PG5.SymbolManager
                 }
                 return;
             }
-            // bOwn is the case of a read-only table with no global data set and no owner file that
-            // is opened for override editing; most editing entries are hidden for it.
-            bool bOwn = (m_DB.GetGlobalDataSet() == null && m_Symbols.ReadOnly && Filter.EditOverrides && m_Symbols.FOwner.Length == 0);
-            bool bPCD = String.Compare(Path.GetExtension(m_Symbols.FOwner), ".pcd", StringComparison.OrdinalIgnoreCase) == 0 || String.Compare(Path.GetExtension(m_Symbols.FOwner), ".pcx", StringComparison.OrdinalIgnoreCase) == 0;
-            // This check comes after bOwn and bPCD above, which already read m_Symbols, so a null
-            // m_Symbols fails before it gets here.
+            // This check comes before bOwn and bPCD below, which read m_Symbols.
             if (this.languageManager == null || m_Symbols == null)
             {
                 e.Cancel = true;
                 return;
             }
+            // bOwn is the case of a read-only table with no global data set and no owner file that
+            // is opened for override editing; most editing entries are hidden for it.
+            bool bOwn = (m_DB.GetGlobalDataSet() == null && m_Symbols.ReadOnly && Filter.EditOverrides && m_Symbols.FOwner.Length == 0);
+            bool bPCD = String.Compare(Path.GetExtension(m_Symbols.FOwner), ".pcd", StringComparison.OrdinalIgnoreCase) == 0 || String.Compare(Path.GetExtension(m_Symbols.FOwner), ".pcx", StringComparison.OrdinalIgnoreCase) == 0;
             // Item texts are reloaded from the language manager on every opening, looked up as "@"
             // followed by the item name.
             foreach (ToolStripItem oItem in (sender as ContextMenuStrip).Items)
