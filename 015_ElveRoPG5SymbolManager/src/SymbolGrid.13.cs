@@ -106,7 +106,7 @@ namespace ElveRo.PG5.SymbolManager
 
             for (int row = gdbSyms.Model.Rows.HeaderCount + 1; row <= gdbSyms.Model.RowCount; row++)
             {
-                for (int col = 2; col < gdbSyms.Model.ColCount; col++)
+                for (int col = 2; col <= gdbSyms.Model.ColCount; col++)
                 {
                     if (gdbSyms.Model[row, col].CellValue != null)
                     {
@@ -174,7 +174,7 @@ namespace ElveRo.PG5.SymbolManager
                                 gdbSyms.Model.Selections.Add(GridRangeInfo.Cell(row, col));
                             }
 
-                            if (col == gdbSyms.Model.ColCount - 1)
+                            if (col == gdbSyms.Model.ColCount)
                             {
                                 DataRow tempRow = gdbSyms.GetDataRow(row);
 
@@ -244,7 +244,7 @@ namespace ElveRo.PG5.SymbolManager
         public void FindPrev(string sTxt)
         {
             int startRow = gdbSyms.Model.RowCount;
-            int startCol = gdbSyms.Model.ColCount - 1;
+            int startCol = gdbSyms.Model.ColCount;
 
             // The current cell is the starting point unless the previous pass reached the end.
             if ((gdbSyms.CurrentCell != null) && !m_bRestart)
@@ -269,7 +269,7 @@ namespace ElveRo.PG5.SymbolManager
 
             for (int row = startRow; row > gdbSyms.Model.Rows.HeaderCount; row--)
             {
-                for (int col = gdbSyms.Model.ColCount - 1; col >= 2; col--)
+                for (int col = gdbSyms.Model.ColCount; col >= 2; col--)
                 {
                     // Mirror of FindNext: on the start row only columns left of the current cell
                     // qualify, and every row above it qualifies in full.
@@ -409,7 +409,7 @@ namespace ElveRo.PG5.SymbolManager
 
             for (int row = startRow; row <= gdbSyms.Model.RowCount; row++)
             {
-                for (int col = 2; col < gdbSyms.Model.ColCount; col++)
+                for (int col = 2; col <= gdbSyms.Model.ColCount; col++)
                 {
                     // On the start row, only the columns right of the current cell are searched;
                     // every later row is searched in full. Starting with startCol 0 makes the
@@ -423,7 +423,7 @@ namespace ElveRo.PG5.SymbolManager
                         // its cell is checked.
                         if (m_FindInColumn.IndexOf(colName) == -1)
                         {
-                            if (col != gdbSyms.Model.ColCount - 1)
+                            if (col != gdbSyms.Model.ColCount)
                             {
                                 continue;
                             }

@@ -116,8 +116,8 @@ namespace ElveRo.PG5.SymbolManager
             }
             for (int i = iRow; i <= gdbSyms.Model.RowCount; i++)
             {
-                // The last column (ColCount) is not searched. Only j < ColCount is checked.
-                for (int j = iCol; j < gdbSyms.Model.ColCount; j++)
+                // Columns up to and including the last column (ColCount) are searched.
+                for (int j = iCol; j <= gdbSyms.Model.ColCount; j++)
                 {
                     if (gdbSyms.Model[i, j].CellValue != null)
                     {
@@ -145,7 +145,7 @@ namespace ElveRo.PG5.SymbolManager
                         }
                     }
                     //if we have a group row in tree view and no ocurrence found, expand it
-                    if (j == gdbSyms.Model.ColCount - 1)
+                    if (j == gdbSyms.Model.ColCount)
                     {
                         DataRow row = gdbSyms.GetDataRow(i);
                         if (row != null && row["Type"].ToString() == "GROUP")
@@ -413,7 +413,7 @@ namespace ElveRo.PG5.SymbolManager
                 {
                     // Only public symbols (ScopeID 1) carry the flag. One non-public symbol makes
                     // the state unchecked, or indeterminate when earlier rows were already read.
-                    if ((int)dataRow["ScopeID"] != 1)
+                    if (dataRow["ScopeID"] == DBNull.Value || (int)dataRow["ScopeID"] != 1)
                     {
                         return (lRows.Count == 1 || bValue == -1) ? CheckState.Unchecked : CheckState.Indeterminate;
                     }

@@ -39,6 +39,41 @@ namespace Suite.Tests.SRM52Find
             }
         }
     
+        /// <summary>Find next searches the cell right of the current one; find and replace all search the last column.</summary>
+        [Fact]
+        public void FindAndReplaceReachTheNextCellAndTheLastColumn()
+        {
+            string sFile = Path.Combine(Programs.NewFolder(), "pump.sy5");
+            File.WriteAllText(sFile, "Motor\tEQU\tR\t3000\t;3000 speed\nValve\tEQU\tO\t40\t;valve open\n");
+            using (Window w = new Window(sFile))
+            {
+                SymbolGrid symbols = Commands.Symbols(w, "pump.sy5");
+                var grid = Window.Grid(w.Document("pump.sy5"));
+                ToolStripComboBox find = Window.Get<ToolStripComboBox>(symbols, "tsFind");
+                Commands.Run(symbols, "mnuFindInExpression");
+                find.Text = "3000";
+                grid.CurrentCell.MoveTo(Window.Row(grid, "Motor"), grid.Model.NameToColIndex("Expression"));
+                Commands.Run(symbols, "findNextToolStripMenuItem");
+                Assert.Equal(Tuple.Create(Window.Row(grid, "Motor"), grid.Model.NameToColIndex("Comment")), Tuple.Create(grid.CurrentCell.RowIndex, grid.CurrentCell.ColIndex));
+                // the stored layout puts the comment last
+                symbols.InitFromConfigString("Name:100:False,Type:50:False,Expression:80:False,Address:50:False,Source:0:True,Tags:50:False,ScopeID:50:False,BlockID:0:True,Override:0:True,Comment:100:False");
+                Window.Pump();
+                find.Text = "open";
+                grid.CurrentCell.MoveTo(1, 2);
+                Commands.Run(symbols, "findNextToolStripMenuItem");
+                Assert.Equal(Tuple.Create(Window.Row(grid, "Valve"), grid.Model.ColCount), Tuple.Create(grid.CurrentCell.RowIndex, grid.CurrentCell.ColIndex));
+                Commands.Run(symbols, "replacePrefixToolStripMenuItem");
+                ReplaceForm replace = Window.Get<ReplaceForm>(symbols, "m_ReplaceForm");
+                Window.Get<ComboBox>(replace, "cbFind").Text = "open";
+                Window.Get<ComboBox>(replace, "cbReplace").Text = "shut";
+                Window.Get<CheckBox>(replace, "cbComment").Checked = true;
+                Window.Get<Button>(replace, "btReplaceAll").PerformClick();
+                Window.Pump();
+                Assert.Equal("valve shut", Commands.Field(w, "pump.sy5", "Valve", "Comment"));
+                replace.Close();
+            }
+        }
+
         [Fact]
         public void TheFieldsToSearchAndFullRowSelectSteerTheFindAndNothingFoundIsReported()
         {
