@@ -48,7 +48,10 @@ namespace ElveRo.PG5.SymbolManager
             SetUpdateTree(true);
             m_DB.HireModifiedEvent();
             
-            m_DB.SendToStatusBar("READY",false);
+            if (e.Error != null)
+                MessageBox.Show(e.Error.Message);
+            else
+                m_DB.SendToStatusBar("READY",false);
             gdbSyms.Invalidate();
 
             // Enable to close program via cross in the main window
