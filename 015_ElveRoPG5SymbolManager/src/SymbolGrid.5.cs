@@ -419,7 +419,7 @@ namespace ElveRo.PG5.SymbolManager
 							}
 						}
 					}
-					iNew = iMax1;
+					iNew = rows.Length > 0 ? iMax1 + 1 : iMax1;
 				} while(rows.Length > 0);
 				StringBuilder sb = new StringBuilder();
 				sb.AppendFormat("{0}{1}", sAddress, iNew.ToString());
@@ -635,7 +635,10 @@ namespace ElveRo.PG5.SymbolManager
 		{
 			if(tsFind.Focused)
 			{
-				Clipboard.SetText(tsFind.SelectedText);
+				if(!string.IsNullOrEmpty(tsFind.SelectedText))
+				{
+					Clipboard.SetText(tsFind.SelectedText);
+				}
 			}
 			else if(m_ReplaceForm != null && m_ReplaceForm.IsFocused())
 			{
