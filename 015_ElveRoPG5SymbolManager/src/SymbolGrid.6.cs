@@ -736,9 +736,9 @@ namespace ElveRo.PG5.SymbolManager
 
                 if (p_ID >= ElveRo.PG5.SymbolDB.Symbols.GROUP_OFFSET)
                 {
-                    // For group IDs, GROUP_OFFSET and one more are subtracted. GROUP_OFFSET + 5
-                    // looks up group 4.
-                    id = (p_ID - ElveRo.PG5.SymbolDB.Symbols.GROUP_OFFSET - 1);
+                    // For group IDs, GROUP_OFFSET is subtracted. GROUP_OFFSET + 5
+                    // looks up group 5.
+                    id = (p_ID - ElveRo.PG5.SymbolDB.Symbols.GROUP_OFFSET);
                     datRow = m_Symbols.GroupTable.FindByID(id);
                     bIsGroup = true;
                 }
@@ -935,6 +935,8 @@ namespace ElveRo.PG5.SymbolManager
             if (!m_EndEdit)
             {
                 m_EndEdit = true;
+                try
+                {
                 m_iEditRow = e.Range.Top;
                 DataRow editrow = gdbSyms.GetDataRow(e.Range.Top);
                 if (editrow != null)
@@ -992,6 +994,11 @@ namespace ElveRo.PG5.SymbolManager
                         m_bCurrentRow = cell.RowIndex;
                         m_bCurrentCol = cell.ColIndex;
                     }
+                    m_EndEdit = false;
+                }
+                }
+                finally
+                {
                     m_EndEdit = false;
                 }
             }
