@@ -261,7 +261,8 @@ namespace ElveRo.PG5.SymbolManager
                                 int iField = gdbSyms.Binder.ColIndexToField(iCol);
                                 // Nur sichtbare Header und Felder kopieren
                                 // Bei Gruppen (New) auch nicht kopieren
-                                if (!gdbSyms.Model.Cols.Hidden[iCol] 
+                                if (iField > -1 && gdbSyms.GridBoundColumns.Count > iField
+                                    && !gdbSyms.Model.Cols.Hidden[iCol] 
                                     && dr != null 
                                     && (int)dr["New"] != 1 
                                     && dr["Type"].ToString() != "GROUP" && dr["Type"].ToString() != "ROOT")
