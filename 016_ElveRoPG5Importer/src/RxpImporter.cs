@@ -157,7 +157,7 @@ namespace ElveRo.PG5.Importer
 					{
 						// The second line is passed in as a sample row. The header is accepted
 						// only if that row has the same field count and parses.
-						if (SetAndCheckSymbolParser(list[0].ToString(), list[1].ToString(), sFile, db, out scopepos))
+						if (list.Count < 2 || SetAndCheckSymbolParser(list[0].ToString(), list[1].ToString(), sFile, db, out scopepos))
 						{
 							// remove header
 							list.RemoveAt(0);
@@ -340,7 +340,7 @@ namespace ElveRo.PG5.Importer
 			}
 
 			// Need to up date the scope to the new RXP format!
-			if ((dr["Comment"] != System.DBNull.Value) && !((string)dr["Comment"]).Contains(";"))
+			if ((dr["Comment"] == System.DBNull.Value) || !((string)dr["Comment"]).Contains(";"))
 				sb.Append(String.Format("{0};{1};{2};{3};{4};{5}\r\n",
 					sName,
 					dr["Type"].ToString(),

@@ -60,6 +60,14 @@ namespace Suite.Tests.Importers
                 Convert(Programs.NewFolder(), "old.rxp", "new.rxp", 1));
         }
 
+        [Fact]
+        public void RxpReadsAFileWithOnlyItsHeader()
+        {
+            string sDir = Programs.NewFolder();
+            File.WriteAllText(Path.Combine(sDir, "empty.rxp"), "SYMBOL;MEDIA;ADDRESS;COMMENT;SCOPE;TAGS\r\n");
+            Assert.Equal("SYMBOLNAME\tTYPE\tADDRESS\tCOMMENT", Convert(sDir, "empty.rxp", "a.txt", 1));
+        }
+
         static List<string> Sheet(string sFile, params string[] rows)
         {
             using (OdbcConnection conn = new OdbcConnection("Driver={Microsoft Excel Driver (*.xls)};Dbq=" + sFile))
