@@ -289,6 +289,11 @@ namespace ElveRo.PG5.Importer
                     bNew = false;
                 }
             }
+            catch (Exception e)
+            {
+                AddError(eErrorType.FileError, e.Message, sFile, 0);
+                bNew = false;
+            }
             finally 
             {
                 if (m_Reader != null)
@@ -925,6 +930,8 @@ namespace ElveRo.PG5.Importer
                             cmd.CommandText = string.Format(UPDATESTRINGSHORT, iRow, "", "", "","");
                             cmd.ExecuteNonQuery();
                         }
+
+                        conn.Close();
                     }
                     catch(Exception e)
                     {
