@@ -37,6 +37,8 @@ namespace ElveRo.PG5.SymbolDB
 		/// against repeating.
 		/// </summary>
 		bool bInited;
+		[NonSerialized]
+		IpcChannel channel;
 		public RemoteClass remoteClass;
 		
 		public RMConnection()
@@ -97,10 +99,16 @@ namespace ElveRo.PG5.SymbolDB
 		{
 			bool rv = true;
 			try {
+				if (channel != null) {
+					IpcChannel old = channel;
+					channel = null;
+					ChannelServices.UnregisterChannel(old);
+				}
 				IpcChannel ch = new IpcChannel(sname);
 				try {
 					//Register the channel.
 					ChannelServices.RegisterChannel(ch,false);	
+					channel = ch;
 				}
 				catch {
 				}
