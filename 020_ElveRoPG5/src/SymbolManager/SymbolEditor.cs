@@ -845,7 +845,7 @@ namespace ElveRo.PG5.SymbolManager
 				}
                 else
                 {
-                    return true;
+                    return bResult;
                 }
 			}
 			return false;
