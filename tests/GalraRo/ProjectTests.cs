@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Suite.Tests.GalraRo
 {
-    /// <summary>Issue 13: projects, devices, objects, presets, configuration, view, import and export, merge.</summary>
+    /// <summary>Projects, devices, objects, presets, configuration, view, import and export, merge.</summary>
     public class ProjectTests
     {
         static string Data(string sName) { return Path.Combine(Programs.Bin, "data", "GalraRo", sName); }

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Suite.Tests.GalraRo
 {
-    /// <summary>Issues 13 (job 3) and 14: the property list edits a value, in DrataVan's editor of its data type.</summary>
+    /// <summary>The property list edits a value, in DrataVan's editor of its data type.</summary>
     public class PropertyTests
     {
         /// <summary>Selects the node and the property, and edits it as a double-click does.</summary>

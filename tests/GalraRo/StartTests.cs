@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Suite.Tests.GalraRo
 {
-    /// <summary>Issue 12: GalraRo starts (the jobs of frmPCD3Main_Load and of closing).</summary>
+    /// <summary>GalraRo starts (the jobs of frmPCD3Main_Load and of closing).</summary>
     public class StartTests
     {
         [Fact]

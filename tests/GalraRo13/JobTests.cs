@@ -10,7 +10,7 @@ using Xunit;
 namespace Suite.Tests.GalraRo13
 {
     /// <summary>
-    /// Issue 13, the paths that tests/GalraRo/ProjectTests leaves out: a client property and how it
+    /// The paths that tests/GalraRo/ProjectTests leaves out: a client property and how it
     /// is read, a property reset to "---", a device made from a preset, a kept object renamed in the merge, the ports in hex or decimal.
     /// </summary>
     public class JobTests

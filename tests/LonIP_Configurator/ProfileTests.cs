@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Suite.Tests.LonIP_Configurator
 {
-    /// <summary>Issue 11: resources, profiles, nodes, and generating the .lip.</summary>
+    /// <summary>Resources, profiles, nodes, and generating the .lip.</summary>
     public class ProfileTests
     {
         internal static string[] Args(string sDir)

@@ -10,7 +10,7 @@ using Xunit;
 
 namespace Suite.Tests.LonIP_Configurator
 {
-    /// <summary>Issue 10: the configurator starts and opens a project.</summary>
+    /// <summary>The configurator starts and opens a project.</summary>
     public class StartTests
     {
         static string[] Args(string sDir)

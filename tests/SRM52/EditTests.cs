@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Suite.Tests.SRM52
 {
-    /// <summary>Issue 7: editing symbols in the grid.</summary>
+    /// <summary>Editing symbols in the grid.</summary>
     public class EditTests
     {
         static SymbolGrid View(Window w, string sName)

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Suite.Tests.SRM52
 {
-    /// <summary>Issue 9: the symbol server and the link of each editor window to it.</summary>
+    /// <summary>The symbol server and the link of each editor window to it.</summary>
     public class ServerTests
     {
         /// <summary>The symbol servers of the test's folder running (mono processes whose command line names its SRMSvr52.exe).</summary>

@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Suite.Tests.SRM52
 {
-    /// <summary>Issue 6: SRM52 starts and shows symbol files in its grid.</summary>
+    /// <summary>SRM52 starts and shows symbol files in its grid.</summary>
     public class StartTests
     {
         [Fact]

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Suite.Tests.SRM52Edit
 {
-    /// <summary>Issue 7: the element editor and the text editor of the Value cell's button.</summary>
+    /// <summary>The element editor and the text editor of the Value cell's button.</summary>
     public class BlockEditTests
     {
         /// <summary>Clicks the button of a symbol's Value cell.</summary>

@@ -13,7 +13,7 @@ using Xunit;
 namespace Suite.Tests.SRM52Edit
 {
     /// <summary>
-    /// Issue 7: moving rows by drag and drop, with the pointer of the X server (its XTest input), so
+    /// Moving rows by drag and drop, with the pointer of the X server (its XTest input), so
     /// that the grid's own drag runs in Mono's drag loop, and by the keys.
     /// </summary>
     public class DragTests

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Suite.Tests.SRM52Edit
 {
-    /// <summary>Issue 7: insert pregroup, show internals and lock the symbol name, from the grid's menu.</summary>
+    /// <summary>Insert pregroup, show internals and lock the symbol name, from the grid's menu.</summary>
     public class MenuTests
     {
         static SymbolGrid View(Window w)

@@ -11,7 +11,7 @@ using Xunit;
 
 namespace Suite.Tests.SRM52Find
 {
-    /// <summary>Issue 8, job 5: align addresses (Ctrl+U), change scope, address ranges (Ctrl+I), clear and assign addresses.</summary>
+    /// <summary>Align addresses (Ctrl+U), change scope, address ranges (Ctrl+I), clear and assign addresses.</summary>
     public class AddressTests
     {
         static void Select(DataBoundSortGrid grid, params string[] names)

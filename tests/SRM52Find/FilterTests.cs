@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Suite.Tests.SRM52Find
 {
-    /// <summary>Issue 8, job 3: the filter of a view (ViewPropForm) and indexing.</summary>
+    /// <summary>The filter of a view (ViewPropForm) and indexing.</summary>
     public class FilterTests
     {
         [Fact]

@@ -11,7 +11,7 @@ using Xunit;
 
 namespace Suite.Tests.SRM52Find
 {
-    /// <summary>Issue 8, job 1: the find box, find next and previous, the fields to search, full-row select.</summary>
+    /// <summary>The find box, find next and previous, the fields to search, full-row select.</summary>
     public class FindTests
     {
         [Fact]

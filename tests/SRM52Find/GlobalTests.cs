@@ -10,7 +10,7 @@ using Xunit;
 
 namespace Suite.Tests.SRM52Find
 {
-    /// <summary>Issue 8, job 7: public symbols to the global file, local declaration, create reference (Ctrl+E), delete unused symbols.</summary>
+    /// <summary>Public symbols to the global file, local declaration, create reference (Ctrl+E), delete unused symbols.</summary>
     public class GlobalTests
     {
         [Fact]

@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Suite.Tests.SRM52Find
 {
-    /// <summary>Issue 8, job 6: import symbols through a plug-in (ImportForm), export the selection or the whole file; issue 22, job 2: an updated symbol in a collapsed group.</summary>
+    /// <summary>Import symbols through a plug-in (ImportForm), export the selection or the whole file; an updated symbol in a collapsed group.</summary>
     public class ImportTests
     {
         [Fact]

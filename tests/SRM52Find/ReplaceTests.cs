@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Suite.Tests.SRM52Find
 {
-    /// <summary>Issue 8, job 2: replace and replace all (Ctrl+H, ReplaceForm).</summary>
+    /// <summary>Replace and replace all (Ctrl+H, ReplaceForm).</summary>
     public class ReplaceTests
     {
         [Fact]

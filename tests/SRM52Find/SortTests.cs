@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Suite.Tests.SRM52Find
 {
-    /// <summary>Issue 8, job 4: sort the symbols (SortForm), their statistic (StatisticForm).</summary>
+    /// <summary>Sort the symbols (SortForm), their statistic (StatisticForm).</summary>
     public class SortTests
     {
         [Fact]

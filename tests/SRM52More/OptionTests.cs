@@ -13,7 +13,7 @@ using Xunit;
 
 namespace Suite.Tests.SRM52More
 {
-    /// <summary>Issue 8, job 9: options, edit data, renumber.</summary>
+    /// <summary>Options, edit data, renumber.</summary>
     public class OptionTests
     {
         [Fact]

@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Suite.Tests.SRM52More
 {
-    /// <summary>Issue 8, job 9: macros (Ctrl+M); issue 22, job 3: the filter typed key by key.</summary>
+    /// <summary>Macros (Ctrl+M); the filter typed key by key.</summary>
     public class SymbolCommandTests
     {
         [Fact]

@@ -11,7 +11,7 @@ using Xunit;
 
 namespace Suite.Tests.SRM52Nav
 {
-    /// <summary>Issue 8, job 8: go to definition, cross-reference, watch window; job 5: clear and assign address.</summary>
+    /// <summary>Go to definition, cross-reference, watch window; clear and assign address.</summary>
     public class NavigationTests
     {
         /// <summary>A shortcut key pressed in the grid, as the message loop hands it on.</summary>
