@@ -4,7 +4,7 @@ using System.Windows.Forms;
 using Xunit;
 using static Suite.Tests.SRIO.SRIOTests;
 
-namespace Suite.Tests.SRIO16
+namespace Suite.Tests.SRIO
 {
     public class ViewTests
     {

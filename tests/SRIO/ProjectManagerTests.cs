@@ -8,7 +8,7 @@ using ElveRo.PG5.SRIO;
 using Xunit;
 using static Suite.Tests.SRIO.SRIOTests;
 
-namespace Suite.Tests.SRIO16
+namespace Suite.Tests.SRIO
 {
     public class ProjectManagerTests
     {

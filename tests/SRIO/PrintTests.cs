@@ -9,7 +9,7 @@ using ElveRo.PG5.SRIO.Printing;
 using Xunit;
 using static Suite.Tests.SRIO.SRIOTests;
 
-namespace Suite.Tests.SRIO17
+namespace Suite.Tests.SRIO
 {
     public class PrintTests
     {

@@ -5,9 +5,9 @@ using System.Windows.Forms;
 using ElveRo.PG5.SRIO;
 using Xunit;
 using static Suite.Tests.SRIO.SRIOTests;
-using static Suite.Tests.SRIO17.MediaMappingTests;
+using static Suite.Tests.SRIO.MediaMappingTests;
 
-namespace Suite.Tests.SRIO17
+namespace Suite.Tests.SRIO
 {
     public class ToolsTests
     {

@@ -5,10 +5,10 @@ using System.Windows.Forms;
 using ElveRo.PG5.SRIO;
 using Xunit;
 using static Suite.Tests.SRIO.SRIOTests;
-using static Suite.Tests.SRIO17.MediaMappingTests;
-using static Suite.Tests.SRIO17.ToolsTests;
+using static Suite.Tests.SRIO.MediaMappingTests;
+using static Suite.Tests.SRIO.ToolsTests;
 
-namespace Suite.Tests.SRIO17
+namespace Suite.Tests.SRIO
 {
     /// <summary>The station commands, with the project manager's stand-in serving the project.</summary>
     public class StationsTests

@@ -4,10 +4,9 @@ using System.Linq;
 using System.Windows.Forms;
 using GalraRo;
 using Suite.Tests.DrataVan;
-using Suite.Tests.GalraRo;
 using Xunit;
 
-namespace Suite.Tests.GalraRo13
+namespace Suite.Tests.GalraRo
 {
     /// <summary>
     /// The paths that tests/GalraRo/ProjectTests leaves out: a client property and how it
@@ -15,12 +14,12 @@ namespace Suite.Tests.GalraRo13
     /// </summary>
     public class JobTests
     {
-        /// <summary>A new project folder (Plant) with the sample of tests/data/GalraRo13 (a client device reads a temperature); gives the .bnt.</summary>
+        /// <summary>A new project folder (Plant) with the sample of tests/data/GalraRoClient (a client device reads a temperature); gives the .bnt.</summary>
         static string NewProject()
         {
             string sDir = Path.Combine(Programs.NewFolder(), "Plant");
             Directory.CreateDirectory(sDir);
-            File.Copy(Path.Combine(Programs.Bin, "data", "GalraRo13", "Plant", "plant.bnt"), Path.Combine(sDir, "plant.bnt"));
+            File.Copy(Path.Combine(Programs.Bin, "data", "GalraRoClient", "Plant", "plant.bnt"), Path.Combine(sDir, "plant.bnt"));
             return Path.Combine(sDir, "plant.bnt");
         }
 
@@ -106,7 +105,7 @@ namespace Suite.Tests.GalraRo13
         public void AKeptObjectWhoseNameClashesInTheMergeIsRenamedAndADuplicateNameRefused()
         {
             string sPrj = NewProject();
-            Environment.SetEnvironmentVariable("GALRARO_CONTROLLER", Path.Combine(Programs.Bin, "data", "GalraRo13", "controller.bnt"));
+            Environment.SetEnvironmentVariable("GALRARO_CONTROLLER", Path.Combine(Programs.Bin, "data", "GalraRoClient", "controller.bnt"));
             using (Window w = new Window(f => DialogResult.None, sPrj))
             using (Editor e = new Editor())
             {
