@@ -79,8 +79,8 @@ namespace ElveRo.PG5.SRIO
 		#region Message processing
 		protected static string sWindowName;
 
-		class cd1 {
-			public COPYDATASTRUCT   cd2;
+		class CopyDataRequest {
+			public COPYDATASTRUCT   copyData;
 			public IntPtr			hSpmWnd;}
 
 		private System.ComponentModel.IContainer components;
@@ -490,8 +490,8 @@ namespace ElveRo.PG5.SRIO
 				return 0;
 			bSending = true;
 			// call synchronous function in a threadpool to allow us to run STA message loop and react to queries from Spm
-			cd1 data = new cd1();
-			data.cd2 = cd;
+			CopyDataRequest data = new CopyDataRequest();
+			data.copyData = cd;
 			data.hSpmWnd = hWnd;
 			bDone = false;
 			// The blocking send runs on a pool thread while this thread keeps pumping messages, so
@@ -509,8 +509,8 @@ namespace ElveRo.PG5.SRIO
 		
 		private static void ThreadProc(Object oData)
 		{
-			cd1 cd = (cd1)oData;
-			result = sendWmCopyDataMsg (cd.hSpmWnd, WM_COPYDATA, 0, ref cd.cd2);
+			CopyDataRequest cd = (CopyDataRequest)oData;
+			result = sendWmCopyDataMsg (cd.hSpmWnd, WM_COPYDATA, 0, ref cd.copyData);
 			bDone = true;
 		}
 

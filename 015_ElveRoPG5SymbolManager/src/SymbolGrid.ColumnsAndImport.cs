@@ -326,7 +326,7 @@ namespace ElveRo.PG5.SymbolManager {
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-		void commentToolStripMenuItem_Click_1( object sender, EventArgs e ) {
+		void commentToolStripMenuItem_Click( object sender, EventArgs e ) {
 			ShowComment();
 		}
         /// <summary>

@@ -474,7 +474,7 @@ namespace ElveRo.PG5.SymbolManager
             this.moveUpToolStripMenuItem.Size = new System.Drawing.Size(203, 22);
             this.moveUpToolStripMenuItem.Text = "Move Up";
             this.moveUpToolStripMenuItem.Visible = false;
-            this.moveUpToolStripMenuItem.Click += new System.EventHandler(this.mOveUpToolStripMenuItem_Click);
+            this.moveUpToolStripMenuItem.Click += new System.EventHandler(this.moveUpToolStripMenuItem_Click);
             // 
             // moveDownToolStripMenuItem
             // 
@@ -855,7 +855,7 @@ namespace ElveRo.PG5.SymbolManager
             this.commentToolStripMenuItem.Name = "commentToolStripMenuItem";
             this.commentToolStripMenuItem.Size = new System.Drawing.Size(177, 22);
             this.commentToolStripMenuItem.Text = "&Comment";
-            this.commentToolStripMenuItem.Click += new System.EventHandler(this.commentToolStripMenuItem_Click_1);
+            this.commentToolStripMenuItem.Click += new System.EventHandler(this.commentToolStripMenuItem_Click);
             // 
             // addressToolStripMenuItem
             // 
@@ -1184,7 +1184,7 @@ namespace ElveRo.PG5.SymbolManager
             this.tsShowComment.Size = new System.Drawing.Size(23, 22);
             this.tsShowComment.Text = "C";
             this.tsShowComment.ToolTipText = "Show/Hide Comment";
-            this.tsShowComment.Click += new System.EventHandler(this.commentToolStripMenuItem_Click_1);
+            this.tsShowComment.Click += new System.EventHandler(this.commentToolStripMenuItem_Click);
             // 
             // tsShowScope
             // 
@@ -1258,7 +1258,7 @@ namespace ElveRo.PG5.SymbolManager
             this.tsFind.Name = "tsFind";
             this.tsFind.Size = new System.Drawing.Size(160, 25);
             this.tsFind.ToolTipText = "Substring to find";
-            this.tsFind.KeyDown += new System.Windows.Forms.KeyEventHandler(this.tsFind_KeyDown_1);
+            this.tsFind.KeyDown += new System.Windows.Forms.KeyEventHandler(this.tsFind_KeyDown);
             this.tsFind.Leave += new System.EventHandler(this.tsFind_Leave);
             this.tsFind.Enter += new System.EventHandler(this.tsFind_Enter);
             this.tsFind.TextChanged += new System.EventHandler(this.tsFind_TextChanged);

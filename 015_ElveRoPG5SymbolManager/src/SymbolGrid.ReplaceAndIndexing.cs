@@ -51,7 +51,7 @@ namespace ElveRo.PG5.SymbolManager
 			SelectAll();
 		}
 
-		private void tsFind_KeyDown_1(object sender, KeyEventArgs e)
+		private void tsFind_KeyDown(object sender, KeyEventArgs e)
 		{
 			if (e.KeyCode == Keys.F3)
 			{

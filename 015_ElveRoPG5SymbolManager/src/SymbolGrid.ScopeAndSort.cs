@@ -46,7 +46,7 @@ namespace ElveRo.PG5.SymbolManager
             // Release Modifine
             UpdateProcess = false;
             SetUpdateTree(true);
-            m_DB.HireModifiedEvent();
+            m_DB.FireModifiedEvent();
             
             if (e.Error != null)
                 MessageBox.Show(e.Error.Message);

@@ -379,7 +379,7 @@ namespace ElveRo.PG5.SymbolManager
 
         }
 
-        private void mOveUpToolStripMenuItem_Click(object sender, EventArgs e)
+        private void moveUpToolStripMenuItem_Click(object sender, EventArgs e)
         {
             MoveUp();
         }

@@ -216,7 +216,7 @@ namespace Suite.Tests.LonIP_Configurator
                     Assert.Equal("CPList", sList);
                     Assert.Equal(new[] { "nviSetpoint;#1,SNVT_temp_p" }, profile.Nodes.Cast<TreeNode>().Select(n => n.Text));
 
-                    Click(w, "sourceToolStripMenuItem2_Click");
+                    Click(w, "lipSourceToolStripMenuItem_Click");
                     Form view = Application.OpenForms.Cast<Form>().Single(f => f.GetType().Name == "XmlView");
                     Assert.Equal(w.Form.sLipFile, view.Text);
                 }

@@ -85,7 +85,7 @@ namespace ElveRo.PG5.SymbolDB
         }
 
         /// <summary>Tells the listeners that the symbols changed, after an update that held the event back.</summary>
-        public void HireModifiedEvent()
+        public void FireModifiedEvent()
         {
             if (m_ds.HasChanges())
                 SetModified(true);

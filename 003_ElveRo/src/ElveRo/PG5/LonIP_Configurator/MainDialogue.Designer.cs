@@ -77,8 +77,8 @@ namespace ElveRo.PG5.LonIP_Configurator
 			this.expandAllToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
 			this.collapseAllToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
 			this.toolStripMenuItem4 = new System.Windows.Forms.ToolStripSeparator();
-			this.sourceToolStripMenuItem1 = new System.Windows.Forms.ToolStripMenuItem();
-			this.sourceToolStripMenuItem2 = new System.Windows.Forms.ToolStripMenuItem();
+			this.profileSourceToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+			this.lipSourceToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
 			this.cmNode = new System.Windows.Forms.ContextMenuStrip(this.components);
 			this.propertiesToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
 			this.cmnuDelete = new System.Windows.Forms.ToolStripMenuItem();
@@ -114,7 +114,7 @@ namespace ElveRo.PG5.LonIP_Configurator
 			this.OpenFrmButton.Size = new System.Drawing.Size(110, 23);
 			this.OpenFrmButton.Text = "Load Resource...";
 			this.toolTip1.SetToolTip(this.OpenFrmButton, "Load a LonMark resource file (fpt, nvt or cpt)");
-			this.OpenFrmButton.Click += new System.EventHandler(this.button1_Click);
+			this.OpenFrmButton.Click += new System.EventHandler(this.OpenFrmButton_Click);
 			this.label10.Location = new System.Drawing.Point(8, 72);
 			this.label10.Size = new System.Drawing.Size(34, 16);
 			this.label10.Text = "Filter";
@@ -298,7 +298,7 @@ namespace ElveRo.PG5.LonIP_Configurator
 			this.cmProfile.Items.AddRange(new System.Windows.Forms.ToolStripItem[] { this.mnuiProperties, this.mnuiAssignResource, this.toolStripMenuItem1,
 				this.moveUpToolStripMenuItem, this.moveDownToolStripMenuItem, this.alignIndexesToolStripMenuItem, this.toolStripMenuItem2,
 				this.cutToolStripMenuItem, this.copyToolStripMenuItem, this.pasteToolStripMenuItem, this.deleteToolStripMenuItem, this.toolStripMenuItem3,
-				this.expandAllToolStripMenuItem, this.collapseAllToolStripMenuItem, this.toolStripMenuItem4, this.sourceToolStripMenuItem1, this.sourceToolStripMenuItem2 });
+				this.expandAllToolStripMenuItem, this.collapseAllToolStripMenuItem, this.toolStripMenuItem4, this.profileSourceToolStripMenuItem, this.lipSourceToolStripMenuItem });
 			this.cmProfile.Opening += new System.ComponentModel.CancelEventHandler(this.cmProfile_Opening);
 			this.mnuiProperties.Text = "Properties...";
 			this.mnuiProperties.Click += new System.EventHandler(this.mnuiProperties_Click);
@@ -322,10 +322,10 @@ namespace ElveRo.PG5.LonIP_Configurator
 			this.expandAllToolStripMenuItem.Click += new System.EventHandler(this.expandAllToolStripMenuItem_Click);
 			this.collapseAllToolStripMenuItem.Text = "Collapse all";
 			this.collapseAllToolStripMenuItem.Click += new System.EventHandler(this.collapseAllToolStripMenuItem_Click);
-			this.sourceToolStripMenuItem1.Text = "Profile source";
-			this.sourceToolStripMenuItem1.Click += new System.EventHandler(this.sourceToolStripMenuItem1_Click);
-			this.sourceToolStripMenuItem2.Text = ".lip source";
-			this.sourceToolStripMenuItem2.Click += new System.EventHandler(this.sourceToolStripMenuItem2_Click);
+			this.profileSourceToolStripMenuItem.Text = "Profile source";
+			this.profileSourceToolStripMenuItem.Click += new System.EventHandler(this.profileSourceToolStripMenuItem_Click);
+			this.lipSourceToolStripMenuItem.Text = ".lip source";
+			this.lipSourceToolStripMenuItem.Click += new System.EventHandler(this.lipSourceToolStripMenuItem_Click);
 			// 
 			// cmNode
 			// 

@@ -441,7 +441,7 @@ namespace ElveRo.PG5.LonIP_Configurator
 			this.sourceToolStripMenuItem.Visible = (geTreeType==geTreeType_t.eTreeIsNVT);
 		}
 
-        private void sourceToolStripMenuItem1_Click(object sender, EventArgs e)
+        private void profileSourceToolStripMenuItem_Click(object sender, EventArgs e)
         {
             // Reads the profile from disk, so it must have been saved and left unmodified for the
             // file to match the tree. LastProfile is resolved relative to the folder of sLipFile.
@@ -460,7 +460,7 @@ namespace ElveRo.PG5.LonIP_Configurator
             }
         }
 
-        private void sourceToolStripMenuItem2_Click(object sender, EventArgs e)
+        private void lipSourceToolStripMenuItem_Click(object sender, EventArgs e)
         {
             if (sLipFile!=null) {
                 System.IO.TextReader tr = new System.IO.StreamReader(sLipFile);

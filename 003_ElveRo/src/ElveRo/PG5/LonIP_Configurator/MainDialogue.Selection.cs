@@ -460,7 +460,7 @@ namespace ElveRo.PG5.LonIP_Configurator
 		/// </summary>
 		/// <param name="sender"></param>
 		/// <param name="e"></param>
-		private void button1_Click(object sender, System.EventArgs e)
+		private void OpenFrmButton_Click(object sender, System.EventArgs e)
 		{
 			System.Windows.Forms.OpenFileDialog openFileDialog1 = new OpenFileDialog();
 

@@ -840,8 +840,8 @@ namespace ElveRo.PG5.LonIP_Configurator
         private System.Windows.Forms.Label label10;
         private System.Windows.Forms.Button btNext;
         private System.Windows.Forms.ToolStripMenuItem sourceToolStripMenuItem;
-        private System.Windows.Forms.ToolStripMenuItem sourceToolStripMenuItem1;
-        private System.Windows.Forms.ToolStripMenuItem sourceToolStripMenuItem2;
+        private System.Windows.Forms.ToolStripMenuItem profileSourceToolStripMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem lipSourceToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem restoreToolStripMenuItem;
 	}
 }
