@@ -1258,7 +1258,7 @@ namespace GalraRo
                 {
                     // The host window is found by its class name, so the error box is owned by the
                     // host programming environment rather than by this form.
-                    IntPtr hwnd = ApiUser32.FindWindow("Lanverex52:SpmWClass", null);
+                    IntPtr hwnd = ApiUser32.FindWindow(ElveRo.PG5.CommunicationWithSPM.CW_Global.sSPMWINDOW, null);
                     MessageBox.Show(new WindowWrapper(hwnd), String.Format("File not found:\n{0}", temp), "GalraRo_PG5_2_0 Error",
                     MessageBoxButtons.OK, MessageBoxIcon.Error);
 

@@ -1198,7 +1198,7 @@ namespace ElveRo.PG5.SRIO
         /// </summary>
         void OnProjectManager(Object sender, EventArgs e)
         {
-            IntPtr hWnd = PG5Messaging.FindWindow("Lanverex52:SpmWClass", null);
+            IntPtr hWnd = PG5Messaging.FindWindow(ElveRo.PG5.CommunicationWithSPM.CW_Global.sSPMWINDOW, null);
             if (hWnd != IntPtr.Zero)
             {
                 PG5Messaging.ShowWindow(hWnd, PG5Messaging.SW_RESTORE);

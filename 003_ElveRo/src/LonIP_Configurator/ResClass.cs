@@ -28,7 +28,7 @@ namespace LonIP_Configurator
 
 		public int iLonDefault = 0;
 
-		public int iScaling = 9999999;
+		public int iScaling = C_UNKNOWN_SCALING;
 
 		public string sFormat = "";
 
