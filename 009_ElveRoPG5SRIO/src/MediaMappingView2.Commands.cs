@@ -537,9 +537,8 @@ namespace ElveRo.PG5.SRIO
 
         #endregion // ContextMnu functions
 
-        #region Base Address added by PID-27
+        #region Base Address
 
-        // PID-27
 
         private void OnContextMenuOpened(object sender, EventArgs e)
         {
@@ -653,11 +652,10 @@ namespace ElveRo.PG5.SRIO
             }
         }
 
-        #endregion Base Address added by PID-27
+        #endregion Base Address
 
-        #region Renumber Addresses added by PID-39
+        #region Renumber Addresses
 
-        //PID-39
         public void OnRenumberSlaveAddresses(object sender, System.EventArgs e)
         {
             Network.Station station = null;
@@ -952,9 +950,9 @@ namespace ElveRo.PG5.SRIO
         }
 
 
-        #endregion Renumber Addresses added by PID-39
+        #endregion Renumber Addresses
 
-        #region RenameSymbols added by PID-47
+        #region RenameSymbols
 
         public void OnRenameMasterSymbols(object sender, System.EventArgs e)
         {
@@ -1232,6 +1230,6 @@ namespace ElveRo.PG5.SRIO
             return template;
         }
 
-        #endregion RenameSymbols added by PID-47
+        #endregion RenameSymbols
     }
 }

@@ -893,7 +893,7 @@ namespace ElveRo.PG5.SymbolManager
 				}
 				else // not a number so just copy the new settings 
 				{
-                    // check for valid data type (PGP-1507)
+                    // check for valid data type
                     if (p_tr["Type"].ToString() != p_dr["Type"].ToString() &&
                         (int)m_Symbols.GetDataType(p_dr["Type"].ToString()) != -1)
                     {
