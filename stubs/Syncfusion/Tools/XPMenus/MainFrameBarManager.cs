@@ -49,6 +49,7 @@ namespace Syncfusion.Windows.Forms.Tools.XPMenus
             }
             Application.Idle += OnIdle;
             Form.FormClosed += (s, e) => Application.Idle -= OnIdle;
+            Form.Disposed += (s, e) => Application.Idle -= OnIdle;
         }
 
         void OnIdle(object sender, EventArgs e)
