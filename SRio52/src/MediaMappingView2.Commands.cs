@@ -782,9 +782,9 @@ namespace ElveRo.PG5.SRIO
             // UndoData is only set on the first run, so a non-null value marks a redo. A redo
             // keeps the addresses captured the first time rather than capturing the current ones.
             bool bRedo = (a.UndoData != null);
+            Network.Station station = Program.Network.FindStationID(stationID);
             if (!bRedo)
             {
-                Network.Station station = Program.Network.FindStationID(stationID);
                 if (station == null || station.DataTransfers == null || station.DataTransfers.Count == 0)
                 {
                     Program.Bug();
@@ -805,12 +805,11 @@ namespace ElveRo.PG5.SRIO
 
             // The model is renumbered first, and the tree cells are refreshed afterwards from the
             // model.
-            Network.Station renumStation = Program.Network.FindStationID(stationID);
-            if (renumStation != null)
+            if (station != null)
             {
-                renumStation.bSlaveUsesAbsAddressing = bAbsAddressing;
-                renumStation.BaseFlagAdds = firstFlagAdd;
-                renumStation.BaseRegisterAdds = firstRegAdd;
+                station.bSlaveUsesAbsAddressing = bAbsAddressing;
+                station.BaseFlagAdds = firstFlagAdd;
+                station.BaseRegisterAdds = firstRegAdd;
             }
             Program.Network.RenumberSlaveAddresses(stationID, bAbsAddressing, firstRegAdd, firstFlagAdd);
             this.UpdateSlaveAddresses(stationID);

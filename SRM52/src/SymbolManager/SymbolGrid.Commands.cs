@@ -994,7 +994,6 @@ namespace ElveRo.PG5.SymbolManager
                         m_bCurrentRow = cell.RowIndex;
                         m_bCurrentCol = cell.ColIndex;
                     }
-                    m_EndEdit = false;
                 }
                 }
                 finally
