@@ -439,6 +439,39 @@ namespace GalraRo
                                         {
                                             this.pcd3Config.pcd3Datalink.ptp.port.nLanverexPort = Convert.ToInt32(sValue);
                                         }
+                                        else if (sName == "baudrate")
+                                        {
+                                            this.pcd3Config.pcd3Datalink.ptp.port.nBaudRate = Convert.ToInt32(sValue);
+                                        }
+                                        else if (sName == "databits")
+                                        {
+                                            this.pcd3Config.pcd3Datalink.ptp.port.nDataBits = Convert.ToInt32(sValue);
+                                        }
+                                        else if (sName == "stopbits")
+                                        {
+                                            this.pcd3Config.pcd3Datalink.ptp.port.nStopBits = Convert.ToInt32(sValue);
+                                        }
+                                        else if (sName == "parity")
+                                        {
+                                            this.pcd3Config.pcd3Datalink.ptp.port.cParity = sValue[0];
+                                        }
+                                        else if (sName == "handshake")
+                                        {
+                                            this.pcd3Config.pcd3Datalink.ptp.port.cHandshake = sValue[0];
+                                        }
+                                        else if (sName == "connection")
+                                        {
+                                            this.pcd3Config.pcd3Datalink.ptp.port.nConType = Convert.ToInt32(sValue);
+                                        }
+                                        else if (sName == "mdm_init")
+                                        {
+                                            this.pcd3Config.pcd3Datalink.ptp.port.sModemInit = sValue;
+                                        }
+                                        else if (sName == "cnt_passwds" || sName == "cnt_remotes")
+                                        {
+                                            // The counts are not used; the lists are rebuilt from
+                                            // the in_passwd and remote_net lines.
+                                        }
                                         else if (sName == "auto_connect")
                                         {
                                             this.pcd3Config.pcd3Datalink.ptp.sAutoCon = sValue;

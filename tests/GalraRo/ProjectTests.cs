@@ -193,6 +193,7 @@ namespace Suite.Tests.GalraRo
                         Editor.Find<ComboBox>(f, c => c.Items.Contains("foreign device")).SelectedIndex = 1;
                         Editor.Find<global::GalraRo.Components.IpBox>(f, c => true).Text = "127.0.0.1";
                         Editor.Find<CheckBox>(f, c => c.Text == "BACnet PTP").Checked = true;
+                        Editor.Find<NumericUpDown>(f, c => c.Maximum == 115200).Value = 9600;
                         Editor.Click(f, "Password...");
                     }
                     else if (f is global::GalraRo.frmPwdIn)
@@ -212,6 +213,7 @@ namespace Suite.Tests.GalraRo
                 Menu(w, "mi_Open_Click");
                 Menu(w, "mi_Save_Click");
                 Assert.Contains("in_passwd1 = secret,service", File.ReadAllText(sPrj));
+                Assert.Contains("baudrate = 9600", File.ReadAllText(sPrj));   // the serial settings are read back too
             }
         }
 
