@@ -66,7 +66,7 @@ namespace GalraRo
             GCHandle h = GCHandle.Alloc(data, GCHandleType.Pinned);
             try
             {
-                cds.dwData = nKind;
+                cds.dwData = (UIntPtr)nKind;
                 cds.cbData = (uint)data.Length;
                 cds.lpData = h.AddrOfPinnedObject();
                 Win32Class.SendMessageCOPYDATA(hWnd, CW_Global.WM_COPYDATA, IntPtr.Zero, ref cds);
@@ -83,7 +83,7 @@ namespace GalraRo
             {
                 COPYDATASTRUCT cds = (COPYDATASTRUCT)Marshal.PtrToStructure(m.LParam, typeof(COPYDATASTRUCT));
                 string sText = Marshal.PtrToStringUni(cds.lpData).TrimEnd('\0');
-                switch (cds.dwData)
+                switch ((uint)cds.dwData)
                 {
                     case CMD_COMMANDLINE:
                         Main.CommandLine_ReceivedMessage(sText);

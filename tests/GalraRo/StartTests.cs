@@ -126,7 +126,7 @@ namespace Suite.Tests.GalraRo
                 string sLine = "\"" + sPrj + "\" \"cpu.xml\" /ERROR=\"Error:plant.bnt:9:[AO 1]:present-value - too big\"";
                 byte[] data = System.Text.Encoding.Unicode.GetBytes(sLine + '\0');
                 var h = System.Runtime.InteropServices.GCHandle.Alloc(data, System.Runtime.InteropServices.GCHandleType.Pinned);
-                var cds = new ElveRo.PG5.CommunicationWithSPM.COPYDATASTRUCT { dwData = 1, cbData = (uint)data.Length, lpData = h.AddrOfPinnedObject() };
+                var cds = new ElveRo.PG5.CommunicationWithSPM.COPYDATASTRUCT { dwData = (UIntPtr)1, cbData = (uint)data.Length, lpData = h.AddrOfPinnedObject() };
                 IntPtr p = System.Runtime.InteropServices.Marshal.AllocHGlobal(System.Runtime.InteropServices.Marshal.SizeOf(cds));
                 System.Runtime.InteropServices.Marshal.StructureToPtr(cds, p, false);
                 Form mess = Window.Get<Form>(w.Form, "_mess");

@@ -13,8 +13,9 @@ namespace ElveRo.PG5.CommunicationWithSPM
 	{
 		/// <summary>
 		/// The meaning of this variable is defined by the Sender. MS recommends to always set this to 0, if it is unused.
+		/// Pointer-sized (ULONG_PTR), so that cbData and lpData sit where a 64-bit receiver reads them.
 		/// </summary>
-		public UInt32 dwData;
+		public UIntPtr dwData;
 		public UInt32 cbData;
 		public IntPtr lpData;
     }
