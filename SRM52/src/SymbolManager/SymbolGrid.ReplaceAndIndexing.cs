@@ -226,17 +226,18 @@ namespace ElveRo.PG5.SymbolManager
 							foreach (int item2 in list)
 							{
 								// For .pcd and .pcx owners, each symbol's text data is loaded
-								// first. The modify event is off and the modified flag is reset,
+								// first. The modify event is off and the modified flag is put back,
 								// so the load does not mark the database as changed. A failed load
 								// only beeps; the export still goes on.
 								if (string.Compare(Path.GetExtension(m_Symbols.FOwner), ".pcd", StringComparison.OrdinalIgnoreCase) == 0 || string.Compare(Path.GetExtension(m_Symbols.FOwner), ".pcx", StringComparison.OrdinalIgnoreCase) == 0)
 								{
+									bool bModified = m_Symbols.Modified;
 									m_DB.DisableModifyEvent = true;
 									if (!GetTextDBData(item2))
 									{
 										SystemSounds.Hand.Play();
 									}
-									m_DB.SetModified(false);
+									m_DB.SetModified(bModified);
 									m_DB.DisableModifyEvent = false;
 								}
 							}

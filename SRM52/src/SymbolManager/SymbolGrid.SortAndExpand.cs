@@ -57,12 +57,13 @@ namespace ElveRo.PG5.SymbolManager
                                     String.Compare(Path.GetExtension(m_Symbols.FOwner), ".pcx", StringComparison.OrdinalIgnoreCase) == 0)
                                 {
                                     // Loading block data from a .pcd/.pcx file must not mark the
-                                    // database modified. If the load fails there is a beep, but
-                                    // the dialog still opens.
+                                    // database modified; changes made before it stay marked. If
+                                    // the load fails there is a beep, but the dialog still opens.
+                                    bool bModified = m_Symbols.Modified;
                                     m_DB.DisableModifyEvent = true;
                                     if (GetTextDBData(id) == false)
                                         System.Media.SystemSounds.Hand.Play();
-                                    m_DB.SetModified(false);			
+                                    m_DB.SetModified(bModified);			
                                     m_DB.DisableModifyEvent = false;
                                 }
 
@@ -109,10 +110,11 @@ namespace ElveRo.PG5.SymbolManager
                                 if (String.Compare(Path.GetExtension(m_Symbols.FOwner), ".pcd", StringComparison.OrdinalIgnoreCase) == 0 ||
                                     String.Compare(Path.GetExtension(m_Symbols.FOwner), ".pcx", StringComparison.OrdinalIgnoreCase) == 0)
                                 {
+                                    bool bModified = m_Symbols.Modified;
                                     m_DB.DisableModifyEvent = true;
                                     if (GetTextDBData(id) == false)
                                         System.Media.SystemSounds.Hand.Play();
-                                    m_DB.SetModified(false);
+                                    m_DB.SetModified(bModified);
                                     m_DB.DisableModifyEvent = false;
                                 }
 
