@@ -134,6 +134,7 @@ namespace ElveRo.PG5.SymbolDB
 					try {
 						remoteClass.Connect();
 						bInited = true;
+						rv = true;
 					}
 					catch  {
 						// Kills the first process with the server's name, even one this client did
@@ -142,8 +143,7 @@ namespace ElveRo.PG5.SymbolDB
 					}
 				}
 			}
-			// Always false, even after a successful connect; check bInited-dependent behaviour
-			// instead.
+			// True only for the call that connected.
 			return rv;
 		}
 		
