@@ -157,9 +157,9 @@ namespace ElveRo.PG5.Sfequ52
                     string filterexpression=sh.ResolveFilter(filter);
 
 					// NoInclude is set only when asked for, while Group is on unless "/ng" turns
-					// it off.
+					// it off; the directives kept on load are written back.
 					exporter.OptionFlag= (noinclude ? (int)eOptionFlag.NoIfInc : 0)
-														| (nogroup ? 0 : (int)eOptionFlag.UseGroups);
+														| (nogroup ? 0 : (int)eOptionFlag.UseGroups) | (int)eOptionFlag.SaveExtraLines;
 
 					exporter.SaveFile(fn2, symbassembly,filterexpression);
 

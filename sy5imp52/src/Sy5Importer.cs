@@ -24,7 +24,8 @@ namespace ElveRo.PG5.Importer
     {
         const string sHeader = "SYMBOLNAME\tTYPE\tADDRESS\tCOMMENT";
         ArrayList m_Errors = new ArrayList();
-        int m_optionFlag = 0;
+        // The directives kept on load are written back unless a caller sets other flags.
+        int m_optionFlag = (int)eOptionFlag.SaveExtraLines;
         private SExTraceWinListener m_Trace = new SExTraceWinListener();
         SymbolHelpers m_su;
         string m_FileName = null;
@@ -259,6 +260,7 @@ namespace ElveRo.PG5.Importer
                     {
                         bRet = false;
                     }
+                    rd.Close();
                 }
                 else
                 {
@@ -911,6 +913,10 @@ namespace ElveRo.PG5.Importer
                                         skip++;
                                         break;
 
+                                    case "$IFNINC":
+                                        // The save writes this line itself, so it is not kept.
+                                        break;
+
                                     case "$HIDE":
                                         hideSection = true;
                                         break;
@@ -1212,6 +1218,11 @@ namespace ElveRo.PG5.Importer
                                             wr.WriteLine(string.Format("$GROUP {0}", grn));
                                         }
                                         wr.WriteLine("$ENDGROUP");
+                                        if (err)
+                                        {
+                                            wr.WriteLine("$ENDIF");
+                                            err = false;
+                                        }
                                     }
                                 }
                             }

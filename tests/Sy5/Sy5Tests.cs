@@ -62,6 +62,18 @@ namespace Suite.Tests.Sy5
         }
 
         [Fact]
+        public void DirectivesAreKeptAndAnEmptyGroupWithABadNameIsClosed()
+        {
+            string sDir = Programs.NewFolder();
+            File.WriteAllText(Path.Combine(sDir, "a.sy5"), "Lamp\tEQU\tO\t32\n$TITLE plant\n$IFDEF __GROUP_ERROR__\n$GROUP GR1;9bad\n$ENDGROUP\n$ENDIF\n");
+            Convert(sDir, "a.sy5", "b.sy5");
+            string[] lines = File.ReadAllLines(Path.Combine(sDir, "b.sy5"));
+            Assert.Contains("$TITLE plant", lines);
+            Assert.Contains("$GROUP GR1;9bad", lines);
+            Assert.Equal(lines.Count(l => l.StartsWith("$IF")), lines.Count(l => l == "$ENDIF"));
+        }
+
+        [Fact]
         public void BadLineIsReportedWithItsLineNumber()
         {
             string sDir = SampleFolder(), sOut;
