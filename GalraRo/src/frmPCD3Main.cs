@@ -1917,6 +1917,7 @@ namespace GalraRo
                                 {
                                     return;
                                 }
+                                continue;
                             }
                             else
                             {
@@ -2889,9 +2890,10 @@ namespace GalraRo
                     dev.Standard = chv.sWriteVal;
                 }
 
-                bool oK = true;
-                // A preset error asks whether to add the device anyway.
-                if (dev.bError)
+                // A preset that gives no device adds none; a preset error asks whether to add the
+                // device anyway.
+                bool oK = dev != null;
+                if (oK && dev.bError)
                 {
                     oK = MessageBox.Show(this,
                         String.Format(Strings.PcdStrings.ERR_MAIN_DEVPRESET, dev.sMessage),
@@ -3253,8 +3255,8 @@ namespace GalraRo
                         if (dev.nID.ToString() == sppath[0].Trim()) serverDev = dev;
                     }
                     // The client device's own shortcut in the middle field refers to the device,
-                    // not to an object.
-                    if (sppath[1] == pcd3Config.DefaultClientDevice.sShortcut)
+                    // not to an object; a device that is not in the project gives null.
+                    if (sppath[1] == pcd3Config.DefaultClientDevice.sShortcut || serverDev == null)
                     {
                         return serverDev;
                     }
@@ -3641,8 +3643,9 @@ namespace GalraRo
                 // worker that waits until processing ends.
                 if (_isCommandLineActive)
                 {
-                    _errMsgWork.DoWork += new System.ComponentModel.DoWorkEventHandler(_errMsgWork_DoWork);
-                    _errMsgWork.RunWorkerAsync(errorMsg);
+                    // One worker waits at a time; its handler was added once, in StartMessageForm.
+                    if (!_errMsgWork.IsBusy)
+                        _errMsgWork.RunWorkerAsync(errorMsg);
                 }
                 else
                 {

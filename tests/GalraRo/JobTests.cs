@@ -98,6 +98,19 @@ namespace Suite.Tests.GalraRo
                 Menu(w, "mi_Save_Click");
                 Assert.Equal("object-name = Hall\ndescription = Test plant\nlocation = Basement\nmax-apdu-length-accepted = 1476", Section(sPrj, "DEV 300"));
                 Assert.DoesNotContain("[DEV 100]", File.ReadAllText(sPrj));
+
+                // a preset that is gone when the dialog closes makes no device
+                e.Edit = f =>
+                {
+                    frmNewDevice n = (frmNewDevice)f;
+                    n.cb_Mask.SelectedItem = "[P] Plant.bnv";
+                    n.tb_Name.Text = "Hall";
+                    n.ud_ID.Value = 300;
+                    File.Delete(Path.Combine(Path.GetDirectoryName(Path.GetDirectoryName(sPrj)), "Preset", "Plant.bnv"));
+                };
+                Select(w, "Hall [DEV 300]");
+                Menu(w, "mi_DevObj_Del_Click");
+                Assert.DoesNotContain(Window.Get<TreeView>(w.Form, "tv_Device").Nodes.Cast<TreeNode>(), n => n.Text.Contains("[DEV "));
             }
         }
 

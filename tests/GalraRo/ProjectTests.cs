@@ -104,6 +104,16 @@ namespace Suite.Tests.GalraRo
                 Assert.Equal(new[] { "Damper_10 [AO 10]", "Damper_15 [AO 15]", "Damper_20 [AO 20]" },
                     Array.FindAll(Texts(Tree(w).Nodes[0].Nodes), s => s.StartsWith("Damper")));
 
+                // no object type chosen: going on makes no object
+                int nObjects = Tree(w).Nodes[0].Nodes.Count;
+                e.Reply = DialogResult.Yes;
+                e.Edit = f => ((global::GalraRo.frmNewObject)f).cb_ObjType.SelectedIndex = -1;
+                Menu(w, "mi_Object_New_Click");
+                Assert.Equal(new[] { "The object type was not found." }, e.Messages.ToArray());
+                Assert.Equal(nObjects, Tree(w).Nodes[0].Nodes.Count);
+                e.Messages.Clear();
+                e.Reply = DialogResult.OK;
+
                 e.Edit = f => { var n = (global::GalraRo.frmNewDevice)f; n.rb_Client.Checked = true; n.tb_Name.Text = "Boiler"; n.ud_ID.Value = 300; };
                 Menu(w, "mi_Device_New_Click");
                 Assert.Contains("Client:Boiler [CDEV 300]", Texts(Tree(w).Nodes));
@@ -243,6 +253,13 @@ namespace Suite.Tests.GalraRo
                 Window.Call(w.Form, "stBar_PanelClick", null, new StatusBarPanelClickEventArgs(Window.Get<StatusBarPanel>(w.Form, "sb_Info"), MouseButtons.Left, 2, 0, 0));
                 Menu(w, "stBar_DoubleClick");
                 Assert.Equal("Valve [AO 1]", Tree(w).SelectedNode.Text);
+                Window.Call(w.Form, "SetMessage", "Error:plant.bnt:4:[9 AI 1]:present-value - too big", false);   // a client device that is not in the project
+                Assert.StartsWith("Error: Unknown reference [9 AI 1]", Window.Get<StatusBarPanel>(w.Form, "sb_Info").Text);
+                Window.Set(w.Form, "_isCommandLineActive", true);   // errors that come while a command line is handled wait for it, one at a time
+                Window.Call(w.Form, "mess_ErrorMsg", "plant.bnt", "Error:plant.bnt:4:[AO 1]:present-value - too big");
+                Window.Call(w.Form, "mess_ErrorMsg", "plant.bnt", "Error:plant.bnt:4:[AO 1]:present-value - too big");
+                Window.Set(w.Form, "_isCommandLineActive", false);
+                w.Until(() => !Window.Get<System.ComponentModel.BackgroundWorker>(w.Form, "_errMsgWork").IsBusy);
                 Menu(w, "mi_LogFile_Click");
                 Assert.True(global::GalraRo.frmPCD3Main.OutputLog.Visible);
 
