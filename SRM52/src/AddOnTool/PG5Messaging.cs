@@ -455,11 +455,12 @@ namespace ElveRo.PG5.AddOnTool
             {
                 StringBuilder sb2 = new StringBuilder();
 
+                // Each argument ends in '\n', so that the receiver never takes a single argument
+                // for a flat line and splits it at its spaces.
                 foreach (string s in args)
                 {
-                    if (sb2.Length > 0)
-                        sb2.Append('\n');
                     sb2.Append(s);
+                    sb2.Append('\n');
                 }
 
                 try

@@ -435,11 +435,10 @@ namespace ElveRo.PG5.AddOnTool
                 System.Text.StringBuilder SB = new System.Text.StringBuilder();
                 foreach (string s in args)
                 {
-                    // Arguments are joined with '\n' so the receiver keeps each one whole, paths
-                    // with spaces included, instead of splitting on spaces.
-                    if (SB.Length > 0)
-                        SB.Append('\n');
+                    // Each argument ends in '\n' so the receiver keeps each one whole, paths with
+                    // spaces included (a single one too), instead of splitting on spaces.
                     SB.Append(s);
+                    SB.Append('\n');
                 }
 
                 try
