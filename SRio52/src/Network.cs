@@ -888,8 +888,8 @@ namespace ElveRo.PG5.SRIO
 
 		/// <summary>
 		/// Saves to sPath, or to FilePath when sPath is null. It returns false without writing when
-		/// nothing has been read or the file is read-only. Transfer IDs are assigned and stations
-		/// sorted first, so the saved indexes follow name order. Rebuild marks are set before
+		/// nothing has been read or the file is read-only. Transfer IDs are assigned first, and
+		/// stations sorted, so the saved indexes follow name order. Rebuild marks are set before
 		/// writing, and the build list is cleared even if the write then fails.
 		/// </summary>
 		public bool Write(string sPath)
@@ -920,6 +920,9 @@ namespace ElveRo.PG5.SRIO
 				sDirPath = Path.GetDirectoryName(sPath);
 			}
 
+			// Stations whose transfer IDs change here join the build list before it is processed.
+			AssignDataTransferIDs(0);
+
 			if(bBuildAll)
 			{
 				ForceBuildAll();
@@ -939,7 +942,6 @@ namespace ElveRo.PG5.SRIO
 				BuildList.Clear();
 			}
 
-			AssignDataTransferIDs(0);
 			Stations.Sort(new StationNameComparer());
 
 			// The file is written to a temporary copy first and copied over the target only when

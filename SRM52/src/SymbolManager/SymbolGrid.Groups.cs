@@ -156,8 +156,8 @@ namespace ElveRo.PG5.SymbolManager
 
 		/// <summary>
 		/// Moves a group row and everything under it below the parent in p_tr's GroupID. Rows are
-		/// copied level by level into hData (value = depth), the top row is removed, and the copies
-		/// are rebuilt under the table that holds the new parent.
+		/// copied level by level into hData (value = depth); when a table holds the new parent, the
+		/// top row is removed and the copies are rebuilt under that table.
 		/// </summary>
 		private void MoveGroups(DataRow p_dr, DataRow p_tr)
 		{
@@ -221,7 +221,6 @@ namespace ElveRo.PG5.SymbolManager
 					}
 				}
 			}
-			p_dr.Table.Rows.Remove(p_dr);
 			// put this data in the correct table
 			string str = string.Format("GrID = {0}", p_tr["GroupID"].ToString());
 			DataTable dtM = null;
@@ -237,9 +236,11 @@ namespace ElveRo.PG5.SymbolManager
 			}
 			level = 0;
 			
-			// Now add the group
+			// Now add the group. It leaves its place only when a loaded table holds its new
+			// parent, so that it is not lost.
 			if (dtM != null)
 			{
+				p_dr.Table.Rows.Remove(p_dr);
 				dtM = GetNextLevel(dtM, false);
 				// Each pass adds every saved row of one depth, so parents are always inserted
 				// before their children. The loop ends on the first depth with no rows.
